@@ -1,0 +1,12 @@
+namespace Game
+{
+    /// <summary>
+    /// Holds no state or behaviour.
+    /// </summary>
+    public class GameModesService
+    {
+        public GameModesService()
+        {
+        }
+    }
+}

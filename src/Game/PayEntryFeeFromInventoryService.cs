@@ -1,0 +1,20 @@
+using UnityEngine;
+using Sticky.Utils;
+using Sticky.Utils.Flow;
+using Sticky.Utils.Weave;
+using Sticky.Utils.ErrorHandling;
+using Sticky.Utils.Services;
+using Stickyt.Assets;
+
+namespace Game
+{
+    /// <summary>
+    /// Holds no state and no logic.
+    /// </summary>
+    public class PayEntryFeeFromInventoryService : IService
+    {
+        public PayEntryFeeFromInventoryService()
+        {
+        }
+    }
+}

@@ -1,0 +1,24 @@
+using Sticky.Utils;
+using Sticky.Utils.Tracking;
+
+namespace Game
+{
+    /// <summary>
+    /// Counts each unique platform touched into session and lifetime counters.
+    /// </summary>
+    public class UniquePlatformTouchedGameTracker : TrackGameEvent<UniquePlatformTouchedEvent>
+    {
+        public UniquePlatformTouchedGameTracker(GlobalEvents globalEvents, StatLogger statLogger) : base (globalEvents, statLogger)
+        {
+            // Runs the handler once during construction, so one touch is logged for each tracker
+            // built; the handler never reads its event argument, so null is accepted.
+            ProcessEvent(null);
+        }
+
+        protected override void ProcessEvent(UniquePlatformTouchedEvent trackedEvent)
+        {
+            statLogger.Log("UniquePlatform_Touched", "SessionScoreType", 1f);
+            statLogger.Log("UniquePlatform_Touched", "TotalScoreType", 1f);
+        }
+    }
+}

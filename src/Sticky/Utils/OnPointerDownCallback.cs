@@ -1,0 +1,9 @@
+using UnityEngine.EventSystems;
+
+namespace Sticky.Utils
+{
+	/// <summary>
+	/// Unlike OnPointerUpCallback, this receives no PointerEventData.
+	/// </summary>
+	public delegate void OnPointerDownCallback();
+}

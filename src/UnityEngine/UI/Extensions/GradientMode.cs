@@ -1,0 +1,9 @@
+namespace UnityEngine.UI.Extensions {
+    public enum GradientMode {
+        /// <summary>
+        /// Global is 0, so it is the default mode.
+        /// </summary>
+        Global,
+        Local
+    }
+}
