@@ -4,7 +4,7 @@ using Sticky.Utils.ErrorHandling;
 using Sticky.Utils.Server;
 using UnityEngine;
 using Sticky.Utils.Services;
-using Logger = Elneza.Logger;
+using Logger = Sticky.Utils.Logger;
 
 namespace Sticky.Utils.Weave {
 

@@ -1,4 +1,4 @@
-namespace Fenralor.Utils.Weave
+namespace Sticky.Utils.Weave
 {
     /// <summary>
     /// Analytics event for an entry fee; WasAlreadyPaid lets the same event be sent when the fee

@@ -6,7 +6,7 @@ using Fenralor.Utils.ErrorHandling;
 using Fenralor.Utils.Services;
 using UnityEngine;
 
-namespace Fenralor.Utils.Weave {
+namespace Sticky.Utils.Weave {
     public class RewardService : IRewardService, IService {
         public event Action<RewardClaimData> RewardClaimedEvent;
         public event RewardsRetrievedHandler RewardsRetrievedEvent;

@@ -4,7 +4,7 @@ using Fenralor.Utils.Services;
 using UnityEngine;
 using UnityEngine.Serialization;
 
-namespace Fenralor.Utils.Weave
+namespace Sticky.Utils.Weave
 {
     [Serializable]
     public class TournamentConfigData

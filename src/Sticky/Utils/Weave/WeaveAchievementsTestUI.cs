@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 
 
-namespace Fenralor.Utils.Weave
+namespace Sticky.Utils.Weave
 {
     /// <summary>
     /// Test screen that lists this game's own achievements first, then cross-app achievements

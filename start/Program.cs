@@ -1,0 +1,110 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Threading;
+using Sticky.Utils.Services;
+using UnityEngine;
+
+namespace Start
+{
+    /// <summary>
+    /// Plays the host's part: starts the engine stand-in's frame loop, lets the game's GlobalServiceLocator
+    /// build the services, and runs frames until told to stop. Commands come from standard input, one a
+    /// line; a reader thread hands each one to the main thread through the game's MainThreadService, so
+    /// it runs at the next frame's update.
+    /// </summary>
+    public static class Program
+    {
+        private static bool quit;
+        private static int busyUntilFrame;
+
+        public static int Main(string[] args)
+        {
+            return Run(Console.In, Console.Out);
+        }
+
+        /// <summary>
+        /// Runs the program on these streams. While idle it runs frames at the frame rate; a command that
+        /// waits runs its frames at once. It stops on "quit" or at the end of the input.
+        /// </summary>
+        public static int Run(TextReader input, TextWriter output)
+        {
+            quit = false;
+            busyUntilFrame = 0;
+            Console.SetOut(output);
+            var mainThread = GlobalServiceLocator.Instance.Get<MainThreadService>();
+            var ready = new AutoResetEvent(true);
+            bool idle = true;
+            bool commandDone = false;
+            bool inputEnded = false;
+            var reader = new Thread(() =>
+            {
+                string line;
+                while ((line = input.ReadLine()) != null)
+                {
+                    string command = line.Trim();
+                    if (command.Length == 0 || command.StartsWith("#"))
+                    {
+                        continue;
+                    }
+                    ready.WaitOne();
+                    idle = false;
+                    mainThread.PerformOnMainThread(() =>
+                    {
+                        Execute(command);
+                        commandDone = true;
+                    });
+                }
+                inputEnded = true;
+            });
+            reader.IsBackground = true;
+            reader.Start();
+            Console.WriteLine("started");
+            while (!quit)
+            {
+                PlayerLoop.RunFrame();
+                if (commandDone && Time.frameCount >= busyUntilFrame)
+                {
+                    commandDone = false;
+                    idle = true;
+                    ready.Set();
+                }
+                if (idle && inputEnded)
+                {
+                    break;
+                }
+                if (idle)
+                {
+                    Thread.Sleep((int)(PlayerLoop.FrameTime * 1000));
+                }
+            }
+            Console.WriteLine("stopped at frame " + Time.frameCount);
+            return 0;
+        }
+
+        private static void Execute(string command)
+        {
+            string[] words = command.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            Console.WriteLine("[frame " + Time.frameCount + "] > " + command);
+            switch (words[0])
+            {
+                case "wait":
+                    // The next command waits until this many seconds of frames have run.
+                    busyUntilFrame = Time.frameCount + (int)Math.Ceiling(float.Parse(words[1], CultureInfo.InvariantCulture) / PlayerLoop.FrameTime);
+                    break;
+                case "services":
+                    foreach (IService service in GlobalServiceLocator.Instance.CurrentServices)
+                    {
+                        Console.WriteLine(service.GetType().FullName);
+                    }
+                    break;
+                case "quit":
+                    quit = true;
+                    break;
+                default:
+                    Console.WriteLine("unknown command: " + words[0]);
+                    break;
+            }
+        }
+    }
+}

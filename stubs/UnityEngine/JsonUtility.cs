@@ -1,0 +1,70 @@
+// Part of the stand-in for the Unity engine: JSON of an object's serialized fields (public ones and
+// those marked [SerializeField]), handed to Newtonsoft.Json.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Serialization;
+
+namespace UnityEngine
+{
+    public static class JsonUtility
+    {
+        internal static readonly JsonSerializerSettings Settings = new JsonSerializerSettings
+        {
+            ContractResolver = new SerializedFieldResolver(),
+            ObjectCreationHandling = ObjectCreationHandling.Replace,
+        };
+
+        public static string ToJson(object obj)
+        {
+            return ToJson(obj, false);
+        }
+
+        public static string ToJson(object obj, bool prettyPrint)
+        {
+            return JsonConvert.SerializeObject(obj, prettyPrint ? Formatting.Indented : Formatting.None, Settings);
+        }
+
+        public static T FromJson<T>(string json)
+        {
+            return (T)FromJson(json, typeof(T));
+        }
+
+        public static object FromJson(string json, Type type)
+        {
+            object result = Activator.CreateInstance(type, true);
+            FromJsonOverwrite(json, result);
+            return result;
+        }
+
+        public static void FromJsonOverwrite(string json, object objectToOverwrite)
+        {
+            JsonConvert.PopulateObject(json, objectToOverwrite, Settings);
+        }
+
+        /// <summary>Fields as Unity serializes them: public or [SerializeField], not static, not [NonSerialized]; no properties.</summary>
+        private sealed class SerializedFieldResolver : DefaultContractResolver
+        {
+            protected override List<MemberInfo> GetSerializableMembers(Type objectType)
+            {
+                var members = new List<MemberInfo>();
+                for (Type type = objectType; type != null && type != typeof(Object) && type != typeof(object); type = type.BaseType)
+                {
+                    members.AddRange(type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
+                        .Where(f => (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && !f.IsNotSerialized && !f.IsInitOnly));
+                }
+                return members;
+            }
+
+            protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
+            {
+                JsonProperty property = base.CreateProperty(member, memberSerialization);
+                property.Readable = true;
+                property.Writable = true;
+                return property;
+            }
+        }
+    }
+}

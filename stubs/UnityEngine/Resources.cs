@@ -1,0 +1,42 @@
+// Part of the stand-in for the Unity engine: loads assets from the Resources folder beside the
+// program (the game's src/Resources, copied there by the build). A ScriptableObject is read from
+// PATH.json; a loaded asset is kept, so each later load returns the same object.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+    public static class Resources
+    {
+        private static readonly Dictionary<string, Object> loaded = new Dictionary<string, Object>();
+
+        public static string Folder
+        {
+            get { return Path.Combine(AppContext.BaseDirectory, "Resources"); }
+        }
+
+        public static T Load<T>(string path) where T : Object
+        {
+            return Load(path, typeof(T)) as T;
+        }
+
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            string key = systemTypeInstance.FullName + ":" + path;
+            if (loaded.TryGetValue(key, out Object asset) && asset != null)
+            {
+                return asset;
+            }
+            string file = Path.Combine(Folder, path + ".json");
+            if (!File.Exists(file) || !typeof(ScriptableObject).IsAssignableFrom(systemTypeInstance))
+            {
+                return null;
+            }
+            asset = ScriptableObject.CreateLoaded(systemTypeInstance, File.ReadAllText(file));
+            asset.name = Path.GetFileName(path);
+            loaded[key] = asset;
+            return asset;
+        }
+    }
+}
