@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using Sticky.Utils.Services;
 using UnityEngine;
 using Xunit;
@@ -9,10 +10,17 @@ namespace Game.Tests
 {
     /// <summary>
     /// The base of tests that run the game's code: each test starts with no GameObjects, a fresh clock
-    /// and a fresh service locator.
+    /// and a fresh service locator; saved data goes to a temporary folder.
     /// </summary>
     public abstract class EngineTest : IDisposable
     {
+        static EngineTest()
+        {
+            string dataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + Environment.ProcessId);
+            Directory.CreateDirectory(dataPath);
+            Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", dataPath);
+        }
+
         protected EngineTest()
         {
             GlobalServiceLocator.Instance.Dispose();

@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using System.Threading.Tasks;
+using System.Threading;
 using Sticky.Utils;
 using Sticky.Utils.Services;
 using UnityEngine;
@@ -74,7 +74,9 @@ namespace Game.Tests
             int testThread = Environment.CurrentManagedThreadId;
             int ranOn = 0;
 
-            Task.Run(() => mainThread.PerformOnMainThread(() => ranOn = Environment.CurrentManagedThreadId)).Wait();
+            var other = new Thread(() => mainThread.PerformOnMainThread(() => ranOn = Environment.CurrentManagedThreadId));
+            other.Start();
+            other.Join();
             Assert.Equal(0, ranOn);
 
             PlayerLoop.RunFrame();
