@@ -1,6 +1,6 @@
 namespace Game {
 	using Sticky.Utils.DebugMenu;
-	using Sticky.Utils.Logger;
+	using Logger = Sticky.Utils.Logger;
 	using Sticky.Utils.Storage;
 	using Sticky.Utils.Services;
 	using Sticky.Utils;

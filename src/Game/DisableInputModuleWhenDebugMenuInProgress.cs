@@ -1,7 +1,7 @@
 namespace Game {
 	using Sticky.Utils.DebugMenu;
 	using Sticky.Utils.Services;
-	using Sticky.Utils.Logger;
+	using Logger = Sticky.Utils.Logger;
 	using Sticky.Utils.Weave;
 	using UnityEngine.EventSystems;
 	using UnityEngine;

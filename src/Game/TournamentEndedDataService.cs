@@ -1,6 +1,7 @@
 using Sticky.Utils.Weave;
 using Sticky.Utils.Flow;
 using UnityEngine;
+using Logger = Sticky.Utils.Logger;
 
 namespace Game {
 	/// <summary>

@@ -4,7 +4,7 @@ using Sticky.Utils.Injection;
 using Sticky.Utils.Services;
 using Sticky.Utils.Score;
 using Sticky.Utils;
-using Sticky.Utils.Logging;
+using Logger = Sticky.Utils.Logger;
 using Sticky.Utils.Weave;
 using Sticky.Utils.Internets;
 

@@ -3,7 +3,7 @@ using SerializableData = Sticky.Utils.Data.SerializableData;
 
 using Sticky.Utils.Data;
 using Sticky.Utils.ErrorHandling;
-using Sticky.Utils.Logging;
+using Logger = Sticky.Utils.Logger;
 using UnityEngine;
 
 using Sticky.Utils.Services;

@@ -1,7 +1,7 @@
 using Sticky.Utils.Events;
 using Sticky.Utils.ErrorHandling;
 using Sticky.Utils.Services;
-using Sticky.Utils.Logging;
+using Logger = Sticky.Utils.Logger;
 using Sticky.Utils.Data;
 using SerializableData = Sticky.Utils.Data.SerializableData;
 

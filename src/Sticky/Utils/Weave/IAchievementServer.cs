@@ -1,6 +1,6 @@
 using Sticky.Utils.Data;
 using Sticky.Utils.Events;
-using Sticky.Utils.Logging;
+using Logger = Sticky.Utils.Logger;
 using SerializableData = Sticky.Utils.Data.SerializableData;
 using Sticky.Utils.Services;
 

@@ -137,7 +137,7 @@ namespace Sticky.Utils.Weave
 			// without a warning.
 			if ( !foundHTTPHeader )
 			{
-				Logging.LogWarning( "Unable to find HTTP Response headers even from a response that was from the server, this shouldn't happen and needs investigation" );
+				Logger.LogWarning( "Unable to find HTTP Response headers even from a response that was from the server, this shouldn't happen and needs investigation" );
 			}
 
 			return -1;

@@ -4,7 +4,7 @@ using Sticky.Utils.Data;
 using Sticky.Utils.ErrorHandling;
 using Sticky.Utils.Exceptions;
 using Sticky.Utils.Localization;
-using Sticky.Utils.Logging;
+using Logger = Sticky.Utils.Logger;
 using Sticky.Utils.Score;
 using Sticky.Utils.Services;
 using Sticky.Utils.Server;

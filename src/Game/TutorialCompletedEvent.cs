@@ -1,0 +1,9 @@
+using Sticky.Utils;
+
+namespace Game
+{
+    /// <summary>
+    /// Raised on GlobalEvents once the player has seen the tutorial.
+    /// </summary>
+    public class TutorialCompletedEvent : IEvent { }
+}
