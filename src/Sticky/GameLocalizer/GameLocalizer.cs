@@ -1,6 +1,5 @@
 using System.Xml.Serialization;
 using Sticky;
-using Sticky.PlayerPrefs;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;

@@ -1,6 +1,5 @@
 using UnityEngine;
 using Sticky.Utils;
-using Sticky.PlayerPrefs.IntPref;
 
 namespace Sticky.Utils.Settings
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Fenralor.Utils.Services;
+using Sticky.Utils.Services;
 using UnityEngine;
 using UnityEngine.Serialization;
 

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Fenralor.Utils.Data;
-using Fenralor.Utils.ErrorHandling;
-using Fenralor.Utils.Services;
+using Sticky.Utils.Data;
+using Sticky.Utils.ErrorHandling;
+using Sticky.Utils.Services;
 using UnityEngine;
 
 namespace Sticky.Utils.Weave {

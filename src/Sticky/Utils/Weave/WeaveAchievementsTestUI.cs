@@ -1,6 +1,6 @@
 using System.Collections.Generic;
-using Fenralor.Utils.ErrorHandling;
-using Fenralor.Utils.Services;
+using Sticky.Utils.ErrorHandling;
+using Sticky.Utils.Services;
 using UnityEngine;
 using UnityEngine.UI;
 
