@@ -44,6 +44,11 @@ namespace UnityEngine
             return gameObject.GetComponents<T>();
         }
 
+        public Component[] GetComponents(Type type)
+        {
+            return gameObject.GetComponents(type);
+        }
+
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             return gameObject.GetComponentInChildren<T>(includeInactive);

@@ -159,6 +159,11 @@ namespace UnityEngine
             return components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray();
         }
 
+        public Component[] GetComponents(Type type)
+        {
+            return components.Where(c => type.IsInstanceOfType(c) && !c.destroyed).ToArray();
+        }
+
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             return GetComponentsInChildren<T>(includeInactive).FirstOrDefault();

@@ -15,6 +15,7 @@ namespace UnityEngine
         private string objectName;
 
         internal bool destroyed;
+        internal bool keptOnLoad;
 
         public virtual string name
         {
@@ -87,8 +88,10 @@ namespace UnityEngine
             obj.DestroyNow();
         }
 
+        /// <summary>Keeps the object's root GameObject when a scene is loaded.</summary>
         public static void DontDestroyOnLoad(Object target)
         {
+            TransformOf(target).root.gameObject.keptOnLoad = true;
         }
 
         internal virtual void DestroyNow()

@@ -1,7 +1,7 @@
 // Part of the stand-in for the Unity engine: the frame loop. The host (the program's start or a
-// test) runs it one frame at a time; each frame advances Time, sends Start, FixedUpdate, Update,
-// steps the coroutines, sends LateUpdate and carries out the destroys that are due. Script messages
-// are found by name, private ones too.
+// test) runs it one frame at a time; each frame advances Time, takes the input fed for it, sends
+// Start, FixedUpdate (once a fixed step of scaled time), Update, steps the coroutines, sends LateUpdate
+// and carries out the destroys that are due. Script messages are found by name, private ones too.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -101,6 +101,7 @@ namespace UnityEngine
         public static void RunFrame()
         {
             Time.Advance(FrameTime);
+            Input.NextFrame();
             foreach (Behaviour behaviour in behaviours.ToArray())
             {
                 if (!behaviour.started && behaviour.isActiveAndEnabled)
@@ -109,7 +110,10 @@ namespace UnityEngine
                     SendMessage(behaviour, "Start");
                 }
             }
-            SendToActive("FixedUpdate");
+            while (Time.NextFixedStep())
+            {
+                SendToActive("FixedUpdate");
+            }
             SendToActive("Update");
             foreach (MonoBehaviour behaviour in behaviours.OfType<MonoBehaviour>().ToArray())
             {
@@ -147,6 +151,7 @@ namespace UnityEngine
             behaviours.Clear();
             pendingDestroys.Clear();
             Time.Reset();
+            Input.Reset();
         }
     }
 }

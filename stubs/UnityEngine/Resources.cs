@@ -1,6 +1,7 @@
 // Part of the stand-in for the Unity engine: loads assets from the Resources folder beside the
 // program (the game's src/Resources, copied there by the build). A ScriptableObject is read from
-// PATH.json; a loaded asset is kept, so each later load returns the same object.
+// PATH.json; a GameObject prefab, which no file here can hold, is a blank placeholder named after the
+// path, kept out of the scene. A loaded asset is kept, so each later load returns the same object.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -29,14 +30,28 @@ namespace UnityEngine
                 return asset;
             }
             string file = Path.Combine(Folder, path + ".json");
-            if (!File.Exists(file) || !typeof(ScriptableObject).IsAssignableFrom(systemTypeInstance))
+            if (systemTypeInstance == typeof(GameObject))
+            {
+                var prefab = new GameObject();
+                GameObject.All.Remove(prefab);
+                asset = prefab;
+            }
+            else if (File.Exists(file) && typeof(ScriptableObject).IsAssignableFrom(systemTypeInstance))
+            {
+                asset = ScriptableObject.CreateLoaded(systemTypeInstance, File.ReadAllText(file));
+            }
+            else
             {
                 return null;
             }
-            asset = ScriptableObject.CreateLoaded(systemTypeInstance, File.ReadAllText(file));
             asset.name = Path.GetFileName(path);
             loaded[key] = asset;
             return asset;
+        }
+
+        /// <summary>Nothing is unloaded: loaded assets stay, as the ones still referenced would.</summary>
+        public static void UnloadUnusedAssets()
+        {
         }
     }
 }

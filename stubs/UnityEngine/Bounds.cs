@@ -1,0 +1,33 @@
+// Part of the stand-in for the Unity engine: an axis-aligned box from its centre and size.
+using System;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public struct Bounds
+    {
+        public Vector3 center;
+        public Vector3 size;
+
+        public Bounds(Vector3 center, Vector3 size)
+        {
+            this.center = center;
+            this.size = size;
+        }
+
+        public Vector3 extents
+        {
+            get { return size * 0.5f; }
+        }
+
+        public Vector3 min
+        {
+            get { return center - extents; }
+        }
+
+        public Vector3 max
+        {
+            get { return center + extents; }
+        }
+    }
+}

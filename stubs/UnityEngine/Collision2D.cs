@@ -1,0 +1,31 @@
+// Part of the stand-in for the Unity engine: what a script's OnCollision...2D message is given; the
+// collider is the other one, as in Unity.
+namespace UnityEngine
+{
+    public class Collision2D
+    {
+        public Collider2D collider { get; private set; }
+        public Collider2D otherCollider { get; private set; }
+        public Vector2 relativeVelocity { get; private set; }
+        public ContactPoint2D[] contacts { get; private set; }
+
+        public GameObject gameObject
+        {
+            get { return collider.gameObject; }
+        }
+
+        internal Collision2D(Collider2D self, Collider2D other)
+        {
+            collider = other;
+            otherCollider = self;
+            relativeVelocity = VelocityOf(other) - VelocityOf(self);
+            contacts = new[] { new ContactPoint2D { collider = other, otherCollider = self } };
+        }
+
+        private static Vector2 VelocityOf(Collider2D collider)
+        {
+            Rigidbody2D body = collider.attachedRigidbody;
+            return body != null ? body.velocity : Vector2.zero;
+        }
+    }
+}

@@ -1,0 +1,88 @@
+// Part of the stand-in for the Unity engine: input as a device that the host feeds. The host (the
+// program's start or a test) presses a mouse button (a touch, as Unity's touch-to-mouse emulation
+// gives it) or a key for a number of frames from the next frame on; the scripts read it as in Unity:
+// held, pressed this frame, released this frame.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public static class Input
+    {
+        private sealed class Press
+        {
+            public int framesLeft;
+            public bool held;
+            public bool wasHeld;
+        }
+
+        private static readonly Dictionary<object, Press> presses = new Dictionary<object, Press>();
+
+        public static Vector3 mousePosition { get; private set; }
+
+        #region Host
+
+        /// <summary>Host: holds the mouse button down at this screen point for this many frames, from the next frame on.</summary>
+        public static void PressMouseButton(int button, Vector3 position, int frames)
+        {
+            mousePosition = position;
+            Get(button).framesLeft = frames;
+        }
+
+        /// <summary>Host: holds the key down for this many frames, from the next frame on.</summary>
+        public static void PressKey(KeyCode key, int frames)
+        {
+            Get(key).framesLeft = frames;
+        }
+
+        private static Press Get(object control)
+        {
+            if (!presses.TryGetValue(control, out Press press))
+            {
+                presses[control] = press = new Press();
+            }
+            return press;
+        }
+
+        /// <summary>At the start of each frame: what is held this frame.</summary>
+        internal static void NextFrame()
+        {
+            foreach (Press press in presses.Values)
+            {
+                press.wasHeld = press.held;
+                press.held = press.framesLeft > 0;
+                if (press.held)
+                {
+                    press.framesLeft--;
+                }
+            }
+        }
+
+        internal static void Reset()
+        {
+            presses.Clear();
+            mousePosition = Vector3.zero;
+        }
+
+        #endregion
+
+        public static bool GetMouseButton(int button)
+        {
+            return presses.TryGetValue(button, out Press press) && press.held;
+        }
+
+        public static bool GetMouseButtonDown(int button)
+        {
+            return presses.TryGetValue(button, out Press press) && press.held && !press.wasHeld;
+        }
+
+        public static bool GetMouseButtonUp(int button)
+        {
+            return presses.TryGetValue(button, out Press press) && !press.held && press.wasHeld;
+        }
+
+        public static bool GetKeyDown(KeyCode key)
+        {
+            return presses.TryGetValue(key, out Press press) && press.held && !press.wasHeld;
+        }
+    }
+}
