@@ -90,7 +90,26 @@ namespace Start
             {
                 case "wait":
                     // The next command waits until this many seconds of frames have run.
-                    busyUntilFrame = Time.frameCount + (int)Math.Ceiling(float.Parse(words[1], CultureInfo.InvariantCulture) / PlayerLoop.FrameTime);
+                    busyUntilFrame = Time.frameCount + Frames(words[1]);
+                    break;
+                case "tap":
+                case "hold":
+                    // A touch at screen point X Y for one frame, or held for SECONDS; the next command
+                    // waits until it is let go.
+                    int frames = words[0] == "tap" ? 1 : Frames(words[3]);
+                    Input.PressMouseButton(0, new Vector3(Number(words[1]), Number(words[2]), 0f), frames);
+                    busyUntilFrame = Time.frameCount + frames + 1;
+                    break;
+                case "key":
+                    if (Enum.TryParse(words[1], true, out KeyCode key))
+                    {
+                        Input.PressKey(key, 1);
+                        busyUntilFrame = Time.frameCount + 2;
+                    }
+                    else
+                    {
+                        Console.WriteLine("unknown key: " + words[1]);
+                    }
                     break;
                 case "services":
                     foreach (IService service in GlobalServiceLocator.Instance.CurrentServices)
@@ -105,6 +124,17 @@ namespace Start
                     Console.WriteLine("unknown command: " + words[0]);
                     break;
             }
+        }
+
+        private static float Number(string word)
+        {
+            return float.Parse(word, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>The frames that run in this many seconds.</summary>
+        private static int Frames(string seconds)
+        {
+            return (int)Math.Ceiling(Number(seconds) / PlayerLoop.FrameTime);
         }
     }
 }
