@@ -13,6 +13,7 @@ namespace UnityEngine
 
         internal readonly List<Component> components = new List<Component>();
         internal bool activeSelfValue = true;
+        internal bool keptOnLoad;
         private readonly Transform transformComponent;
 
         public string tag = "Untagged";

@@ -15,7 +15,6 @@ namespace UnityEngine
         private string objectName;
 
         internal bool destroyed;
-        internal bool keptOnLoad;
 
         public virtual string name
         {
