@@ -13,6 +13,7 @@ namespace UnityEngine
 
         internal readonly List<Component> components = new List<Component>();
         internal bool activeSelfValue = true;
+        internal bool keptOnLoad;
         private readonly Transform transformComponent;
 
         public string tag = "Untagged";
@@ -157,6 +158,11 @@ namespace UnityEngine
         public T[] GetComponents<T>()
         {
             return components.Where(c => c is T && !c.destroyed).Cast<T>().ToArray();
+        }
+
+        public Component[] GetComponents(Type type)
+        {
+            return components.Where(c => type.IsInstanceOfType(c) && !c.destroyed).ToArray();
         }
 
         public T GetComponentInChildren<T>(bool includeInactive = false)

@@ -87,8 +87,10 @@ namespace UnityEngine
             obj.DestroyNow();
         }
 
+        /// <summary>Keeps the object's root GameObject when a scene is loaded.</summary>
         public static void DontDestroyOnLoad(Object target)
         {
+            TransformOf(target).root.gameObject.keptOnLoad = true;
         }
 
         internal virtual void DestroyNow()
