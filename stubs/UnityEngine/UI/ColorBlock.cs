@@ -1,0 +1,12 @@
+// Part of the stand-in for the Unity engine: the colours of a Selectable's states.
+namespace UnityEngine.UI
+{
+    public struct ColorBlock
+    {
+        public Color normalColor { get; set; }
+        public Color highlightedColor { get; set; }
+        public Color pressedColor { get; set; }
+        public Color disabledColor { get; set; }
+        public float colorMultiplier { get; set; }
+    }
+}

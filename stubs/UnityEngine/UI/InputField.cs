@@ -1,0 +1,42 @@
+// Part of the stand-in for the Unity engine: a UI text field; holds its text, and every change of the
+// text invokes onValueChanged. No keyboard opens.
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace UnityEngine.UI
+{
+    public class InputField : Selectable, IPointerClickHandler
+    {
+        private string textValue = string.Empty;
+
+        public UnityEvent<string> onValueChanged { get; set; } = new UnityEvent<string>();
+
+        public bool readOnly { get; set; }
+
+        public string text
+        {
+            get { return textValue; }
+            set
+            {
+                value = value ?? string.Empty;
+                if (textValue == value)
+                {
+                    return;
+                }
+                textValue = value;
+                onValueChanged.Invoke(textValue);
+            }
+        }
+
+        /// <summary>In Unity this starts editing with the device's keyboard; there is none here.</summary>
+        public virtual void OnPointerClick(PointerEventData eventData)
+        {
+        }
+
+        internal override void ResetForClone(GameObject owner)
+        {
+            base.ResetForClone(owner);
+            onValueChanged = new UnityEvent<string>();
+        }
+    }
+}
