@@ -4,6 +4,7 @@ using System.IO;
 using System.Threading;
 using Sticky.Utils.Services;
 using UnityEngine;
+using UnityEngine.EventSystems;
 
 namespace Start
 {
@@ -91,6 +92,17 @@ namespace Start
                 case "wait":
                     // The next command waits until this many seconds of frames have run.
                     busyUntilFrame = Time.frameCount + (int)Math.Ceiling(float.Parse(words[1], CultureInfo.InvariantCulture) / PlayerLoop.FrameTime);
+                    break;
+                case "click":
+                    // Clicks the active GameObject of this name, as a tap on it would.
+                    string name = command.Substring(command.IndexOf(' ') + 1).Trim();
+                    GameObject target = GameObject.Find(name);
+                    if (target == null)
+                    {
+                        Console.WriteLine("no active GameObject named " + name);
+                        break;
+                    }
+                    HostPointer.Click(target);
                     break;
                 case "services":
                     foreach (IService service in GlobalServiceLocator.Instance.CurrentServices)
