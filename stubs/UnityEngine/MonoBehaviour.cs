@@ -6,7 +6,7 @@ namespace UnityEngine
 {
     public class MonoBehaviour : Behaviour
     {
-        internal readonly List<Coroutine> coroutines = new List<Coroutine>();
+        internal List<Coroutine> coroutines = new List<Coroutine>();
 
         #region Coroutines
 
@@ -63,6 +63,12 @@ namespace UnityEngine
                     coroutines.Remove(coroutine);
                 }
             }
+        }
+
+        internal override void ResetForClone(GameObject owner)
+        {
+            base.ResetForClone(owner);
+            coroutines = new List<Coroutine>();
         }
 
         /// <summary>Unity stops a script's coroutines when its GameObject is deactivated.</summary>

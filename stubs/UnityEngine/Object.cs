@@ -11,7 +11,7 @@ namespace UnityEngine
     public class Object
     {
         private static int nextInstanceID = 1;
-        private readonly int instanceID = nextInstanceID++;
+        private int instanceID = nextInstanceID++;
         private string objectName;
 
         internal bool destroyed;
@@ -199,6 +199,7 @@ namespace UnityEngine
             if (sourceRoot == null)
             {
                 Object copy = (Object)memberwiseClone.Invoke(original, null);
+                copy.instanceID = nextInstanceID++;
                 copy.destroyed = false;
                 copy.name = original.name + "(Clone)";
                 return copy;
@@ -234,8 +235,8 @@ namespace UnityEngine
                 {
                     continue;
                 }
-                var copy = (Component)memberwiseClone.Invoke(component, null);
-                copy.destroyed = false;
+                var copy = (Component)Activator.CreateInstance(component.GetType(), true);
+                CopyFields(component, copy);
                 copy.ResetForClone(clone);
                 clone.components.Add(copy);
                 map[component] = copy;
@@ -248,31 +249,100 @@ namespace UnityEngine
             return clone;
         }
 
+        /// <summary>
+        /// The stand-in's own state is copied as it is; a script's fields as Unity serializes them (public or
+        /// [SerializeField]), others keep the values the new instance starts with.
+        /// </summary>
+        private static void CopyFields(Component source, Component copy)
+        {
+            for (Type type = source.GetType(); type != typeof(Object); type = type.BaseType)
+            {
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (IsStandIn(field) || IsSerialized(field))
+                    {
+                        field.SetValue(copy, field.GetValue(source));
+                    }
+                }
+            }
+        }
+
+        private static bool IsStandIn(FieldInfo field)
+        {
+            return field.DeclaringType.Assembly == typeof(Object).Assembly;
+        }
+
+        private static bool IsSerialized(FieldInfo field)
+        {
+            return !field.IsNotSerialized && !field.IsInitOnly && (field.IsPublic || field.IsDefined(typeof(SerializeField), true));
+        }
+
+        /// <summary>Points references into the cloned tree at the copies; a script's serialized values are copied deep, as Unity does.</summary>
         private static void RemapFields(object target, Dictionary<Object, Object> map)
         {
-            for (Type type = target.GetType(); type != null && type != typeof(Component); type = type.BaseType)
+            for (Type type = target.GetType(); type != typeof(Object); type = type.BaseType)
             {
                 foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     object value = field.GetValue(target);
-                    if (value is Object o && !ReferenceEquals(o, null) && map.TryGetValue(o, out Object mapped))
+                    if (IsStandIn(field))
                     {
-                        field.SetValue(target, mapped);
-                    }
-                    else if (value is Object[] || (value is IList && value.GetType().IsGenericType && typeof(Object).IsAssignableFrom(value.GetType().GetGenericArguments()[0])))
-                    {
-                        IList copy = value is Array array ? (IList)array.Clone() : (IList)Activator.CreateInstance(value.GetType(), value);
-                        for (int i = 0; i < copy.Count; i++)
+                        if (value is Object o && !ReferenceEquals(o, null) && map.TryGetValue(o, out Object mapped))
                         {
-                            if (copy[i] is Object item && !ReferenceEquals(item, null) && map.TryGetValue(item, out Object mappedItem))
-                            {
-                                copy[i] = mappedItem;
-                            }
+                            field.SetValue(target, mapped);
                         }
-                        field.SetValue(target, copy);
+                    }
+                    else if (IsSerialized(field))
+                    {
+                        field.SetValue(target, CopyValue(value, map, 0));
                     }
                 }
             }
+        }
+
+        private static object CopyValue(object value, Dictionary<Object, Object> map, int depth)
+        {
+            if (value == null || value is string || value.GetType().IsValueType || depth > 10)
+            {
+                return value;
+            }
+            if (value is Object o)
+            {
+                return map.TryGetValue(o, out Object mapped) ? mapped : o;
+            }
+            Type type = value.GetType();
+            if (value is Array array)
+            {
+                var copy = Array.CreateInstance(type.GetElementType(), array.Length);
+                for (int i = 0; i < array.Length; i++)
+                {
+                    copy.SetValue(CopyValue(array.GetValue(i), map, depth + 1), i);
+                }
+                return copy;
+            }
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                var copy = (IList)Activator.CreateInstance(type);
+                foreach (object item in (IList)value)
+                {
+                    copy.Add(CopyValue(item, map, depth + 1));
+                }
+                return copy;
+            }
+            if (type.IsSerializable && !(value is Delegate))
+            {
+                object copy = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes) != null
+                    ? Activator.CreateInstance(type, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+                for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
+                {
+                    foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        field.SetValue(copy, IsSerialized(field) ? CopyValue(field.GetValue(value), map, depth + 1) : field.GetValue(value));
+                    }
+                }
+                return copy;
+            }
+            return value;
         }
 
         #endregion
