@@ -9,7 +9,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Sticky.Utils;
 using System.Linq;
-using Stickyt.Assets;
 
 namespace Game
 {

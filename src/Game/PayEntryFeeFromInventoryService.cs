@@ -4,7 +4,6 @@ using Sticky.Utils.Flow;
 using Sticky.Utils.Weave;
 using Sticky.Utils.ErrorHandling;
 using Sticky.Utils.Services;
-using Stickyt.Assets;
 
 namespace Game
 {
