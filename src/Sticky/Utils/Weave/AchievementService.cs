@@ -10,8 +10,6 @@ using UnityEngine;
 using SLinq;
 
 namespace Sticky.Utils.Weave{
-	public delegate void AchievementCompletedHandler(Achievement achievement, bool retrievedFromServer);
-
 	/// <summary>
 	/// Merges three sources into one dictionary keyed by achievement ID: entries saved on the
 	/// device, entries in the settings asset, and entries returned by the server. Every entry is
