@@ -1,8 +1,12 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Reflection;
 using System.Threading;
+using Game;
+using Sticky.Utils;
 using Sticky.Utils.Services;
+using Sticky.Utils.Tracking;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
@@ -123,6 +127,40 @@ namespace Start
                     }
                     HostPointer.Click(target);
                     break;
+                case "track":
+                    // Starts the game's tracker of this name listening, as StatsTrackerService does when a
+                    // run starts.
+                    Type trackerType = GameType(words[1]);
+                    if (trackerType != null)
+                    {
+                        var tracker = (ITrackGameEvent)Activator.CreateInstance(trackerType, GlobalServiceLocator.Instance.Get<GlobalEvents>(), GlobalServiceLocator.Instance.Get<StatLogger>());
+                        tracker.StartListening();
+                        GlobalServiceLocator.Instance.Get<TrackerManager>().RegisterTracker(words[1], tracker);
+                    }
+                    break;
+                case "event":
+                    // Raises the game's event of this name through GlobalEvents, as the game's objects do.
+                    Type eventType = GameType(words[1]);
+                    if (eventType != null)
+                    {
+                        GlobalServiceLocator.Instance.Get<GlobalEvents>().Invoke(Activator.CreateInstance(eventType));
+                    }
+                    break;
+                case "stat":
+                    Console.WriteLine("stats of type " + words[1] + ": total " + GlobalServiceLocator.Instance.Get<StatLogger>().GetTotalForStatsOfType(words[1]));
+                    break;
+                case "kill":
+                    // An enemy killed: its coin effect, the game's KillCoinFX, pays this many coins into the
+                    // inventory as its particles die; the next command waits for that.
+                    var effect = new GameObject("KillCoinFX");
+                    var coinFX = effect.AddComponent<KillCoinFX>();
+                    typeof(KillCoinFX).GetField("particleFXSystem", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(coinFX, effect.AddComponent<ParticleSystem>());
+                    coinFX.SpawnCoinFX(int.Parse(words[1], CultureInfo.InvariantCulture));
+                    busyUntilFrame = Time.frameCount + Frames("5") + 2;
+                    break;
+                case "item":
+                    Console.WriteLine(words[1] + ": " + GlobalServiceLocator.Instance.Get<InventoryService>().GetItemQuantity(words[1]));
+                    break;
                 case "services":
                     foreach (IService service in GlobalServiceLocator.Instance.CurrentServices)
                     {
@@ -136,6 +174,17 @@ namespace Start
                     Console.WriteLine("unknown command: " + words[0]);
                     break;
             }
+        }
+
+        /// <summary>The game's class of this name (namespace Game); null, and said so, when there is none.</summary>
+        private static Type GameType(string name)
+        {
+            Type type = typeof(InventoryService).Assembly.GetType("Game." + name);
+            if (type == null)
+            {
+                Console.WriteLine("no game class named " + name);
+            }
+            return type;
         }
 
         private static float Number(string word)
