@@ -1,7 +1,11 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Threading;
+using Sticky.Utils.Flow;
+using Sticky.Utils.NodeCore;
+using Sticky.Utils.NodeRuntime;
 using Sticky.Utils.Services;
 using UnityEngine;
 
@@ -17,6 +21,7 @@ namespace Start
     {
         private static bool quit;
         private static int busyUntilFrame;
+        private static FlowLayerStack flowLayerStack;
 
         public static int Main(string[] args)
         {
@@ -33,6 +38,9 @@ namespace Start
             busyUntilFrame = 0;
             Console.SetOut(output);
             var mainThread = GlobalServiceLocator.Instance.Get<MainThreadService>();
+            // The first scene holds the flow's layer stack, which starts the first state machine.
+            flowLayerStack = new GameObject("FlowLayerStack").AddComponent<FlowLayerStack>();
+            flowLayerStack.Activator.PushStateMachine(Resources.Load<StateMachineData>("Flow/Startup"), true, true, true);
             var ready = new AutoResetEvent(true);
             bool idle = true;
             bool commandDone = false;
@@ -97,6 +105,23 @@ namespace Start
                     {
                         Console.WriteLine(service.GetType().FullName);
                     }
+                    break;
+                case "state":
+                    foreach (LayerActivator layer in flowLayerStack.Activator.Layers.Skip(1))
+                    {
+                        Console.WriteLine(layer.StateMachine.Data.name + ": " + layer.CurrentState.Name);
+                    }
+                    Console.WriteLine("showing: " + string.Join(", ", flowLayerStack.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name)));
+                    break;
+                case "event":
+                    // A flow event by its class's name, on the top layer's channel, as a screen would raise it.
+                    Type type = typeof(FlowEvent).Assembly.GetTypes().FirstOrDefault(t => typeof(FlowEvent).IsAssignableFrom(t) && (t.Name == words[1] || t.FullName == words[1]));
+                    if (type == null)
+                    {
+                        Console.WriteLine("unknown event: " + words[1]);
+                        break;
+                    }
+                    flowLayerStack.Activator.TopLayer.CommunicationChannel.Invoke(type, Activator.CreateInstance(type));
                     break;
                 case "quit":
                     quit = true;
