@@ -55,9 +55,9 @@ namespace Game.Tests
         {
             string output = StartTests.RunStart("wait 0.1\nstate\nevent GoToIntroEvent\nstate\nevent BackEvent\nquit\n").Replace("\r", "");
 
-            Assert.Contains("> state\nStartup: MainMenu\nshowing: Screens/MainMenu\n", output);
+            Assert.Contains("> state\nStartup: MainMenu\nshowing: MainMenu(Clone)\n", output);
             Assert.Contains("> event GoToIntroEvent\n[Flow] Startup: Intro\n", output);
-            Assert.Contains("> state\nStartup: Intro\nshowing: Screens/Intro\n", output);
+            Assert.Contains("> state\nStartup: Intro\nshowing: Intro(Clone)\n", output);
             Assert.Contains("> event BackEvent\n[Flow] Startup: MainMenu\n", output);
         }
 
@@ -97,13 +97,13 @@ namespace Game.Tests
             Assert.Same(GlobalServiceLocator.Instance, a.Locator);
             Assert.Same(layer, a.Activator);
             Assert.Same(layer.CommunicationChannel, a.Channel);
-            Assert.NotNull(GameObject.Find("Screens/A"));
+            Assert.NotNull(GameObject.Find("A(Clone)"));
 
             a.Channel.Invoke(new NextEvent());
             PlayerLoop.RunFrame();
 
             Assert.Equal(new[] { "a", "b" }, RecordingAction.Activated.ConvertAll(action => action.label));
-            Assert.Null(GameObject.Find("Screens/A"));
+            Assert.Null(GameObject.Find("A(Clone)"));
         }
 
         [Fact]
