@@ -13,6 +13,8 @@ namespace UnityEngine
 
         internal readonly List<Component> components = new List<Component>();
         internal bool activeSelfValue = true;
+        /// <summary>A prefab's tree stays asleep; its instances wake.</summary>
+        internal bool isPrefab;
         internal bool keptOnLoad;
         private readonly Transform transformComponent;
 
@@ -58,7 +60,7 @@ namespace UnityEngine
 
         public bool activeInHierarchy
         {
-            get { return activeSelfValue && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
+            get { return activeSelfValue && !destroyed && !isPrefab && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
         }
 
         public bool CompareTag(string tag)

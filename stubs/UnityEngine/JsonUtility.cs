@@ -15,6 +15,7 @@ namespace UnityEngine
         {
             ContractResolver = new SerializedFieldResolver(),
             ObjectCreationHandling = ObjectCreationHandling.Replace,
+            Converters = { new AssetReferenceConverter() },
         };
 
         public static string ToJson(object obj)
@@ -42,6 +43,48 @@ namespace UnityEngine
         public static void FromJsonOverwrite(string json, object objectToOverwrite)
         {
             JsonConvert.PopulateObject(json, objectToOverwrite, Settings);
+        }
+
+        /// <summary>
+        /// A field that holds an asset reads a Resources path (a string) as that asset, or the asset's own
+        /// fields inline (an object).
+        /// </summary>
+        private sealed class AssetReferenceConverter : JsonConverter
+        {
+            public override bool CanWrite
+            {
+                get { return false; }
+            }
+
+            public override bool CanConvert(Type objectType)
+            {
+                return typeof(Object).IsAssignableFrom(objectType) && !typeof(Component).IsAssignableFrom(objectType) && objectType != typeof(GameObject);
+            }
+
+            public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
+            {
+                if (reader.TokenType == JsonToken.String)
+                {
+                    return Resources.Load((string)reader.Value, objectType);
+                }
+                if (reader.TokenType != JsonToken.StartObject)
+                {
+                    return null;
+                }
+                string json = Newtonsoft.Json.Linq.JObject.Load(reader).ToString();
+                if (typeof(ScriptableObject).IsAssignableFrom(objectType))
+                {
+                    return ScriptableObject.CreateLoaded(objectType, json);
+                }
+                object asset = Activator.CreateInstance(objectType, true);
+                FromJsonOverwrite(json, asset);
+                return asset;
+            }
+
+            public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
+            {
+                throw new NotSupportedException();
+            }
         }
 
         /// <summary>Fields as Unity serializes them: public or [SerializeField], not static, not [NonSerialized]; no properties.</summary>

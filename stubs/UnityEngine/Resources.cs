@@ -1,7 +1,7 @@
 // Part of the stand-in for the Unity engine: loads assets from the Resources folder beside the
 // program (the game's src/Resources, copied there by the build). A ScriptableObject is read from
-// PATH.json; a GameObject prefab, which no file here can hold, is a blank placeholder named after the
-// path, kept out of the scene. A loaded asset is kept, so each later load returns the same object.
+// PATH.json, a GameObject prefab as Prefab says. A loaded asset is kept, so each later load returns the
+// same object.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -32,9 +32,7 @@ namespace UnityEngine
             string file = Path.Combine(Folder, path + ".json");
             if (systemTypeInstance == typeof(GameObject))
             {
-                var prefab = new GameObject();
-                GameObject.All.Remove(prefab);
-                asset = prefab;
+                asset = Prefab.Load(path);
             }
             else if (File.Exists(file) && typeof(ScriptableObject).IsAssignableFrom(systemTypeInstance))
             {

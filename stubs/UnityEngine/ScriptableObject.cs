@@ -25,6 +25,7 @@ namespace UnityEngine
             if (json != null)
             {
                 JsonUtility.FromJsonOverwrite(json, instance);
+                SerializedDefaults.Apply(instance);
             }
             PlayerLoop.SendMessage(instance, "Awake");
             PlayerLoop.SendMessage(instance, "OnEnable");
