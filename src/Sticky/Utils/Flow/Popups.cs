@@ -1,7 +1,5 @@
 using UnityEngine;
 
-using Sticky.Managers;
-
 namespace Sticky.Utils.Flow {
 	/// <summary>
 	/// Catalogue of popup identifiers. The string value, not the constant name, is the key, so
