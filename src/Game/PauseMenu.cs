@@ -3,6 +3,7 @@ using UnityEngine.UI;
 using Sticky.Utils;
 using Sticky.Utils.Services;
 using Sticky.Utils.Weave;
+using WeaveUI;
 
 namespace Game
 {

@@ -18,6 +18,7 @@ using UnityEngine;
 using UnityEngine.Serialization;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
+using WeaveUI;
 
 namespace Game
 {

@@ -8,6 +8,7 @@ using Sticky.Utils.Weave;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
+using WeaveUI;
 
 namespace Game
 {

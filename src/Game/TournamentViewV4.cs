@@ -7,6 +7,7 @@ using Sticky.Utils.Effects;
 using Sticky.Utils.Services;
 using Sticky.Utils.Injection;
 using Sticky.Utils.Data;
+using WeaveUI;
 
 namespace Game
 {

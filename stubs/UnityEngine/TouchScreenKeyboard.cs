@@ -1,4 +1,5 @@
-// Part of the stand-in for the Unity engine: the on-screen keyboard, which is never shown here.
+// Part of the stand-in for the Unity engine: the on-screen keyboard, which is never shown here, so it
+// covers no area of the screen.
 namespace UnityEngine
 {
     public class TouchScreenKeyboard
@@ -6,6 +7,11 @@ namespace UnityEngine
         public static bool visible
         {
             get { return false; }
+        }
+
+        public static Rect area
+        {
+            get { return new Rect(0f, 0f, 0f, 0f); }
         }
     }
 }

@@ -1,10 +1,13 @@
+using Sticky.GameLocalizer;
+using Sticky.Utils.Services;
+
 namespace Sticky.Utils.Localization
 {
 	/// <summary>
-	/// A StringItem whose text is the translation of a key in a category of the localization. Until
-	/// the localization service is in place it shows the key.
+	/// A StringItem whose text is the translation of a key in a category of the localization; a key the
+	/// localization lacks shows as itself.
 	/// </summary>
-	public class LocalizedStringItem : StringItem
+	public class LocalizedStringItem : StringItem, LocalizedItem<string>
 	{
 		private readonly string category;
 		private readonly string key;
@@ -17,7 +20,7 @@ namespace Sticky.Utils.Localization
 
 		protected override string Text
 		{
-			get { return key; }
+			get { return GlobalServiceLocator.Instance.Get<LocalizationService>().Translate(category, key); }
 		}
 	}
 }
