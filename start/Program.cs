@@ -144,6 +144,13 @@ namespace Start
                     }
                     Console.WriteLine("showing: " + string.Join(", ", flowLayerStack.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name)));
                     break;
+                case "texts":
+                    // What the screen's texts show, each with its GameObject's name.
+                    foreach (UnityEngine.UI.Text text in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>())
+                    {
+                        Console.WriteLine(text.name + ": " + text.text);
+                    }
+                    break;
                 case "event":
                     // A flow event by its class's name, on the top layer's channel, as a screen would raise it.
                     Type type = typeof(FlowEvent).Assembly.GetTypes().FirstOrDefault(t => typeof(FlowEvent).IsAssignableFrom(t) && (t.Name == words[1] || t.FullName == words[1]));
