@@ -1,10 +1,14 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Threading;
 using Game;
 using Sticky.Utils;
+using Sticky.Utils.Flow;
+using Sticky.Utils.NodeCore;
+using Sticky.Utils.NodeRuntime;
 using Sticky.Utils.Services;
 using Sticky.Utils.Tracking;
 using UnityEngine;
@@ -22,6 +26,7 @@ namespace Start
     {
         private static bool quit;
         private static int busyUntilFrame;
+        private static FlowLayerStack flowLayerStack;
 
         public static int Main(string[] args)
         {
@@ -38,6 +43,9 @@ namespace Start
             busyUntilFrame = 0;
             Console.SetOut(output);
             var mainThread = GlobalServiceLocator.Instance.Get<MainThreadService>();
+            // The first scene holds the flow's layer stack, which starts the first state machine.
+            flowLayerStack = new GameObject("FlowLayerStack").AddComponent<FlowLayerStack>();
+            flowLayerStack.Activator.PushStateMachine(Resources.Load<StateMachineData>("Flow/Startup"), true, true, true);
             var ready = new AutoResetEvent(true);
             bool idle = true;
             bool commandDone = false;
@@ -138,14 +146,6 @@ namespace Start
                         GlobalServiceLocator.Instance.Get<TrackerManager>().RegisterTracker(words[1], tracker);
                     }
                     break;
-                case "event":
-                    // Raises the game's event of this name through GlobalEvents, as the game's objects do.
-                    Type eventType = GameType(words[1]);
-                    if (eventType != null)
-                    {
-                        GlobalServiceLocator.Instance.Get<GlobalEvents>().Invoke(Activator.CreateInstance(eventType));
-                    }
-                    break;
                 case "stat":
                     Console.WriteLine("stats of type " + words[1] + ": total " + GlobalServiceLocator.Instance.Get<StatLogger>().GetTotalForStatsOfType(words[1]));
                     break;
@@ -165,6 +165,38 @@ namespace Start
                     foreach (IService service in GlobalServiceLocator.Instance.CurrentServices)
                     {
                         Console.WriteLine(service.GetType().FullName);
+                    }
+                    break;
+                case "state":
+                    foreach (LayerActivator layer in flowLayerStack.Activator.Layers.Skip(1))
+                    {
+                        Console.WriteLine(layer.StateMachine.Data.name + ": " + layer.CurrentState.Name);
+                    }
+                    Console.WriteLine("showing: " + string.Join(", ", flowLayerStack.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name)));
+                    break;
+                case "texts":
+                    // What the screen's texts show, each with its GameObject's name.
+                    foreach (UnityEngine.UI.Text text in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>())
+                    {
+                        Console.WriteLine(text.name + ": " + text.text);
+                    }
+                    break;
+                case "event":
+                    // A flow event by its class's name, on the top layer's channel, as a screen would raise it;
+                    // another game event through GlobalEvents, as the game's objects do.
+                    Type type = typeof(FlowEvent).Assembly.GetTypes().FirstOrDefault(t => typeof(IEvent).IsAssignableFrom(t) && (t.Name == words[1] || t.FullName == words[1]));
+                    if (type == null)
+                    {
+                        Console.WriteLine("unknown event: " + words[1]);
+                        break;
+                    }
+                    if (typeof(FlowEvent).IsAssignableFrom(type))
+                    {
+                        flowLayerStack.Activator.TopLayer.CommunicationChannel.Invoke(type, Activator.CreateInstance(type));
+                    }
+                    else
+                    {
+                        GlobalServiceLocator.Instance.Get<GlobalEvents>().Invoke(Activator.CreateInstance(type));
                     }
                     break;
                 case "quit":
@@ -195,7 +227,7 @@ namespace Start
         /// <summary>The frames that run in this many seconds.</summary>
         private static int Frames(string seconds)
         {
-            return (int)Math.Ceiling(Number(seconds) / PlayerLoop.FrameTime);
+            return (int)System.Math.Ceiling(Number(seconds) / PlayerLoop.FrameTime);
         }
     }
 }

@@ -47,7 +47,7 @@ namespace Sticky.Utils.Score
 			int localScore = GetLocalScore(leaderboardID);
 			if (leaderboardConfiguration.GetIsIncremental(leaderboardID))
 			{
-				SetLocalScore(leaderboardID, Math.Max(localScore, 0) + score);
+				SetLocalScore(leaderboardID, System.Math.Max(localScore, 0) + score);
 			}
 			else if (localScore == -1 || IsBetter(leaderboardID, score, localScore))
 			{
