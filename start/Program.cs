@@ -149,15 +149,6 @@ namespace Start
                 case "stat":
                     Console.WriteLine("stats of type " + words[1] + ": total " + GlobalServiceLocator.Instance.Get<StatLogger>().GetTotalForStatsOfType(words[1]));
                     break;
-                case "kill":
-                    // An enemy killed: its coin effect, the game's KillCoinFX, pays this many coins into the
-                    // inventory as its particles die; the next command waits for that.
-                    var effect = new GameObject("KillCoinFX");
-                    var coinFX = effect.AddComponent<KillCoinFX>();
-                    typeof(KillCoinFX).GetField("particleFXSystem", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(coinFX, effect.AddComponent<ParticleSystem>());
-                    coinFX.SpawnCoinFX(int.Parse(words[1], CultureInfo.InvariantCulture));
-                    busyUntilFrame = Time.frameCount + Frames("5") + 2;
-                    break;
                 case "item":
                     Console.WriteLine(words[1] + ": " + GlobalServiceLocator.Instance.Get<InventoryService>().GetItemQuantity(words[1]));
                     break;
