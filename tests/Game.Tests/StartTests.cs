@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using Sticky.Utils.Services;
+using UnityEngine;
 using Xunit;
 
 namespace Game.Tests
@@ -31,6 +33,21 @@ namespace Game.Tests
             Assert.Contains("[frame 62] > services", output);
             Assert.Contains("Sticky.Utils.Services.MainThreadService", output);
             Assert.EndsWith("[frame 63] > quit" + Environment.NewLine + "stopped at frame 63" + Environment.NewLine, output);
+        }
+
+        [Fact]
+        public void TheSettingsPopupsSoundChoiceIsSavedAndShownAgainAfterARestart()
+        {
+            PlayerPrefs.DeleteAll();
+            string first = RunStart("wait 0.1\nclick settingsButton\nstate\nclick soundButton\ntexts\nclick closeButton\nstate\nquit\n").Replace("\r", "");
+            GlobalServiceLocator.Instance.Dispose();
+            PlayerLoop.Reset();
+            string second = RunStart("wait 0.1\nclick settingsButton\ntexts\nquit\n");
+
+            Assert.Contains("Settings: Settings\n", first);
+            Assert.Contains("title: Settings\nsoundText: Sound only\n", first);
+            Assert.Contains("> state\nStartup: MainMenu\nshowing: MainMenu(Clone)\n", first);
+            Assert.Contains("soundText: Sound only", second);
         }
     }
 }
