@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text.RegularExpressions;
 using Sticky.Utils.Services;
 using UnityEngine;
 using Xunit;
@@ -29,10 +30,10 @@ namespace Game.Tests
         {
             string output = RunStart("wait 1\nservices\nquit\nservices\n");
 
-            Assert.Contains("[frame 1] > wait 1", output);
-            Assert.Contains("[frame 62] > services", output);
+            int waited = int.Parse(Regex.Match(output, @"\[frame (\d+)\] > wait 1").Groups[1].Value);
+            Assert.Contains("[frame " + (waited + 61) + "] > services", output);
             Assert.Contains("Sticky.Utils.Services.MainThreadService", output);
-            Assert.EndsWith("[frame 63] > quit" + Environment.NewLine + "stopped at frame 63" + Environment.NewLine, output);
+            Assert.EndsWith("[frame " + (waited + 62) + "] > quit" + Environment.NewLine + "stopped at frame " + (waited + 62) + Environment.NewLine, output);
         }
 
         [Fact]

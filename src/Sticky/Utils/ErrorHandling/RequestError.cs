@@ -15,6 +15,14 @@ namespace Sticky.Utils.ErrorHandling
 		{
 		}
 
+		/// <summary>
+		/// An error of this type about a request's result, with its error text, URL and headers.
+		/// </summary>
+		public RequestError(string errorType, Weave.WeaveRequestResult result)
+			: this(errorType, result.ResponseErrorText, result.URL, result.RequestHeaders, result.ResponseHeaders)
+		{
+		}
+
 		public RequestError(Error error, string url, Dictionary<string, string> requestHeaders, Dictionary<string, string> responseHeaders = null)
 			: this(error.ErrorType, error.Message, url, requestHeaders, responseHeaders)
 		{
