@@ -1,3 +1,4 @@
+// Stand-in for the phone's notification centre; compiled into the game's assembly.
 using System.Collections.Generic;
 
 namespace Sticky.Utils.Notifications

@@ -1,3 +1,4 @@
+// Stand-in for the platform's in-app billing (no store account here); compiled into the game's assembly.
 using System;
 
 namespace Sticky.Utils.Store.IAP {
