@@ -1,0 +1,79 @@
+using System;
+using System.Collections.Generic;
+using Sticky.Utils;
+using Sticky.Utils.Services;
+using UnityEngine;
+
+namespace Game
+{
+    /// <summary>
+    /// The boosts active in the run and their remaining time. Activating an active boost refreshes it.
+    /// </summary>
+    public class BoostService : IService
+    {
+        public event Action<BoostType, float> BoostActivatedEvent = delegate { };
+        public event Action<BoostType, float> BoostRefreshedEvent = delegate { };
+        public event Action<BoostType> BoostDeactivatedEvent = delegate { };
+
+        private readonly BoostConfigService boostConfigService;
+        private readonly GlobalEvents globalEvents;
+        private readonly Dictionary<BoostType, float> activeBoosts = new Dictionary<BoostType, float>();
+
+        public BoostService(BoostConfigService boostConfigService, GlobalEvents globalEvents, UnityCallbackService unityCallbackService)
+        {
+            this.boostConfigService = boostConfigService;
+            this.globalEvents = globalEvents;
+            unityCallbackService.UpdateEvent += Update;
+        }
+
+        public bool IsBoostActive(BoostType type)
+        {
+            return activeBoosts.ContainsKey(type);
+        }
+
+        /// <summary>
+        /// Activates the configured boost of this type for its duration; false when none is configured.
+        /// </summary>
+        public bool AttemptActivateBoost(BoostType type)
+        {
+            Boost boost = boostConfigService.GetBoostWithBoostType(type);
+            if (boost == null)
+            {
+                return false;
+            }
+            float duration = boost.BoostConfig.Duration;
+            bool refreshed = activeBoosts.ContainsKey(type);
+            activeBoosts[type] = duration;
+            if (refreshed)
+            {
+                BoostRefreshedEvent(type, duration);
+            }
+            else
+            {
+                globalEvents.Invoke(new BoostActivatedEvent(type));
+                BoostActivatedEvent(type, duration);
+            }
+            return true;
+        }
+
+        public void DeactivateBoost(BoostType type)
+        {
+            if (activeBoosts.Remove(type))
+            {
+                BoostDeactivatedEvent(type);
+            }
+        }
+
+        private void Update()
+        {
+            foreach (BoostType type in new List<BoostType>(activeBoosts.Keys))
+            {
+                activeBoosts[type] -= Time.deltaTime;
+                if (activeBoosts[type] <= 0f)
+                {
+                    DeactivateBoost(type);
+                }
+            }
+        }
+    }
+}

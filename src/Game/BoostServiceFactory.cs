@@ -1,0 +1,13 @@
+using Sticky.Utils;
+using Sticky.Utils.Services;
+
+namespace Game
+{
+    public class BoostServiceFactory : IServiceFactory<BoostService>
+    {
+        public BoostService Construct(IServiceLocator serviceLocator)
+        {
+            return new BoostService(serviceLocator.Get<BoostConfigService>(), serviceLocator.Get<GlobalEvents>(), serviceLocator.Get<UnityCallbackService>());
+        }
+    }
+}

@@ -1,0 +1,12 @@
+namespace Game
+{
+    /// <summary>
+    /// The kinds of boost a run can activate.
+    /// </summary>
+    public enum BoostType
+    {
+        ROCKET,
+        SHIELD,
+        COIN_MULTIPLIER
+    }
+}
