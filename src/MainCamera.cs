@@ -122,7 +122,7 @@ public class MainCamera : MonoBehaviour
     protected void Awake()
     {
         // The service locator must already hold GlobalEvents when this Awake runs.
-        this.globalEvents = Services.GlobalServiceLocator.Instance.Get<GlobalEvents>();
+        this.globalEvents = Sticky.Utils.Services.GlobalServiceLocator.Instance.Get<GlobalEvents>();
         globalEvents.Subscribe<GoalReachedEvent>(this.HandleGoalReachedEvent);
     }
 
@@ -314,7 +314,7 @@ public class MainCamera : MonoBehaviour
     {
         yield return new WaitForSeconds(timeToWait);
 
-        var player = Game.Player.PlayerInstance;
+        var player = Player.PlayerInstance;
         var camera = GetComponent<Camera>();
         // Time advances by this fixed step per wait, not by real frame time; 0.15 / 0.015 gives
         // about 10 steps.

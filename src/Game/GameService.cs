@@ -1,0 +1,112 @@
+using Sticky.Utils;
+using Sticky.Utils.Flow;
+using Sticky.Utils.Services;
+using UnityEngine;
+
+namespace Game
+{
+    /// <summary>
+    /// The run, scoped to the flow's game state: it counts the time played while the run goes on and is
+    /// not paused, and ends with the player's death. The player and the camera are the ones the game's
+    /// screen holds.
+    /// </summary>
+    public class GameService : BasicScopedService
+    {
+        private readonly GlobalEvents globalEvents;
+        private Player player;
+        private MainCamera mainCamera;
+
+        public GameService(GlobalEvents globalEvents, UnityCallbackService unityCallbackService)
+        {
+            this.globalEvents = globalEvents;
+            unityCallbackService.UpdateEvent += Update;
+        }
+
+        public float TimePlayed { get; private set; }
+
+        public bool IsGameEnded { get; private set; }
+
+        public bool IsObjectiveReached { get; private set; }
+
+        /// <summary>
+        /// Paused while the game's time stands still.
+        /// </summary>
+        public bool IsPaused
+        {
+            get { return Time.timeScale == 0f; }
+        }
+
+        public Player Player
+        {
+            get
+            {
+                if (player == null)
+                {
+                    player = Object.FindObjectOfType<Player>();
+                }
+                return player;
+            }
+        }
+
+        public MainCamera MainCamera
+        {
+            get
+            {
+                if (mainCamera == null)
+                {
+                    mainCamera = Object.FindObjectOfType<MainCamera>();
+                }
+                return mainCamera;
+            }
+        }
+
+        public override void Start()
+        {
+            base.Start();
+            TimePlayed = 0f;
+            IsGameEnded = false;
+            IsObjectiveReached = false;
+            player = null;
+            mainCamera = null;
+            if (Player != null)
+            {
+                Player.Initialize(GlobalServiceLocator.Instance.Get<GameSettingsService>().ShouldRespawnInsteadOfDying);
+            }
+            globalEvents.Invoke(new GameStartedEvent());
+        }
+
+        /// <summary>
+        /// Ends the run with the player's death; only the first call counts.
+        /// </summary>
+        public void GameOver()
+        {
+            if (IsGameEnded)
+            {
+                return;
+            }
+            IsGameEnded = true;
+            globalEvents.Invoke(new GameEndedEvent(TimePlayed, true, false, false));
+        }
+
+        /// <summary>
+        /// Marks the objective reached and raises GoalReachedEvent, once a run.
+        /// </summary>
+        public void CelebrateObjectiveReached()
+        {
+            if (IsObjectiveReached)
+            {
+                return;
+            }
+            IsObjectiveReached = true;
+            globalEvents.Invoke(new GoalReachedEvent());
+        }
+
+        private void Update()
+        {
+            if (IsRunning && !IsGameEnded && !IsPaused)
+            {
+                TimePlayed += Time.deltaTime;
+            }
+        }
+    }
+}
