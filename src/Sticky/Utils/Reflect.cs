@@ -8,7 +8,7 @@ namespace Sticky.Utils
 	/// </summary>
 	public static class Reflect
 	{
-		public static object Instantiate(string typeFullName)
+		public static object Instantiate(this string typeFullName)
 		{
 			return Instantiate(Type.GetType(typeFullName));
 		}
