@@ -1,7 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Sticky.Utils.BannerAds;
-using Sticky.Utils.Loader;
 using Sticky.Utils.Services;
 using Sticky.Utils.Weave;
 using UnityEngine;

@@ -1,7 +1,6 @@
 namespace Game {
 	using Sticky.Utils.DebugMenu;
 	using Logger = Sticky.Utils.Logger;
-	using Sticky.Utils.Storage;
 	using Sticky.Utils.Services;
 	using Sticky.Utils;
 	using UnityEngine;

@@ -60,6 +60,7 @@ namespace Game
                 if (paid)
                 {
                     GlobalServiceLocator.Instance.Get<InventoryService>().AttemptAddItemQuantity(data.Config.ItemType, data.Config.Quantity, new ItemGainData("IAP", false, null, null, productId));
+                    GlobalServiceLocator.Instance.Get<PurchasesPopupDataService>().SetPurchaseConfig(data.Config);
                 }
                 callback(paid);
             });

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Game;
 using Sticky.Utils;
-using Sticky.Utils.Fields;
 using Sticky.Utils.Localization;
 using Sticky.Utils.Notifications;
 using Sticky.Utils.Score;
