@@ -2,14 +2,14 @@ using System.Collections.Generic;
 using Sticky.Utils.Ads;
 using Sticky.Utils.Services;
 using Sticky.Utils.Users;
-using Sticky.Utils.Weave;
 
 namespace Game
 {
     /// <summary>
     /// AdMob serves the game's zones: rewarded videos for the gachapon and the coin doubler, an
     /// interstitial after the result screen and the main menu's banner. The unit IDs are AdMob's
-    /// sample units.
+    /// sample units. The user service, which the requests' targeting reads, is the game's Weave
+    /// user service.
     /// </summary>
     public class AdServiceFactory : IServiceFactory<AdService>
     {
@@ -17,7 +17,7 @@ namespace Game
 
         public AdService Construct(IServiceLocator serviceLocator)
         {
-            IUserService userService = serviceLocator.Get<WeaveUserService>();
+            IUserService userService = serviceLocator.Get<IUserService>();
 
             Dictionary<string, string> rewardedZones = new Dictionary<string, string> {
                 { AdZones.GACHAPON, "ca-app-pub-3940256099942544/5224354917" },
