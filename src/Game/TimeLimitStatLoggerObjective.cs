@@ -1,4 +1,5 @@
 using UnityEngine;
+using Sticky.Utils;
 using Sticky.Utils.Services;
 using Sticky.Utils.Score;
 using Sticky.Utils.Weave;

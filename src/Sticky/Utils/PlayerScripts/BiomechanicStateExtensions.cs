@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Sticky.Utils.StateMachine;
 using UnityEngine;
 
 namespace Sticky.Utils.PlayerScripts

@@ -1,0 +1,159 @@
+namespace Game {
+	using System;
+	using Spine.Unity;
+	using UnityEngine;
+	using Sticky.Utils;
+	using Sticky.Utils.Services;
+
+	/// <summary>
+	/// An enemy that patrols its platform, turning at walls and, if it can fall, at the platform's
+	/// edges. A stomp kills it; a kill by the player raises EnemyKilledEvent.
+	/// </summary>
+	public class Enemy : MonoBehaviour, IEnemy {
+
+		public event Action EnemyDiedEvent = delegate { };
+
+		[SerializeField]
+		protected EnemyType enemyType = EnemyType.GUARD;
+
+		[SerializeField]
+		protected float speed = 1f;
+
+		[SerializeField]
+		protected float direction = 1f;
+
+		[SerializeField]
+		protected bool canFall = true;
+
+		[SerializeField]
+		protected LayerMask layerWall;
+
+		[SerializeField]
+		protected Collider2D footCollider;
+
+		[SerializeField]
+		protected string walkAnimationName = "Walk";
+
+		[SerializeField]
+		private float turnDuration = 0.25f;
+
+		[SerializeField]
+		private SkeletonAnimation skeletonAnimation;
+
+		[SerializeField]
+		private GameObject hitEffectPrefab;
+
+		protected Rigidbody2D rigidBody;
+		protected Collider2D groundCollider;
+		protected float speedModifier = 1f;
+		protected bool isTurning;
+		protected bool isDying;
+		protected bool hasStopped;
+
+		private float turnTimeLeft;
+
+		public EnemyType EnemyType {
+			get { return enemyType; }
+		}
+
+		public bool IsDying {
+			get { return isDying; }
+		}
+
+		protected virtual void Start() {
+			rigidBody = GetComponent<Rigidbody2D>();
+			ApplyDirection();
+		}
+
+		protected virtual void Update() {
+			if (isTurning) {
+				turnTimeLeft -= Time.deltaTime;
+				isTurning = turnTimeLeft > 0f;
+			}
+		}
+
+		protected virtual void FixedUpdate() {
+			if (isDying || hasStopped) {
+				return;
+			}
+
+			rigidBody.velocity = new Vector2(speed * direction * speedModifier, rigidBody.velocity.y);
+
+			if (isTurning) {
+				return;
+			}
+
+			if (Physics2D.Raycast(rigidBody.position, new Vector2(direction, 0), 0.75f, layerWall)) {
+				Turn();
+			} else if (canFall && groundCollider != null &&
+					((footCollider.bounds.min.x < groundCollider.bounds.min.x && direction < 0) ||
+					(footCollider.bounds.max.x > groundCollider.bounds.max.x && direction > 0))) {
+				Turn();
+			} else {
+				SetAnimation(walkAnimationName);
+			}
+		}
+
+		protected virtual void OnDestroy() {
+		}
+
+		/// <summary>
+		/// The platform it lands on is the one whose edges it turns at.
+		/// </summary>
+		protected void OnCollisionEnter2D(Collision2D collision) {
+			if (collision.collider.gameObject.CompareTag("Ground")) {
+				groundCollider = collision.collider;
+			}
+		}
+
+		public virtual void TakeHit() {
+			Kill(true, true);
+		}
+
+		/// <summary>
+		/// Only the first kill counts; the enemy is destroyed at once.
+		/// </summary>
+		public virtual void Kill(bool killedByPlayer = true, bool playHitEffect = true) {
+			if (isDying) {
+				return;
+			}
+			isDying = true;
+
+			if (killedByPlayer) {
+				GlobalServiceLocator.Instance.Get<GlobalEvents>().Invoke(new EnemyKilledEvent(enemyType));
+			}
+			if (playHitEffect && hitEffectPrefab != null) {
+				Instantiate(hitEffectPrefab, transform.position, Quaternion.identity);
+			}
+			EnemyDiedEvent();
+			Destroy(gameObject);
+		}
+
+		public virtual void Stop() {
+			hasStopped = true;
+			rigidBody.velocity = Vector2.zero;
+		}
+
+		public virtual void Continue() {
+			hasStopped = false;
+		}
+
+		protected virtual void ApplyDirection() {
+			transform.localScale = new Vector3(-direction, 1, 1);
+		}
+
+		/// <summary>
+		/// Faces about; no other turn starts for turnDuration seconds.
+		/// </summary>
+		protected virtual void Turn() {
+			direction = -direction;
+			ApplyDirection();
+			isTurning = true;
+			turnTimeLeft = turnDuration;
+		}
+
+		protected void SetAnimation(string animationName) {
+			SkeletonAnimationHelper.SetAnimation(skeletonAnimation, animationName, true);
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace Game
+{
+	/// <summary>
+	/// The configuration of a tournament objective.
+	/// </summary>
+	public interface IObjectiveConfig
+	{
+	}
+}
