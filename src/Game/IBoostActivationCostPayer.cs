@@ -1,0 +1,9 @@
+namespace Game
+{
+	/// <summary>
+	/// Pays what activating a boost costs.
+	/// </summary>
+	public interface IBoostActivationCostPayer
+	{
+	}
+}
