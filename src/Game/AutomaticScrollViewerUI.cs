@@ -1,4 +1,5 @@
 using System.Collections;
+using Sticky.Utils;
 using UnityEngine;
 
 namespace Game
