@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using Sticky.Utils.Data;
 using Sticky.Utils.ErrorHandling;
-using Sticky.Utils.Exceptions;
 using Sticky.Utils.Localization;
 using Logger = Sticky.Utils.Logger;
 using Sticky.Utils.Score;

@@ -1,0 +1,12 @@
+using Sticky.Utils.Services;
+
+namespace Sticky.Utils.Weave
+{
+	public class RuleServiceFactory : IServiceFactory<RuleService>
+	{
+		public RuleService Construct(IServiceLocator serviceLocator)
+		{
+			return new RuleService(serviceLocator.Get<WeaveRequestService>());
+		}
+	}
+}
