@@ -195,7 +195,7 @@ namespace Sticky.Utils.Weave{
 			}
 
 			LoginCallback loginCallback = delegate (bool success, bool wasSilentLogin, RequestError error, IAuthenticationData authenticationData) {
-				if (success && localDataManager.DataID != loginID)
+				if (success && localDataManager.DataID != authenticationData.User.ID)
 				{
 					var dataToCache = new DataContainer();
 					this.SetStoredLoginIdentifier(loginID, dataToCache);

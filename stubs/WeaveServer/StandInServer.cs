@@ -1,0 +1,277 @@
+// Part of the stand-in for the game's backend server (Weave): a small HTTP server on 127.0.0.1 that
+// answers the endpoints the game's Weave client calls, in the JSON shapes the client parses, keeping
+// users, sessions, rules, scores, the vault and coupons in memory. The client's paths are
+// "/apps/APP_ID/ENDPOINT" (any app ID is served alike) and "/ping"; "/register" stands in for the
+// registration web page. A request that needs a user without a valid X-Session header gets 401.
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Text.Json;
+using System.Web;
+
+namespace WeaveServer
+{
+    public class StandInServer : IDisposable
+    {
+        private class User
+        {
+            public int Id;
+            public string Username;
+            public string Email;
+            public string Password;
+            public string Picture = string.Empty;
+            public int Vault;
+            public int VaultClaimed;
+            public DateTime? LastClaim;
+            public HashSet<string> Coupons = new HashSet<string>();
+        }
+
+        private readonly HttpListener listener = new HttpListener();
+        private readonly object stateLock = new object();
+        private readonly List<User> users = new List<User>();
+        private readonly Dictionary<string, User> sessions = new Dictionary<string, User>();
+        // Each leaderboard keeps each user's best score.
+        private readonly Dictionary<string, Dictionary<User, int>> leaderboards = new Dictionary<string, Dictionary<User, int>>();
+
+        /// <summary>The remote rules: key, value, and how the client reads the value (1 int, 2 float, 3 string, 4 bool).</summary>
+        public readonly List<(string key, string value, int type)> Rules = new List<(string, string, int)>
+        {
+            ("fullWeaveEnabled", "false", 4),
+            ("canExitWeaveSocialFlow", "true", 4),
+            ("scoreServerTimeout", "10", 1),
+        };
+
+        /// <summary>Coupon codes and the items each gives once to a user.</summary>
+        public readonly Dictionary<string, (string item, int quantity)> CouponRewards = new Dictionary<string, (string, int)>
+        {
+            { "WELCOME", ("coin", 100) },
+        };
+
+        /// <summary>When set, every request to this endpoint (the part after the app) answers 500.</summary>
+        public string FailingEndpoint;
+
+        public string URL { get; private set; }
+
+        /// <summary>Starts serving on 127.0.0.1 at this port, or at a free one when it is 0.</summary>
+        public StandInServer(int port)
+        {
+            if (port == 0)
+            {
+                var probe = new TcpListener(IPAddress.Loopback, 0);
+                probe.Start();
+                port = ((IPEndPoint)probe.LocalEndpoint).Port;
+                probe.Stop();
+            }
+            URL = "http://127.0.0.1:" + port;
+            listener.Prefixes.Add(URL + "/");
+            listener.Start();
+            listener.BeginGetContext(OnRequest, null);
+        }
+
+        public void Dispose()
+        {
+            listener.Close();
+        }
+
+        private void OnRequest(IAsyncResult asyncResult)
+        {
+            HttpListenerContext context;
+            try
+            {
+                context = listener.EndGetContext(asyncResult);
+                listener.BeginGetContext(OnRequest, null);
+            }
+            catch (Exception)
+            {
+                return; // stopped
+            }
+            int status;
+            object body;
+            NameValueCollection form;
+            using (var reader = new StreamReader(context.Request.InputStream, Encoding.UTF8))
+            {
+                form = HttpUtility.ParseQueryString(reader.ReadToEnd());
+            }
+            lock (stateLock)
+            {
+                string path = context.Request.Url.AbsolutePath.Trim('/');
+                string[] parts = path.Split('/');
+                string endpoint = parts.Length > 2 && parts[0] == "apps" ? string.Join("/", parts.Skip(2)) : path;
+                User user;
+                sessions.TryGetValue(context.Request.Headers["X-Session"] ?? string.Empty, out user);
+                if (endpoint == FailingEndpoint)
+                {
+                    (status, body) = (500, Error("stand-in failure"));
+                }
+                else
+                {
+                    (status, body) = Answer(context.Request.HttpMethod, endpoint.Split('/'), context.Request.QueryString, form, user, context.Request.Headers["X-Session"]);
+                }
+            }
+            byte[] bytes = Encoding.UTF8.GetBytes(JsonSerializer.Serialize(body));
+            context.Response.StatusCode = status;
+            context.Response.ContentType = "application/json";
+            context.Response.OutputStream.Write(bytes, 0, bytes.Length);
+            context.Response.Close();
+        }
+
+        private (int, object) Answer(string method, string[] path, NameValueCollection query, NameValueCollection form, User user, string session)
+        {
+            bool post = method == "POST";
+            switch (path[0])
+            {
+                case "ping":
+                    return (200, new { data = new { time = (DateTime.UtcNow - DateTime.UnixEpoch).TotalSeconds } });
+                case "register":
+                    return Register(form["username"], form["email"], form["password"]);
+                case "auth" when path.Length > 1 && path[1] == "login":
+                    User found = users.FirstOrDefault(u => (u.Username == form["username"] || (u.Email != null && u.Email == form["email"])) && u.Password == form["password"]);
+                    if (found == null)
+                    {
+                        return (401, Error("wrong login or password"));
+                    }
+                    string sessionId = Guid.NewGuid().ToString("N");
+                    sessions[sessionId] = found;
+                    return (200, new { data = new { session_id = sessionId, user = Json(found) } });
+                case "auth" when path.Length > 1 && path[1] == "logout":
+                    sessions.Remove(session ?? string.Empty);
+                    return (200, new { data = new { } });
+                case "rules":
+                    return (200, new { data = Rules.Select(r => new { key = r.key, value = r.value, type = r.type }) });
+                case "leaderboards" when path.Length > 2 && path[2] == "scores":
+                    return post ? SubmitScore(path[1], form["value"], user) : Scores(path[1], query, user);
+                case "users" when path.Length > 2:
+                    if (user == null && (path[1] == "me" || post))
+                    {
+                        return (401, Error("not logged in"));
+                    }
+                    User profileUser = path[1] == "me" ? user : users.FirstOrDefault(u => u.Id.ToString() == path[1]);
+                    if (profileUser == null)
+                    {
+                        return (404, Error("no such user"));
+                    }
+                    if (path[2] == "apps")
+                    {
+                        return (200, new { active_apps = 1 });
+                    }
+                    if (post)
+                    {
+                        if (users.Any(u => u != user && u.Username == form["username"]))
+                        {
+                            return (409, Error("username taken"));
+                        }
+                        user.Username = form["username"] ?? user.Username;
+                        user.Picture = form["picture"] ?? user.Picture;
+                    }
+                    return (200, new { data = new { id = profileUser.Id, username = profileUser.Username, picture = profileUser.Picture, friendships = 0 } });
+                case "vault":
+                    if (user == null)
+                    {
+                        return (401, Error("not logged in"));
+                    }
+                    if (path.Length > 1 && path[1] == "claim")
+                    {
+                        (user.VaultClaimed, user.Vault, user.LastClaim) = (user.Vault, 0, DateTime.UtcNow);
+                    }
+                    else if (post)
+                    {
+                        user.Vault += int.Parse(form["value"] ?? "0");
+                    }
+                    return (200, new { data = new { value = user.Vault, claimed = user.VaultClaimed, last_claim = user.LastClaim?.ToString("o") ?? string.Empty } });
+                case "coupons" when path.Length > 1:
+                    if (user == null)
+                    {
+                        return (401, Error("not logged in"));
+                    }
+                    if (!CouponRewards.TryGetValue(path[1], out var reward))
+                    {
+                        return (404, Error("no such coupon"));
+                    }
+                    if (!user.Coupons.Add(path[1]))
+                    {
+                        return (409, Error("coupon already claimed"));
+                    }
+                    return (200, new { data = new { rewards = new[] { new { id = reward.item, quantity = reward.quantity } } } });
+                default:
+                    return (404, Error("no such endpoint"));
+            }
+        }
+
+        private (int, object) Register(string username, string email, string password)
+        {
+            if (string.IsNullOrEmpty(username) || string.IsNullOrEmpty(password))
+            {
+                return (422, Error("username and password are needed"));
+            }
+            if (users.Any(u => u.Username == username))
+            {
+                return (409, Error("username taken"));
+            }
+            var user = new User { Id = users.Count + 1, Username = username, Email = email, Password = password };
+            users.Add(user);
+            return (201, new { data = Json(user) });
+        }
+
+        private (int, object) SubmitScore(string table, string value, User user)
+        {
+            if (user == null)
+            {
+                return (401, Error("not logged in"));
+            }
+            Dictionary<User, int> board = Board(table);
+            board[user] = System.Math.Max(board.TryGetValue(user, out int best) ? best : int.MinValue, int.Parse(value));
+            return (200, new { data = Ranked(board).First(row => row.user == user).json });
+        }
+
+        private (int, object) Scores(string table, NameValueCollection query, User user)
+        {
+            var ranked = Ranked(Board(table)).ToList();
+            IEnumerable<(User user, object json)> rows;
+            if (query["range"] != null)
+            {
+                // The rows around the player: range rows above and below, the player's own between them.
+                if (user == null)
+                {
+                    return (401, Error("not logged in"));
+                }
+                int range = int.Parse(query["range"]);
+                int index = ranked.FindIndex(row => row.user == user);
+                rows = index < 0 ? Enumerable.Empty<(User, object)>() : ranked.Skip(System.Math.Max(0, index - range)).Take(index - System.Math.Max(0, index - range) + range + 1);
+            }
+            else
+            {
+                rows = ranked.Skip(int.Parse(query["skip"] ?? "0")).Take(int.Parse(query["limit"] ?? "10"));
+            }
+            return (200, new { data = rows.Select(row => row.json), total = ranked.Count, next_page_url = string.Empty });
+        }
+
+        private Dictionary<User, int> Board(string table)
+        {
+            if (!leaderboards.ContainsKey(table))
+            {
+                leaderboards[table] = new Dictionary<User, int>();
+            }
+            return leaderboards[table];
+        }
+
+        private static IEnumerable<(User user, object json)> Ranked(Dictionary<User, int> board)
+        {
+            return board.OrderByDescending(pair => pair.Value).ThenBy(pair => pair.Key.Id).Select((pair, i) => (pair.Key, (object)new { rank = i + 1, score = pair.Value, user = Json(pair.Key) }));
+        }
+
+        private static object Json(User user)
+        {
+            return new { id = user.Id, username = user.Username, picture = user.Picture };
+        }
+
+        private static object Error(string message)
+        {
+            return new { error = new { message = message } };
+        }
+    }
+}

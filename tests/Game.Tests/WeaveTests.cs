@@ -1,0 +1,98 @@
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using Sticky.Utils.ErrorHandling;
+using Sticky.Utils.Score;
+using Sticky.Utils.Services;
+using Sticky.Utils.Weave;
+using UnityEngine;
+using WeaveServer;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class WeaveTests : EngineTest, IDisposable
+    {
+        private readonly StandInServer server = new StandInServer(0);
+
+        public WeaveTests()
+        {
+            // The client talks to this test's own server.
+            JsonUtility.FromJsonOverwrite("{\"weaveDebugURL\":\"" + server.URL + "\"}", Get<WeaveConfigurationData>());
+        }
+
+        [Fact]
+        public void ALoggedInPlayersScoreGoesToTheServerAndComesBackRanked()
+        {
+            Register("anna", "secret1");
+            Register("bobby", "secret2");
+            string board = "board" + Guid.NewGuid().ToString("N");
+            Get<LeaderboardConfigurationService>().AddLeaderboardConfigData(new LeaderboardConfigData(board, board, true, false));
+            bool? loggedIn = null;
+            Get<WeaveLoginService>().PerformWeaveLoginRequest("anna", "secret1", false, (success, silent, error, auth) => loggedIn = success);
+            RunUntil(() => loggedIn != null);
+            UserScore submitted = null;
+            HighscoreData scores = null;
+
+            Get<ScoreService>().SubmitScore(board, 42, (success, error, userScore) => submitted = userScore);
+            RunUntil(() => submitted != null);
+            Get<ScoreService>().GetScores(board, (success, error, score) => scores = score, ignoreCache: true);
+            RunUntil(() => scores != null);
+
+            Assert.True(loggedIn);
+            Assert.Equal("anna", Get<WeaveLoginService>().AuthData.User.FirstName);
+            Assert.Equal(1, submitted.Rank);
+            Assert.Equal(42, scores.UserScore.Score);
+            Assert.Equal("anna", scores.Scores[0].User.FirstName);
+        }
+
+        [Fact]
+        public void ServerErrorsAndMissingLoginsComeBackAsTheClientsErrors()
+        {
+            Register("anna", "secret1");
+            var errors = new List<string>();
+            Get<WeaveLoginService>().PerformWeaveLoginRequest("anna", "wrong-password", false, (success, silent, error, auth) => errors.Add(error.ErrorType));
+            RunUntil(() => errors.Count == 1);
+            Get<CouponService>().ClaimCoupon("WELCOME", (success, error, coupon) => errors.Add(error.ErrorType));
+            RunUntil(() => errors.Count == 2);
+            server.FailingEndpoint = "rules";
+            Get<RuleService>().RulesRetrievedEvent += (success, changed, error) => errors.Add(error.ErrorType);
+            Get<RuleService>().RetrieveRules();
+            RunUntil(() => errors.Count == 3);
+
+            Assert.Equal(new[] { "AUTHENTICATION_FAILED", "NOT_LOGGED_IN", "SERVER_ERROR" }, errors);
+            Assert.False(Get<RuleService>().GetBoolRule("canExitWeaveSocialFlow", false).Value);
+        }
+
+        void IDisposable.Dispose()
+        {
+            server.Dispose();
+            base.Dispose();
+        }
+
+        private void Register(string username, string password)
+        {
+            using (var client = new HttpClient())
+            {
+                client.PostAsync(server.URL + "/register", new FormUrlEncodedContent(new Dictionary<string, string> { { "username", username }, { "password", password } })).Wait();
+            }
+        }
+
+        /// <summary>Runs frames until the condition holds (the server answers on other threads), for at most 10 seconds.</summary>
+        private static void RunUntil(Func<bool> condition)
+        {
+            DateTime giveUp = DateTime.UtcNow.AddSeconds(10);
+            while (!condition() && DateTime.UtcNow < giveUp)
+            {
+                PlayerLoop.RunFrame();
+                System.Threading.Thread.Sleep(1);
+            }
+            Assert.True(condition());
+        }
+
+        private static T Get<T>() where T : IService
+        {
+            return GlobalServiceLocator.Instance.Get<T>();
+        }
+    }
+}
