@@ -199,7 +199,7 @@ namespace WeaveUI {
 
                 // Likes are never shown as rows. Returning here also leaves the input text
                 // uncleared.
-                if(reactionData == null || reactionData.Type == ReactionType.Like) { return; }
+                if(reactionData == null || reactionData.Type == ReactionType.LIKE) { return; }
 
                 // Rows are keyed by reaction ID, so a known reaction updates its row instead of
                 // adding one.
@@ -247,7 +247,7 @@ namespace WeaveUI {
 
             if(success) {
                 foreach (KeyValuePair<int, ReactionData> reaction in CurrentPost.Reactions) {
-                    if(reaction.Value.Type == ReactionType.Like) { continue; }
+                    if(reaction.Value.Type == ReactionType.LIKE) { continue; }
 
                     if(spawnedComments.ContainsKey(reaction.Key)) {
                         spawnedComments[reaction.Key].Aggregate(reaction.Value);
