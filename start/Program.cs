@@ -135,6 +135,18 @@ namespace Start
                     }
                     HostPointer.Click(target);
                     break;
+                case "type":
+                    // Types the rest of the line into the input field of the active GameObject of this name
+                    // (on it or on a child of it), as a person typing into it would.
+                    GameObject field = GameObject.Find(words[1]);
+                    UnityEngine.UI.InputField input = field == null ? null : field.GetComponentInChildren<UnityEngine.UI.InputField>();
+                    if (input == null)
+                    {
+                        Console.WriteLine("no active input field named " + words[1]);
+                        break;
+                    }
+                    input.text = words.Length > 2 ? command.Substring(command.IndexOf(words[2], command.IndexOf(words[1]) + words[1].Length)) : string.Empty;
+                    break;
                 case "track":
                     // Starts the game's tracker of this name listening, as StatsTrackerService does when a
                     // run starts.

@@ -13,6 +13,7 @@ namespace WeaveServer
         {
             using (var server = new StandInServer(args.Length > 0 ? int.Parse(args[0]) : DefaultPort))
             {
+                server.Log = Console.WriteLine;
                 Console.WriteLine("Weave stand-in server listening on " + server.URL + " (Ctrl+C stops it)");
                 var stop = new ManualResetEvent(false);
                 Console.CancelKeyPress += (sender, e) => { e.Cancel = true; stop.Set(); };

@@ -1,6 +1,6 @@
 // Part of the stand-in for the game's backend server (Weave): a small HTTP server on 127.0.0.1 that
 // answers the endpoints the game's Weave client calls, in the JSON shapes the client parses, keeping
-// users, sessions, rules, scores, the vault and coupons in memory. The client's paths are
+// users, sessions, rules, scores, the vault, coupons and the feed in memory. The client's paths are
 // "/apps/APP_ID/ENDPOINT" (any app ID is served alike) and "/ping"; "/register" stands in for the
 // registration web page. A request that needs a user without a valid X-Session header gets 401.
 using System;
@@ -31,12 +31,36 @@ namespace WeaveServer
             public HashSet<string> Coupons = new HashSet<string>();
         }
 
+        private class Post
+        {
+            public int Id;
+            public User User;
+            public string AppId;
+            public string Title;
+            public JsonElement MetaData;
+            public string PictureURL;
+            public string Action;
+            public double CreatedAt;
+            public List<Reaction> Reactions = new List<Reaction>();
+        }
+
+        private class Reaction
+        {
+            public int Id;
+            public User User;
+            public int Type; // 0 like, 1 comment
+            public string Body;
+            public double CreatedAt;
+        }
+
         private readonly HttpListener listener = new HttpListener();
         private readonly object stateLock = new object();
         private readonly List<User> users = new List<User>();
         private readonly Dictionary<string, User> sessions = new Dictionary<string, User>();
         // Each leaderboard keeps each user's best score.
         private readonly Dictionary<string, Dictionary<User, int>> leaderboards = new Dictionary<string, Dictionary<User, int>>();
+        private readonly List<Post> posts = new List<Post>();
+        private int reactionCount;
 
         /// <summary>The remote rules: key, value, and how the client reads the value (1 int, 2 float, 3 string, 4 bool).</summary>
         public readonly List<(string key, string value, int type)> Rules = new List<(string, string, int)>
@@ -56,6 +80,9 @@ namespace WeaveServer
         public string FailingEndpoint;
 
         public string URL { get; private set; }
+
+        /// <summary>When set, hears each request and the status it was answered with.</summary>
+        public Action<string> Log;
 
         /// <summary>Starts serving on 127.0.0.1 at this port, or at a free one when it is 0.</summary>
         public StandInServer(int port)
@@ -110,9 +137,10 @@ namespace WeaveServer
                 }
                 else
                 {
-                    (status, body) = Answer(context.Request.HttpMethod, endpoint.Split('/'), context.Request.QueryString, form, user, context.Request.Headers["X-Session"]);
+                    (status, body) = Answer(context.Request.HttpMethod, endpoint.Split('/'), context.Request.QueryString, form, user, context.Request.Headers["X-Session"], parts.Length > 2 ? parts[1] : string.Empty);
                 }
             }
+            Log?.Invoke(context.Request.HttpMethod + " " + context.Request.Url.PathAndQuery + " -> " + status);
             byte[] bytes = Encoding.UTF8.GetBytes(JsonSerializer.Serialize(body));
             context.Response.StatusCode = status;
             context.Response.ContentType = "application/json";
@@ -120,13 +148,13 @@ namespace WeaveServer
             context.Response.Close();
         }
 
-        private (int, object) Answer(string method, string[] path, NameValueCollection query, NameValueCollection form, User user, string session)
+        private (int, object) Answer(string method, string[] path, NameValueCollection query, NameValueCollection form, User user, string session, string appId)
         {
             bool post = method == "POST";
             switch (path[0])
             {
                 case "ping":
-                    return (200, new { data = new { time = (DateTime.UtcNow - DateTime.UnixEpoch).TotalSeconds } });
+                    return (200, new { data = new { time = Now() } });
                 case "register":
                     return Register(form["username"], form["email"], form["password"]);
                 case "auth" when path.Length > 1 && path[1] == "login":
@@ -197,6 +225,8 @@ namespace WeaveServer
                         return (409, Error("coupon already claimed"));
                     }
                     return (200, new { data = new { rewards = new[] { new { id = reward.item, quantity = reward.quantity } } } });
+                case "feed":
+                    return Feed(post, path, query, form, user, appId);
                 default:
                     return (404, Error("no such endpoint"));
             }
@@ -248,6 +278,75 @@ namespace WeaveServer
                 rows = ranked.Skip(int.Parse(query["skip"] ?? "0")).Take(int.Parse(query["limit"] ?? "10"));
             }
             return (200, new { data = rows.Select(row => row.json), total = ranked.Count, next_page_url = string.Empty });
+        }
+
+        /// <summary>
+        /// The feed: "feed" lists (newest first, by app_ids, usernames and friends=1, which here is the
+        /// user's own posts) or posts; "feed/ID" is a post; "feed/ID/reactions" lists a post's likes and
+        /// comments or adds one (type 0 like, 1 comment; body); "feed/ID/unlike" takes the user's like back.
+        /// </summary>
+        private (int, object) Feed(bool post, string[] path, NameValueCollection query, NameValueCollection form, User user, string appId)
+        {
+            if ((post || query["friends"] == "1") && user == null)
+            {
+                return (401, Error("not logged in"));
+            }
+            if (path.Length == 1 && post)
+            {
+                var created = new Post { Id = posts.Count + 1, User = user, AppId = appId, Title = form["title"], MetaData = JsonDocument.Parse(form["meta_data"] ?? "{}").RootElement, PictureURL = form["picture_url"], Action = form["action"], CreatedAt = Now() };
+                posts.Add(created);
+                return (201, new { data = Json(created, user, false) });
+            }
+            if (path.Length == 1)
+            {
+                string[] apps = (query["app_ids"] ?? string.Empty).Split(',', StringSplitOptions.RemoveEmptyEntries);
+                string[] names = (query["usernames"] ?? string.Empty).Split(',', StringSplitOptions.RemoveEmptyEntries);
+                var feed = posts.Where(p => (apps.Length == 0 || apps.Contains(p.AppId)) && (names.Length == 0 || names.Contains(p.User.Username)) && (query["friends"] != "1" || p.User == user));
+                return (200, new { data = feed.Reverse().Select(p => Json(p, user, false)) });
+            }
+            Post target = posts.FirstOrDefault(p => p.Id.ToString() == path[1]);
+            if (target == null)
+            {
+                return (404, Error("no such post"));
+            }
+            if (path.Length == 2)
+            {
+                return (200, new { data = Json(target, user, false) });
+            }
+            if (path[2] == "unlike")
+            {
+                target.Reactions.RemoveAll(r => r.User == user && r.Type == 0);
+                return (200, new { data = Json(target, user, false) });
+            }
+            if (!post)
+            {
+                return (200, new { data = Json(target, user, true) });
+            }
+            var reaction = new Reaction { Id = ++reactionCount, User = user, Type = int.Parse(form["type"] ?? "0"), Body = form["body"] ?? string.Empty, CreatedAt = Now() };
+            target.Reactions.Add(reaction);
+            return (201, new { data = new { post = Json(target, user, false), reaction = Json(reaction, target) } });
+        }
+
+        private static object Json(Post post, User viewer, bool withReactions)
+        {
+            return new
+            {
+                id = post.Id, userId = post.User.Id.ToString(), user = Json(post.User), appId = post.AppId, title = post.Title, metaData = post.MetaData, pictureURL = post.PictureURL, action = post.Action,
+                createdAt = post.CreatedAt, updatedAt = post.CreatedAt,
+                likeAmount = post.Reactions.Count(r => r.Type == 0), commentAmount = post.Reactions.Count(r => r.Type == 1),
+                likedByYou = post.Reactions.Any(r => r.Type == 0 && r.User == viewer), commentedByYou = post.Reactions.Any(r => r.Type == 1 && r.User == viewer),
+                reactions = withReactions ? post.Reactions.Select(r => Json(r, post)) : Enumerable.Empty<object>(),
+            };
+        }
+
+        private static object Json(Reaction reaction, Post post)
+        {
+            return new { id = reaction.Id, userId = reaction.User.Id.ToString(), user = Json(reaction.User), postId = post.Id, type = reaction.Type, body = reaction.Body, createdAt = reaction.CreatedAt, updatedAt = reaction.CreatedAt };
+        }
+
+        private static double Now()
+        {
+            return (DateTime.UtcNow - DateTime.UnixEpoch).TotalSeconds;
         }
 
         private Dictionary<User, int> Board(string table)
