@@ -1,6 +1,7 @@
 // Part of the stand-in for the game's backend server (Weave): a small HTTP server on 127.0.0.1 that
 // answers the endpoints the game's Weave client calls, in the JSON shapes the client parses, keeping
-// users, sessions, rules, scores, the vault, coupons and the feed in memory. The client's paths are
+// users, sessions, rules, scores, achievements and their rewards, the vault, coupons, friendships and
+// the feed in memory. The client's paths are
 // "/apps/APP_ID/ENDPOINT" (any app ID is served alike) and "/ping"; "/register" stands in for the
 // registration web page. A request that needs a user without a valid X-Session header gets 401.
 using System;
@@ -29,6 +30,27 @@ namespace WeaveServer
             public int VaultClaimed;
             public DateTime? LastClaim;
             public HashSet<string> Coupons = new HashSet<string>();
+            public Dictionary<string, int> AchievementProgress = new Dictionary<string, int>();
+            public List<Reward> Rewards = new List<Reward>();
+        }
+
+        private class Reward
+        {
+            public int Id;
+            public string AchievementId;
+            public string Item;
+            public int Quantity;
+            public bool Claimed;
+            public DateTime CreatedAt;
+        }
+
+        private class Friendship
+        {
+            public User Sender;
+            public User Recipient;
+            public string Status; // pending, accepted, denied or blocked
+            public DateTime CreatedAt;
+            public DateTime UpdatedAt = DateTime.UtcNow;
         }
 
         private class Post
@@ -60,6 +82,8 @@ namespace WeaveServer
         // Each leaderboard keeps each user's best score.
         private readonly Dictionary<string, Dictionary<User, int>> leaderboards = new Dictionary<string, Dictionary<User, int>>();
         private readonly List<Post> posts = new List<Post>();
+        private readonly List<Friendship> friendships = new List<Friendship>();
+        private int rewardCount;
         private int reactionCount;
 
         /// <summary>The remote rules: key, value, and how the client reads the value (1 int, 2 float, 3 string, 4 bool).</summary>
@@ -75,6 +99,9 @@ namespace WeaveServer
         {
             { "WELCOME", ("coin", 100) },
         };
+
+        /// <summary>The achievements: their IDs, goals and the item each rewards once reached (none by default).</summary>
+        public readonly Dictionary<string, (int goal, string item, int quantity)> Achievements = new Dictionary<string, (int, string, int)>();
 
         /// <summary>When set, every request to this endpoint (the part after the app) answers 500.</summary>
         public string FailingEndpoint;
@@ -173,6 +200,12 @@ namespace WeaveServer
                     return (200, new { data = Rules.Select(r => new { key = r.key, value = r.value, type = r.type }) });
                 case "leaderboards" when path.Length > 2 && path[2] == "scores":
                     return post ? SubmitScore(path[1], form["value"], user) : Scores(path[1], query, user);
+                case "users" when path.Length > 2 && path[2] == "friendships":
+                    return user == null ? (401, Error("not logged in")) : Friendships(post, path, query, form, user);
+                case "achievements":
+                    return user == null && (post || path.Length > 1) ? (401, Error("not logged in")) : Achievement(post, path, form, user);
+                case "rewards":
+                    return user == null ? (401, Error("not logged in")) : Rewards(post, path, user);
                 case "users" when path.Length > 2:
                     if (user == null && (path[1] == "me" || post))
                     {
@@ -196,7 +229,7 @@ namespace WeaveServer
                         user.Username = form["username"] ?? user.Username;
                         user.Picture = form["picture"] ?? user.Picture;
                     }
-                    return (200, new { data = new { id = profileUser.Id, username = profileUser.Username, picture = profileUser.Picture, friendships = 0 } });
+                    return (200, new { data = new { id = profileUser.Id, username = profileUser.Username, picture = profileUser.Picture, friendships = friendships.Count(f => f.Status == "accepted" && (f.Sender == profileUser || f.Recipient == profileUser)) } });
                 case "vault":
                     if (user == null)
                     {
@@ -232,6 +265,108 @@ namespace WeaveServer
             }
         }
 
+        /// <summary>
+        /// "users/me/friendships" lists the user's friendships (by statuses); ".../add", "accept", "deny",
+        /// "unfriend", "block" and "unblock" act on the one with the user named by user_id, username or email.
+        /// </summary>
+        private (int, object) Friendships(bool post, string[] path, NameValueCollection query, NameValueCollection form, User user)
+        {
+            if (!post)
+            {
+                string[] statuses = (query["statuses"] ?? string.Empty).Split(',', StringSplitOptions.RemoveEmptyEntries);
+                var mine = friendships.Where(f => (f.Sender == user || f.Recipient == user) && (statuses.Length == 0 || statuses.Contains(f.Status)));
+                return (200, new { data = mine.Select(f => new { status = f.Status, created_at = f.CreatedAt.ToString("o"), updated_at = f.UpdatedAt.ToString("o"), sender = Json(f.Sender), recipient = Json(f.Recipient) }) });
+            }
+            User other = users.FirstOrDefault(u => u.Id.ToString() == form["user_id"] || (form["username"] != null && u.Username == form["username"]) || (form["email"] != null && u.Email == form["email"]));
+            if (other == null || other == user || path.Length < 4)
+            {
+                return (404, Error("no such user"));
+            }
+            Friendship between = friendships.FirstOrDefault(f => (f.Sender == user && f.Recipient == other) || (f.Sender == other && f.Recipient == user));
+            switch (path[3])
+            {
+                case "add" when between == null:
+                    friendships.Add(new Friendship { Sender = user, Recipient = other, Status = "pending", CreatedAt = DateTime.UtcNow });
+                    break;
+                case "accept" when between?.Recipient == user && between.Status == "pending":
+                case "deny" when between?.Recipient == user && between.Status == "pending":
+                    (between.Status, between.UpdatedAt) = (path[3] == "accept" ? "accepted" : "denied", DateTime.UtcNow);
+                    break;
+                case "unfriend" when between != null && between.Status != "blocked":
+                case "unblock" when between?.Status == "blocked" && between.Sender == user:
+                    friendships.Remove(between);
+                    break;
+                case "block":
+                    friendships.Remove(between);
+                    friendships.Add(new Friendship { Sender = user, Recipient = other, Status = "blocked", CreatedAt = DateTime.UtcNow });
+                    break;
+                default:
+                    return (409, Error("not possible now"));
+            }
+            return (200, new { data = Json(other) });
+        }
+
+        /// <summary>
+        /// "achievements" lists them with the user's progress; "achievements/ID/done" sets the progress and
+        /// ".../done/add" adds to it; reaching the goal gives the user the achievement's reward.
+        /// </summary>
+        private (int, object) Achievement(bool post, string[] path, NameValueCollection form, User user)
+        {
+            if (path.Length > 1 && !Achievements.ContainsKey(path[1]))
+            {
+                return (404, Error("no such achievement"));
+            }
+            if (path.Length > 2 && post)
+            {
+                var (goal, item, quantity) = Achievements[path[1]];
+                int before = user.AchievementProgress.TryGetValue(path[1], out int progress) ? progress : 0;
+                int done = int.Parse(form["done"] ?? "0") + (path.Length > 3 && path[3] == "add" ? before : 0);
+                user.AchievementProgress[path[1]] = done;
+                if (before < goal && done >= goal)
+                {
+                    user.Rewards.Add(new Reward { Id = ++rewardCount, AchievementId = path[1], Item = item, Quantity = quantity, CreatedAt = DateTime.UtcNow });
+                }
+                return (200, new { data = new { } });
+            }
+            return (200, new
+            {
+                data = Achievements.Select(a =>
+                {
+                    Reward reward = user?.Rewards.FirstOrDefault(r => r.AchievementId == a.Key);
+                    return new { id = a.Key, app_id = string.Empty, progress = user != null && user.AchievementProgress.TryGetValue(a.Key, out int p) ? p : 0, goal = a.Value.goal, reward = new { id = reward?.Id ?? -1, app_id = string.Empty, claimed = reward?.Claimed ?? false, item = a.Value.item, quantity = a.Value.quantity } };
+                })
+            });
+        }
+
+        /// <summary>
+        /// "rewards" lists the user's unclaimed rewards; "rewards/ID/claim" and "rewards/achievements/ID/claim"
+        /// claim one (409 when it was claimed already). Leaderboards give no rewards here.
+        /// </summary>
+        private (int, object) Rewards(bool post, string[] path, User user)
+        {
+            if (!post)
+            {
+                var unclaimed = user.Rewards.Where(r => !r.Claimed).ToList();
+                return (200, new { data = unclaimed.Select(Json), total = unclaimed.Count });
+            }
+            Reward reward = path.Length > 3 && path[1] == "achievements" ? user.Rewards.FirstOrDefault(r => r.AchievementId == path[2]) : user.Rewards.FirstOrDefault(r => r.Id.ToString() == path[1] && path[1] != "leaderboards");
+            if (reward == null)
+            {
+                return (404, Error("no such reward"));
+            }
+            if (reward.Claimed)
+            {
+                return (409, Error("reward already claimed"));
+            }
+            reward.Claimed = true;
+            return (200, new { data = Json(reward) });
+        }
+
+        private static object Json(Reward reward)
+        {
+            return new { achievement_id = reward.AchievementId, tournament_id = string.Empty, leaderboard_id = string.Empty, created_at = reward.CreatedAt.ToString("o"), rewards = new[] { new { id = reward.Id, item = reward.Item, quantity = reward.Quantity, app_id = string.Empty, claimed = reward.Claimed } } };
+        }
+
         private (int, object) Register(string username, string email, string password)
         {
             if (string.IsNullOrEmpty(username) || string.IsNullOrEmpty(password))
@@ -260,7 +395,13 @@ namespace WeaveServer
 
         private (int, object) Scores(string table, NameValueCollection query, User user)
         {
-            var ranked = Ranked(Board(table)).ToList();
+            Dictionary<User, int> board = Board(table);
+            if (query["relations"] == "1")
+            {
+                // Friends only: the user and those whose friendship the user has.
+                board = board.Where(pair => pair.Key == user || friendships.Any(f => f.Status == "accepted" && (f.Sender == user && f.Recipient == pair.Key || f.Recipient == user && f.Sender == pair.Key))).ToDictionary(pair => pair.Key, pair => pair.Value);
+            }
+            var ranked = Ranked(board).ToList();
             IEnumerable<(User user, object json)> rows;
             if (query["range"] != null)
             {
