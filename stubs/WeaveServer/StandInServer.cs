@@ -258,6 +258,9 @@ namespace WeaveServer
                         return (409, Error("coupon already claimed"));
                     }
                     return (200, new { data = new { rewards = new[] { new { id = reward.item, quantity = reward.quantity } } } });
+                case "tournaments" when path.Length == 1:
+                    // No tournaments run here.
+                    return (200, new { data = new object[0] });
                 case "feed":
                     return Feed(post, path, query, form, user, appId);
                 default:

@@ -67,6 +67,8 @@ namespace Game.Tests
         void IDisposable.Dispose()
         {
             server.Dispose();
+            // A login switches the saved data to the user's; the next test starts as a guest again.
+            PlayerPrefs.DeleteAll();
             base.Dispose();
         }
 
