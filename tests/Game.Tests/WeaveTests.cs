@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
-using Sticky.Utils.ErrorHandling;
 using Sticky.Utils.Score;
 using Sticky.Utils.Services;
 using Sticky.Utils.Weave;
@@ -25,7 +24,6 @@ namespace Game.Tests
         public void ALoggedInPlayersScoreGoesToTheServerAndComesBackRanked()
         {
             Register("anna", "secret1");
-            Register("bobby", "secret2");
             string board = "board" + Guid.NewGuid().ToString("N");
             Get<LeaderboardConfigurationService>().AddLeaderboardConfigData(new LeaderboardConfigData(board, board, true, false));
             bool? loggedIn = null;
