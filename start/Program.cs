@@ -33,8 +33,8 @@ namespace Start
         }
 
         /// <summary>
-        /// Runs the program on these streams. While idle it runs frames at the frame rate; a command that
-        /// waits runs its frames at once. It stops on "quit" or at the end of the input.
+        /// Runs the program on these streams, its frames at the frame rate, in real time as the web requests
+        /// are. It stops on "quit" or at the end of the input.
         /// </summary>
         public static int Run(TextReader input, TextWriter output)
         {
@@ -85,10 +85,7 @@ namespace Start
                 {
                     break;
                 }
-                if (idle)
-                {
-                    Thread.Sleep((int)(PlayerLoop.FrameTime * 1000));
-                }
+                Thread.Sleep((int)(PlayerLoop.FrameTime * 1000));
             }
             Console.WriteLine("stopped at frame " + Time.frameCount);
             return 0;

@@ -9,8 +9,8 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The base of tests that run the game's code: each test starts with no GameObjects, a fresh clock
-    /// and a fresh service locator; saved data goes to a temporary folder.
+    /// The base of tests that run the game's code: each test starts with no GameObjects, a fresh clock,
+    /// a fresh service locator and no saved data (kept in a temporary folder).
     /// </summary>
     public abstract class EngineTest : IDisposable
     {
@@ -25,6 +25,12 @@ namespace Game.Tests
         {
             GlobalServiceLocator.Instance.Dispose();
             PlayerLoop.Reset();
+            PlayerPrefs.DeleteAll();
+            string localData = Path.Combine(Application.persistentDataPath, "LocalData");
+            if (Directory.Exists(localData))
+            {
+                Directory.Delete(localData, true);
+            }
         }
 
         public void Dispose()
