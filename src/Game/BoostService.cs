@@ -17,12 +17,14 @@ namespace Game
 
         private readonly BoostConfigService boostConfigService;
         private readonly GlobalEvents globalEvents;
+        private readonly InventoryService inventoryService;
         private readonly Dictionary<BoostType, float> activeBoosts = new Dictionary<BoostType, float>();
 
-        public BoostService(BoostConfigService boostConfigService, GlobalEvents globalEvents, UnityCallbackService unityCallbackService)
+        public BoostService(BoostConfigService boostConfigService, GlobalEvents globalEvents, InventoryService inventoryService, UnityCallbackService unityCallbackService)
         {
             this.boostConfigService = boostConfigService;
             this.globalEvents = globalEvents;
+            this.inventoryService = inventoryService;
             unityCallbackService.UpdateEvent += Update;
         }
 
@@ -54,6 +56,30 @@ namespace Game
                 BoostActivatedEvent(type, duration);
             }
             return true;
+        }
+
+        /// <summary>
+        /// The boost items of the boost bar: every boost the inventory counts, owned or not.
+        /// </summary>
+        public IEnumerable<BoostItemData> GetBoostBarBoostItemDataIEnumerable()
+        {
+            return BoostItems(0);
+        }
+
+        /// <summary>
+        /// The boost items the player owns at least one of, to take into the level.
+        /// </summary>
+        public IEnumerable<BoostItemData> GetAvailableBoostsForLevelFromInventory()
+        {
+            return BoostItems(1);
+        }
+
+        private IEnumerable<BoostItemData> BoostItems(int minimumQuantity)
+        {
+            foreach (InventoryItem item in inventoryService.GetOwnedItemsInCategory(CategoryType.BOOST_PACK, minimumQuantity))
+            {
+                yield return new BoostItemData(item);
+            }
         }
 
         public void DeactivateBoost(BoostType type)

@@ -7,7 +7,7 @@ namespace Game
     {
         public BoostService Construct(IServiceLocator serviceLocator)
         {
-            return new BoostService(serviceLocator.Get<BoostConfigService>(), serviceLocator.Get<GlobalEvents>(), serviceLocator.Get<UnityCallbackService>());
+            return new BoostService(serviceLocator.Get<BoostConfigService>(), serviceLocator.Get<GlobalEvents>(), serviceLocator.Get<InventoryService>(), serviceLocator.Get<UnityCallbackService>());
         }
     }
 }
