@@ -146,6 +146,16 @@ namespace Start
                     }
                     input.text = words.Length > 2 ? command.Substring(command.IndexOf(words[2], command.IndexOf(words[1]) + words[1].Length)) : string.Empty;
                     break;
+                case "touch":
+                    // The host's word that the colliders of the active GameObjects A and B touch.
+                    Collider2D[] colliders = words.Skip(1).Take(2).Select(n => GameObject.Find(n)).Select(g => g == null ? null : g.GetComponent<Collider2D>()).ToArray();
+                    if (colliders.Length < 2 || colliders.Contains(null))
+                    {
+                        Console.WriteLine("touch needs two active GameObjects with colliders");
+                        break;
+                    }
+                    Physics2D.Contact(colliders[0], colliders[1], "Enter");
+                    break;
                 case "track":
                     // Starts the game's tracker of this name listening, as StatsTrackerService does when a
                     // run starts.

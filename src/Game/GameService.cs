@@ -1,5 +1,6 @@
 using Sticky.Utils;
 using Sticky.Utils.Flow;
+using Sticky.Utils.Injection;
 using Sticky.Utils.Services;
 using UnityEngine;
 
@@ -8,11 +9,12 @@ namespace Game
     /// <summary>
     /// The run, scoped to the flow's game state: it counts the time played while the run goes on and is
     /// not paused, and ends with the player's death. The player and the camera are the ones the game's
-    /// screen holds.
+    /// screen holds. Its end moves the flow on from the game state (NextEvent on the state's channel).
     /// </summary>
-    public class GameService : BasicScopedService
+    public class GameService : BasicScopedService, ICommunicant
     {
         private readonly GlobalEvents globalEvents;
+        private IEventDispatcher communicationChannel;
         private Player player;
         private MainCamera mainCamera;
 
@@ -86,6 +88,15 @@ namespace Game
             }
             IsGameEnded = true;
             globalEvents.Invoke(new GameEndedEvent(TimePlayed, true, false, false));
+            if (communicationChannel != null)
+            {
+                communicationChannel.Invoke(new NextEvent());
+            }
+        }
+
+        public void RegisterCommunicationChannel(IEventDispatcher communicationChannel)
+        {
+            this.communicationChannel = communicationChannel;
         }
 
         /// <summary>
