@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using Sticky.Utils;
 using Sticky.Utils.Services;
 using Sticky.Utils.Tracking;
@@ -53,6 +54,20 @@ namespace Game.Tests
 
             Assert.False(boostService.IsBoostActive(BoostType.ROCKET));
             Assert.Equal(new[] { "activated ROCKET 3", "refreshed ROCKET", "ended ROCKET" }, seen);
+        }
+
+        [Fact]
+        public void ARunFromTheMenuCountsAJumpAndKeepsItsCoinAndEndsInTheResultWhenThePlayerFallsIntoTheWater()
+        {
+            string run = StartTests.RunStart("wait 0.1\nclick playButton\nitem coin\ntrack TimesJumpedGameTracker\ntouch Player Platform\ntap 540 900\nwait 0.5\nstat SessionScoreType\ntouch Player Coin\nwait 2\ntouch Player Water\nstate\nquit\n").Replace("\r", "");
+            GlobalServiceLocator.Instance.Dispose();
+            PlayerLoop.Reset();
+            string again = StartTests.RunStart("wait 0.1\nitem coin\nquit\n");
+
+            Assert.Contains("stats of type SessionScoreType: total 1\n", run);
+            Assert.Contains("> state\nStartup: Result\nshowing: Result(Clone)\n", run);
+            int before = int.Parse(Regex.Match(run, @"coin: (\d+)").Groups[1].Value);
+            Assert.Contains("coin: " + (before + 1), again);
         }
     }
 }
