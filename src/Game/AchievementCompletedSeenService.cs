@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Sticky.Utils;
 using Sticky.Utils.Data;
 using Sticky.Utils.Services;

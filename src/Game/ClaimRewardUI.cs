@@ -1,5 +1,4 @@
 using System.Collections;
-using Sticky.Sample.WeGame.Rewards;
 using Sticky.Utils;
 using Sticky.Utils.Audio;
 using Sticky.Utils.Injection;

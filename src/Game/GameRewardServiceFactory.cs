@@ -1,4 +1,5 @@
 using UnityEngine;
+using Sticky.Utils;
 using Sticky.Utils.Data;
 using Sticky.Utils.Services;
 using Sticky.Utils.Services.Internal;

@@ -1,7 +1,6 @@
 using Sticky.Utils;
 using Sticky.Utils.Data;
 using Sticky.Utils.Weave;
-using UnityEngine;
 
 namespace Game
 {
@@ -9,22 +8,17 @@ namespace Game
     /// A tournament's configuration as the game shows it: its image, and its title with the
     /// tournament's meta data filled into the title's parameters.
     /// </summary>
-    public class GameTournamentConfigData
+    public class GameTournamentConfigData : TournamentConfigData
     {
-        private readonly TournamentConfigData config;
-
-        public GameTournamentConfigData(TournamentConfigData config)
+        public GameTournamentConfigData(TournamentConfigData config) : base(null, config.Image)
         {
-            this.config = config;
+            tournamentConfigID = config.TournamentConfigID;
+            title = config.Title;
         }
-
-        public Sprite Image { get { return config.Image; } }
-
-        public SerializedString Title { get { return config.Title; } }
 
         public StringItem GetUpdatedTitle(IDataContainer metaData)
         {
-            return StringItemParameters.SetFromMetaData(config.Title.value, metaData);
+            return StringItemParameters.SetFromMetaData(title.value, metaData);
         }
     }
 }

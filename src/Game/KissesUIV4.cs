@@ -5,7 +5,6 @@ using Sticky.Utils;
 using Sticky.Utils.Injection;
 using Sticky.Utils.PlayerScripts;
 using Sticky.Utils.Tracking;
-using Sticky.Utils.Weave.Gifting;
 using UnityEngine;
 using UnityEngine.UI;
 

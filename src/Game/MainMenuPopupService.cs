@@ -5,6 +5,7 @@ using Sticky.Utils.Injection;
 using Sticky.Utils.Flow;
 using Sticky.Utils.Ads;
 using Sticky.Utils.Weave;
+using Sticky.Utils.ErrorHandling;
 using System.Collections;
 using System.Collections.Generic;
 using Sticky.Utils;

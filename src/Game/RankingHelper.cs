@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Sticky.Utils;
 using Sticky.Utils.Score;
+using Sticky.Utils.Users;
 
 namespace Game
 {
@@ -20,7 +21,7 @@ namespace Game
             scores.Add (score.Scores[0]);
             // Takes the top three when there is no live player or the live player is already in
             // them, so the player is never listed twice.
-            if(score.UserScore == null || score.Scores[0].User.IsYou == true || (score.Scores.Length >= 2 && score.Scores[1].User.IsYou == true || score.Scores.Length >= 3 && score.Scores[2].User.IsYou == true))
+            if(score.UserScore == null || score.Scores[0].User.IsYou == UserBoolValue.TRUE || (score.Scores.Length >= 2 && score.Scores[1].User.IsYou == UserBoolValue.TRUE || score.Scores.Length >= 3 && score.Scores[2].User.IsYou == UserBoolValue.TRUE))
             {
                 if(score.Scores.Length > 1)
                 {

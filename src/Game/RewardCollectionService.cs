@@ -4,7 +4,6 @@ using Sticky.Utils.Ads;
 using Sticky.Utils.Services;
 using Sticky.Utils.Flow;
 using Sticky.Utils.ErrorHandling;
-using Sticky.Utils.Filtering;
 using Sticky.Utils.Score;
 using Sticky.Utils.Weave;
 

@@ -80,7 +80,7 @@ namespace Game
             List<string> unseenList = new List<string>(achievementCompletedSeenService.UnseenCompletedAchievements);
             int customerNoticeNumber = unseenList.Count;
 
-            RewardClaimData[] achievementsCache =  rewardService.GetAllCachedAchievementRewards();
+            List<RewardClaimData> achievementsCache =  rewardService.GetAllCachedAchievementRewards();
             List<string> foundIDs = new List<string>();
 
             foreach(RewardClaimData rewardClaimData in achievementsCache)

@@ -6,7 +6,6 @@ using Sticky.Utils.Score;
 using Sticky.Utils;
 using Logger = Sticky.Utils.Logger;
 using Sticky.Utils.Weave;
-using Sticky.Utils.Internets;
 
 namespace Game
 {

@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Sticky.Utils;
 using Sticky.Utils.Services;
+using Sticky.Utils.Weave;
 using UnityEngine;
 using UnityEngine.UI;
 
