@@ -1,7 +1,7 @@
 // Part of the stand-in for the game's backend server (Weave): a small HTTP server on 127.0.0.1 that
 // answers the endpoints the game's Weave client calls, in the JSON shapes the client parses, keeping
-// users, sessions, rules, scores, achievements and their rewards, the vault, coupons, friendships and
-// the feed in memory. The client's paths are
+// users, sessions, rules, scores, tournaments, achievements and their rewards, the vault, coupons,
+// friendships and the feed in memory. The client's paths are
 // "/apps/APP_ID/ENDPOINT" (any app ID is served alike) and "/ping"; "/register" stands in for the
 // registration web page. A request that needs a user without a valid X-Session header gets 401.
 using System;
@@ -102,6 +102,18 @@ namespace WeaveServer
 
         /// <summary>The achievements: their IDs, goals and the item each rewards once reached (none by default).</summary>
         public readonly Dictionary<string, (int goal, string item, int quantity)> Achievements = new Dictionary<string, (int, string, int)>();
+
+        /// <summary>
+        /// The tournaments: ID, tournament config ID, objective, slot, and the entry fee of its one
+        /// leaderboard ("ID-board", open from start to end); by default one running for a day.
+        /// </summary>
+        public readonly List<(string id, string config, string objective, int slot, string feeItem, int fee, DateTime start, DateTime end)> Tournaments = new List<(string, string, string, int, string, int, DateTime, DateTime)>
+        {
+            ("daily", "daily", "MostHeightSingleGame", 0, "coin", 10, DateTime.UtcNow.AddHours(-1), DateTime.UtcNow.AddDays(1)),
+        };
+
+        // The users who paid each tournament leaderboard's entry fee.
+        private readonly Dictionary<string, HashSet<User>> paid = new Dictionary<string, HashSet<User>>();
 
         /// <summary>When set, every request to this endpoint (the part after the app) answers 500.</summary>
         public string FailingEndpoint;
@@ -258,9 +270,22 @@ namespace WeaveServer
                         return (409, Error("coupon already claimed"));
                     }
                     return (200, new { data = new { rewards = new[] { new { id = reward.item, quantity = reward.quantity } } } });
-                case "tournaments" when path.Length == 1:
-                    // No tournaments run here.
-                    return (200, new { data = new object[0] });
+                case "tournaments" when path.Length == 5 && path[4] == "pay":
+                    if (user == null)
+                    {
+                        return (401, Error("not logged in"));
+                    }
+                    if (!Tournaments.Any(t => t.id + "-board" == path[3]))
+                    {
+                        return (404, Error("no such leaderboard"));
+                    }
+                    if (!paid.ContainsKey(path[3]))
+                    {
+                        paid[path[3]] = new HashSet<User>();
+                    }
+                    return paid[path[3]].Add(user) ? (200, new { data = new { } }) : (409, Error("already paid"));
+                case "tournaments":
+                    return (200, new { data = Tournaments.Where(t => path.Length == 1 || t.id == path[1]).Select(t => Json(t, user)) });
                 case "feed":
                     return Feed(post, path, query, form, user, appId);
                 default:
@@ -505,6 +530,18 @@ namespace WeaveServer
         private static IEnumerable<(User user, object json)> Ranked(Dictionary<User, int> board)
         {
             return board.OrderByDescending(pair => pair.Value).ThenBy(pair => pair.Key.Id).Select((pair, i) => (pair.Key, (object)new { rank = i + 1, score = pair.Value, user = Json(pair.Key) }));
+        }
+
+        private object Json((string id, string config, string objective, int slot, string feeItem, int fee, DateTime start, DateTime end) t, User user)
+        {
+            string board = t.id + "-board";
+            var vault = new { item = t.feeItem, entry_fee = t.fee, entry_deposit = 0, ranges = new object[0] };
+            return new
+            {
+                id = t.id, meta = new { tournamentConfigID = t.config, objective = t.objective, slot = t.slot }, starting_at = t.start.ToString("o"), ending_at = t.end.ToString("o"),
+                capacity = -1, tournament_repeat_size = 0, tournament_repeat_type = "None", leaderboard_duration_size = 0, leaderboard_duration_type = "None", attempts = -1, ranges = new object[0], vault = vault,
+                leaderboards = new[] { new { id = board, sort_order = "desc", cumulative = false, opened_at = t.start.ToString("o"), closed_at = t.end.ToString("o"), reward_generated = false, participants = Board(board).Count, vault = new { quantity = 0, paid = paid.ContainsKey(board) && paid[board].Contains(user) } } },
+            };
         }
 
         private static object Json(User user)

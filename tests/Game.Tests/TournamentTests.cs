@@ -1,0 +1,102 @@
+using System;
+using System.Collections.Generic;
+using System.Net.Http;
+using Sticky.Utils.Services;
+using Sticky.Utils.Weave;
+using UnityEngine;
+using WeaveServer;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class TournamentTests : EngineTest, IDisposable
+    {
+        private readonly StandInServer server = new StandInServer(0);
+
+        public TournamentTests()
+        {
+            JsonUtility.FromJsonOverwrite("{\"weaveDebugURL\":\"" + server.URL + "\"}", Get<WeaveConfigurationData>());
+        }
+
+        [Fact]
+        public void ALoggedInPlayerJoinsTheServersTournamentOnce()
+        {
+            Login();
+            Tournament tournament = RetrieveTournaments()[0][0].Key;
+            TimedLeaderboardConfigData leaderboard = tournament.AvailableLeaderboard;
+            var joined = new List<bool>();
+
+            Get<JoinTournamentService>().TryJoinTournament(tournament, leaderboard, joined.Add);
+            RunUntil(() => joined.Count == 1);
+            Get<JoinTournamentService>().TryJoinTournament(tournament, leaderboard, joined.Add);
+
+            Assert.Equal(new[] { true, false }, joined);
+            Assert.True(leaderboard.EntryFeePaid);
+            Assert.Equal("Daily tournament", Get<TournamentHelper>().GetTournamentConfig(tournament).GetUpdatedTitle(tournament.MetaData).Value);
+        }
+
+        [Fact]
+        public void AGuestCannotJoinAndASlotOpensOnlyAtItsLevel()
+        {
+            server.Rules.Add(("TournamentSlot0UnlockLevel", "3", 1));
+            bool? rulesRetrieved = null;
+            Get<RuleService>().RulesRetrievedEvent += (success, changed, error) => rulesRetrieved = success;
+            Get<RuleService>().RetrieveRules();
+            RunUntil(() => rulesRetrieved != null);
+            Tournament tournament = RetrieveTournaments()[0][0].Key;
+            var joined = new List<bool>();
+
+            Get<JoinTournamentService>().TryJoinTournament(tournament, tournament.AvailableLeaderboard, joined.Add);
+
+            Assert.Equal(new[] { false }, joined);
+            Assert.False(tournament.AvailableLeaderboard.EntryFeePaid);
+            Assert.Equal(3, Get<TournamentHelper>().GetLevelRequiredToUnlockTourneySlot(tournament));
+            // Level 3 takes the second progress level's 30 kisses; none are earned yet.
+            Assert.Equal(30, Get<TournamentHelper>().GetRemainingKissesRequiredToUnlockTourneySlot(tournament));
+            Assert.False(Get<TournamentHelper>().CheckIsSlotUnlocked(tournament));
+            Assert.False(Get<TournamentSlotUnlockService>().HasTournamentSlotsToUnlock);
+        }
+
+        void IDisposable.Dispose()
+        {
+            server.Dispose();
+            PlayerPrefs.DeleteAll();
+            base.Dispose();
+        }
+
+        private Dictionary<int, List<KeyValuePair<Tournament, TimedLeaderboardConfigData>>> RetrieveTournaments()
+        {
+            bool? retrieved = null;
+            Get<TournamentService>().RetrieveTournaments((success, error) => retrieved = success);
+            RunUntil(() => retrieved == true);
+            return Get<TournamentHelper>().GetAvailableTournamentsPerSlot();
+        }
+
+        private void Login()
+        {
+            using (var client = new HttpClient())
+            {
+                client.PostAsync(server.URL + "/register", new FormUrlEncodedContent(new Dictionary<string, string> { { "username", "anna" }, { "password", "secret1" } })).Wait();
+            }
+            bool? loggedIn = null;
+            Get<WeaveLoginService>().PerformWeaveLoginRequest("anna", "secret1", false, (success, silent, error, auth) => loggedIn = success);
+            RunUntil(() => loggedIn == true);
+        }
+
+        private static void RunUntil(Func<bool> condition)
+        {
+            DateTime giveUp = DateTime.UtcNow.AddSeconds(10);
+            while (!condition() && DateTime.UtcNow < giveUp)
+            {
+                PlayerLoop.RunFrame();
+                System.Threading.Thread.Sleep(1);
+            }
+            Assert.True(condition());
+        }
+
+        private static T Get<T>() where T : IService
+        {
+            return GlobalServiceLocator.Instance.Get<T>();
+        }
+    }
+}
