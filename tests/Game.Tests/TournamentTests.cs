@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Net.Http;
 using Sticky.Utils.Services;
 using Sticky.Utils.Weave;
@@ -60,7 +61,9 @@ namespace Game.Tests
         void IDisposable.Dispose()
         {
             server.Dispose();
+            // The next test's server numbers its users from 1 again: its user 1 must not find this one's saved data.
             PlayerPrefs.DeleteAll();
+            Directory.Delete(Path.Combine(Application.persistentDataPath, "LocalData"), true);
             base.Dispose();
         }
 
