@@ -153,19 +153,11 @@ namespace Start
                     }
                     Physics2D.Contact(colliders[0], colliders[1], "Enter");
                     break;
-                case "track":
-                    // Starts the game's tracker of this name listening, as StatsTrackerService does when a
-                    // run starts.
-                    Type trackerType = GameType(words[1]);
-                    if (trackerType != null)
-                    {
-                        var tracker = (ITrackGameEvent)Activator.CreateInstance(trackerType, GlobalServiceLocator.Instance.Get<GlobalEvents>(), GlobalServiceLocator.Instance.Get<StatLogger>());
-                        tracker.StartListening();
-                        GlobalServiceLocator.Instance.Get<TrackerManager>().RegisterTracker(words[1], tracker);
-                    }
-                    break;
                 case "stat":
-                    Console.WriteLine("stats of type " + words[1] + ": total " + GlobalServiceLocator.Instance.Get<StatLogger>().GetTotalForStatsOfType(words[1]));
+                    StatLogger stats = GlobalServiceLocator.Instance.Get<StatLogger>();
+                    Console.WriteLine(words.Length > 2
+                        ? words[2] + " of type " + words[1] + ": " + stats.GetStat(words[2], words[1])
+                        : "stats of type " + words[1] + ": total " + stats.GetTotalForStatsOfType(words[1]));
                     break;
                 case "item":
                     Console.WriteLine(words[1] + ": " + GlobalServiceLocator.Instance.Get<InventoryService>().GetItemQuantity(words[1]));
@@ -191,22 +183,14 @@ namespace Start
                     }
                     break;
                 case "event":
-                    // A flow event by its class's name, on the top layer's channel, as a screen would raise it;
-                    // another game event through GlobalEvents, as the game's objects do.
-                    Type type = typeof(FlowEvent).Assembly.GetTypes().FirstOrDefault(t => typeof(IEvent).IsAssignableFrom(t) && (t.Name == words[1] || t.FullName == words[1]));
+                    // A flow event by its class's name, on the top layer's channel, as a screen would raise it.
+                    Type type = typeof(FlowEvent).Assembly.GetTypes().FirstOrDefault(t => typeof(FlowEvent).IsAssignableFrom(t) && (t.Name == words[1] || t.FullName == words[1]));
                     if (type == null)
                     {
                         Console.WriteLine("unknown event: " + words[1]);
                         break;
                     }
-                    if (typeof(FlowEvent).IsAssignableFrom(type))
-                    {
-                        flowLayerStack.Activator.TopLayer.CommunicationChannel.Invoke(type, Activator.CreateInstance(type));
-                    }
-                    else
-                    {
-                        GlobalServiceLocator.Instance.Get<GlobalEvents>().Invoke(Activator.CreateInstance(type));
-                    }
+                    flowLayerStack.Activator.TopLayer.CommunicationChannel.Invoke(type, Activator.CreateInstance(type));
                     break;
                 case "quit":
                     quit = true;
@@ -215,17 +199,6 @@ namespace Start
                     Console.WriteLine("unknown command: " + words[0]);
                     break;
             }
-        }
-
-        /// <summary>The game's class of this name (namespace Game); null, and said so, when there is none.</summary>
-        private static Type GameType(string name)
-        {
-            Type type = typeof(InventoryService).Assembly.GetType("Game." + name);
-            if (type == null)
-            {
-                Console.WriteLine("no game class named " + name);
-            }
-            return type;
         }
 
         private static float Number(string word)

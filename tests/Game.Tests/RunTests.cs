@@ -59,12 +59,12 @@ namespace Game.Tests
         [Fact]
         public void ARunFromTheMenuCountsAJumpAndKeepsItsCoinAndEndsInTheResultWhenThePlayerFallsIntoTheWater()
         {
-            string run = StartTests.RunStart("wait 0.1\nclick playButton\nitem coin\ntrack TimesJumpedGameTracker\ntouch Player Platform\ntap 540 900\nwait 0.5\nstat SessionScoreType\ntouch Player Coin\nwait 2\ntouch Player Water\nstate\nquit\n").Replace("\r", "");
+            string run = StartTests.RunStart("wait 0.1\nclick playButton\nitem coin\ntouch Player Platform\ntap 540 900\nwait 0.5\nstat SessionScoreType Times_Jumped\ntouch Player Coin\nwait 2\ntouch Player Water\nstate\nquit\n").Replace("\r", "");
             GlobalServiceLocator.Instance.Dispose();
             PlayerLoop.Reset();
             string again = StartTests.RunStart("wait 0.1\nitem coin\nquit\n");
 
-            Assert.Contains("stats of type SessionScoreType: total 1\n", run);
+            Assert.Contains("Times_Jumped of type SessionScoreType: 1\n", run);
             Assert.Contains("> state\nStartup: Result\nshowing: Result(Clone)\n", run);
             int before = int.Parse(Regex.Match(run, @"coin: (\d+)").Groups[1].Value);
             Assert.Contains("coin: " + (before + 1), again);
