@@ -10,6 +10,7 @@ using Sticky.Utils.NodeCore;
 using Sticky.Utils.NodeRuntime;
 using Sticky.Utils.Services;
 using Sticky.Utils.Tracking;
+using Sticky.Utils.Weave;
 using UnityEngine;
 using UnityEngine.EventSystems;
 
@@ -42,6 +43,9 @@ namespace Start
             busyUntilFrame = 0;
             Console.SetOut(output);
             var mainThread = GlobalServiceLocator.Instance.Get<MainThreadService>();
+            // The first scene asks for the service that brings the game up to date with Weave on a login or
+            // when it finds the server (rules, rewards, achievements, the feed); nothing else asks for it.
+            GlobalServiceLocator.Instance.Get<UpdateStateOnLoginOrGoOnlineService>();
             // The first scene holds the flow's layer stack, which starts the first state machine.
             flowLayerStack = new GameObject("FlowLayerStack").AddComponent<FlowLayerStack>();
             flowLayerStack.Activator.PushStateMachine(Resources.Load<StateMachineData>("Flow/Startup"), true, true, true);

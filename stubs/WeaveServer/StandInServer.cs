@@ -92,6 +92,7 @@ namespace WeaveServer
             ("fullWeaveEnabled", "false", 4),
             ("canExitWeaveSocialFlow", "true", 4),
             ("scoreServerTimeout", "10", 1),
+            ("distanceBetweenPlatforms", "3.5", 2),
         };
 
         /// <summary>Coupon codes and the items each gives once to a user.</summary>
