@@ -10,15 +10,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class TournamentTests : EngineTest, IDisposable
+    public class TournamentTests : WeaveServerTest
     {
-        private readonly StandInServer server = new StandInServer(0);
-
-        public TournamentTests()
-        {
-            JsonUtility.FromJsonOverwrite("{\"weaveDebugURL\":\"" + server.URL + "\"}", Get<WeaveConfigurationData>());
-        }
-
         [Fact]
         public void ALoggedInPlayerJoinsTheServersTournamentOnce()
         {
@@ -58,15 +51,6 @@ namespace Game.Tests
             Assert.False(Get<TournamentSlotUnlockService>().HasTournamentSlotsToUnlock);
         }
 
-        void IDisposable.Dispose()
-        {
-            server.Dispose();
-            // The next test's server numbers its users from 1 again: its user 1 must not find this one's saved data.
-            PlayerPrefs.DeleteAll();
-            Directory.Delete(Path.Combine(Application.persistentDataPath, "LocalData"), true);
-            base.Dispose();
-        }
-
         private Dictionary<int, List<KeyValuePair<Tournament, TimedLeaderboardConfigData>>> RetrieveTournaments()
         {
             bool? retrieved = null;
@@ -77,29 +61,10 @@ namespace Game.Tests
 
         private void Login()
         {
-            using (var client = new HttpClient())
-            {
-                client.PostAsync(server.URL + "/register", new FormUrlEncodedContent(new Dictionary<string, string> { { "username", "anna" }, { "password", "secret1" } })).Wait();
-            }
+            Register("anna", "secret1");
             bool? loggedIn = null;
             Get<WeaveLoginService>().PerformWeaveLoginRequest("anna", "secret1", false, (success, silent, error, auth) => loggedIn = success);
             RunUntil(() => loggedIn == true);
-        }
-
-        private static void RunUntil(Func<bool> condition)
-        {
-            DateTime giveUp = DateTime.UtcNow.AddSeconds(10);
-            while (!condition() && DateTime.UtcNow < giveUp)
-            {
-                PlayerLoop.RunFrame();
-                System.Threading.Thread.Sleep(1);
-            }
-            Assert.True(condition());
-        }
-
-        private static T Get<T>() where T : IService
-        {
-            return GlobalServiceLocator.Instance.Get<T>();
         }
     }
 }

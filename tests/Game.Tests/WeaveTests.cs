@@ -10,16 +10,8 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class WeaveTests : EngineTest, IDisposable
+    public class WeaveTests : WeaveServerTest
     {
-        private readonly StandInServer server = new StandInServer(0);
-
-        public WeaveTests()
-        {
-            // The client talks to this test's own server.
-            JsonUtility.FromJsonOverwrite("{\"weaveDebugURL\":\"" + server.URL + "\"}", Get<WeaveConfigurationData>());
-        }
-
         [Fact]
         public void ALoggedInPlayersScoreGoesToTheServerAndComesBackRanked()
         {
@@ -60,39 +52,6 @@ namespace Game.Tests
 
             Assert.Equal(new[] { "AUTHENTICATION_FAILED", "NOT_LOGGED_IN", "SERVER_ERROR" }, errors);
             Assert.False(Get<RuleService>().GetBoolRule("canExitWeaveSocialFlow", false).Value);
-        }
-
-        void IDisposable.Dispose()
-        {
-            server.Dispose();
-            // A login switches the saved data to the user's; the next test starts as a guest again.
-            PlayerPrefs.DeleteAll();
-            base.Dispose();
-        }
-
-        private void Register(string username, string password)
-        {
-            using (var client = new HttpClient())
-            {
-                client.PostAsync(server.URL + "/register", new FormUrlEncodedContent(new Dictionary<string, string> { { "username", username }, { "password", password } })).Wait();
-            }
-        }
-
-        /// <summary>Runs frames until the condition holds (the server answers on other threads), for at most 10 seconds.</summary>
-        private static void RunUntil(Func<bool> condition)
-        {
-            DateTime giveUp = DateTime.UtcNow.AddSeconds(10);
-            while (!condition() && DateTime.UtcNow < giveUp)
-            {
-                PlayerLoop.RunFrame();
-                System.Threading.Thread.Sleep(1);
-            }
-            Assert.True(condition());
-        }
-
-        private static T Get<T>() where T : IService
-        {
-            return GlobalServiceLocator.Instance.Get<T>();
         }
     }
 }
