@@ -157,6 +157,17 @@ namespace Start
                     }
                     Physics2D.Contact(colliders[0], colliders[1], "Enter");
                     break;
+                case "play":
+                    // The host's word that the animator of the active GameObject A has reached state S, as its
+                    // controller's transition would leave it.
+                    Animator animator = GameObject.Find(words[1]) is GameObject animated ? animated.GetComponent<Animator>() : null;
+                    if (animator == null)
+                    {
+                        Console.WriteLine("no active animator named " + words[1]);
+                        break;
+                    }
+                    animator.Play(words[2]);
+                    break;
                 case "stat":
                     StatLogger stats = GlobalServiceLocator.Instance.Get<StatLogger>();
                     Console.WriteLine(words.Length > 2

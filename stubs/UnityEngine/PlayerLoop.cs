@@ -3,6 +3,7 @@
 // Start, FixedUpdate (once a fixed step of scaled time), Update, steps the coroutines, sends LateUpdate
 // and carries out the destroys that are due. Script messages are found by name, private ones too.
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
@@ -43,7 +44,11 @@ namespace UnityEngine
             }
             try
             {
-                method.Invoke(target, args);
+                // A message that returns an IEnumerator (an IEnumerator Start) runs as a coroutine, as in Unity.
+                if (method.Invoke(target, args) is IEnumerator routine && target is MonoBehaviour behaviour)
+                {
+                    behaviour.StartCoroutine(routine);
+                }
             }
             catch (TargetInvocationException e)
             {
