@@ -179,9 +179,15 @@ namespace UnityEngine
             return found.ToArray();
         }
 
+        /// <summary>Active in its own hierarchy, a prefab's included: a prefab asset's active objects are searched too, as in Unity.</summary>
+        private bool ActiveInOwnHierarchy
+        {
+            get { return activeSelfValue && !destroyed && (transform.parent == null || transform.parent.gameObject.ActiveInOwnHierarchy); }
+        }
+
         private void CollectInChildren<T>(List<T> found, bool includeInactive)
         {
-            if (!includeInactive && !activeInHierarchy)
+            if (!includeInactive && !ActiveInOwnHierarchy)
             {
                 return;
             }

@@ -1,6 +1,7 @@
 // Part of the stand-in for the Unity engine: loads assets from the Resources folder beside the
 // program (the game's src/Resources, copied there by the build). A ScriptableObject is read from
-// PATH.json, a GameObject prefab as Prefab says. A loaded asset is kept, so each later load returns the
+// PATH.json, a GameObject prefab as Prefab says, other art (a sprite, a texture...) as a blank asset of
+// its type when PATH.json is there (nothing is drawn). A loaded asset is kept, so each later load returns the
 // same object.
 using System;
 using System.Collections.Generic;
@@ -37,6 +38,10 @@ namespace UnityEngine
             else if (File.Exists(file) && typeof(ScriptableObject).IsAssignableFrom(systemTypeInstance))
             {
                 asset = ScriptableObject.CreateLoaded(systemTypeInstance, File.ReadAllText(file));
+            }
+            else if (File.Exists(file) && !typeof(Component).IsAssignableFrom(systemTypeInstance) && !systemTypeInstance.IsAbstract)
+            {
+                asset = (Object)Activator.CreateInstance(systemTypeInstance, true);
             }
             else
             {
