@@ -33,6 +33,11 @@ namespace Game.Tests
             }
         }
 
+        protected static T Get<T>() where T : IService
+        {
+            return GlobalServiceLocator.Instance.Get<T>();
+        }
+
         public void Dispose()
         {
             GlobalServiceLocator.Instance.Dispose();

@@ -10,11 +10,6 @@ namespace Game.Tests
 {
     public class RunTests : EngineTest
     {
-        private static T Get<T>() where T : IService
-        {
-            return GlobalServiceLocator.Instance.Get<T>();
-        }
-
         [Fact]
         public void CoinsPickedUpAndBoostsActivatedInARunCountInItsStats()
         {

@@ -13,11 +13,6 @@ namespace Game.Tests
 {
     public class ScoreAndStoreTests : EngineTest
     {
-        private static T Get<T>() where T : IService
-        {
-            return GlobalServiceLocator.Instance.Get<T>();
-        }
-
         [Fact]
         public void AGameTrackerLogsStatsThatAreTotalledByTypeAndReset()
         {

@@ -46,10 +46,5 @@ namespace Game.Tests
             }
             Assert.True(condition());
         }
-
-        protected static T Get<T>() where T : IService
-        {
-            return GlobalServiceLocator.Instance.Get<T>();
-        }
     }
 }
