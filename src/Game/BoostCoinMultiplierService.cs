@@ -1,4 +1,5 @@
 using Sticky.Utils;
+using Sticky.Utils.Flow;
 using Sticky.Utils.Services;
 using Sticky.Utils.Weave;
 
@@ -6,9 +7,9 @@ namespace Game
 {
     /// <summary>
     /// Counts, for the run, the coins picked up while the coin multiplier boost is active, and what
-    /// the multiplier adds on top of them.
+    /// the multiplier adds on top of them, which go into the inventory as the run ends. Scoped to the run.
     /// </summary>
-    public class BoostCoinMultiplierService : IService
+    public class BoostCoinMultiplierService : BasicScopedService
     {
         private readonly BoostService boostService;
         private readonly RuleService ruleService;
@@ -19,7 +20,6 @@ namespace Game
             boostService = GlobalServiceLocator.Instance.Get<BoostService>();
             ruleService = GlobalServiceLocator.Instance.Get<RuleService>();
             GlobalEvents globalEvents = GlobalServiceLocator.Instance.Get<GlobalEvents>();
-            globalEvents.Subscribe<GameStartedEvent>(OnGameStartedEvent);
             globalEvents.Subscribe<BoostActivatedEvent>(OnBoostActivatedEvent);
             globalEvents.Subscribe<CoinPickedUpEvent>(OnCoinPickedUpEvent);
         }
@@ -37,10 +37,20 @@ namespace Game
             get { return coinsPickedUpWhileActive * (ruleService.GetIntRule(WeaveRuleIDs.BOOST_COIN_MULTIPLIER_AMOUNT, 2).Value - 1); }
         }
 
-        private void OnGameStartedEvent(GameStartedEvent gameStartedEvent)
+        public override void Start()
         {
+            base.Start();
             HasBeenActivated = false;
             coinsPickedUpWhileActive = 0;
+        }
+
+        public override void Stop()
+        {
+            base.Stop();
+            if (MultipliedCoinAmountWithoutPickedUpCoins > 0)
+            {
+                GlobalServiceLocator.Instance.Get<InventoryService>().AttemptAddItemQuantity("coin", MultipliedCoinAmountWithoutPickedUpCoins, new ItemGainData("BOOST_COIN_MULTIPLIER"));
+            }
         }
 
         private void OnBoostActivatedEvent(BoostActivatedEvent boostActivatedEvent)

@@ -3,8 +3,8 @@ using UnityEngine;
 namespace Game
 {
 	/// <summary>
-	/// The effect a boost puts on the player, or on an enemy, for its duration; EndBoost takes it off
-	/// and starts its end particles.
+	/// The effect a boost puts on the player, or on an enemy, for its duration; EndBoost takes it off,
+	/// starts its end particles and destroys the effect's object.
 	/// </summary>
 	public class BoostEffect : MonoBehaviour
 	{
@@ -35,6 +35,7 @@ namespace Game
 			StartEndParticles();
 			this.player = null;
 			this.enemy = null;
+			Destroy(gameObject);
 		}
 
 		/// <summary>

@@ -39,6 +39,11 @@ namespace Game
 		protected void Awake()
 		{
 			inventoryService = GlobalServiceLocator.Instance.Get<InventoryService>();
+			// A row with a button activates its boost from the inventory when tapped.
+			Button button = GetComponent<Button>();
+			if (button != null) {
+				button.onClick.AddListener(() => GlobalServiceLocator.Instance.Get<BoostService>().AttemptActivateBoostFromInventory(boostItemData.ItemData.Config.ItemType));
+			}
 		}
 
 		protected void Update()

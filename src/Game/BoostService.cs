@@ -59,6 +59,22 @@ namespace Game
         }
 
         /// <summary>
+        /// Activates the boost that this inventory item holds, paying one of the item; false when the inventory
+        /// holds none or no boost is held by it.
+        /// </summary>
+        public bool AttemptActivateBoostFromInventory(string itemType)
+        {
+            foreach (Boost boost in boostConfigService.Boosts)
+            {
+                if (boost.BoostConfig.ItemType == itemType && inventoryService.AttemptRemoveItemQuantity(itemType, 1, new Sticky.Utils.Weave.ItemDrainData("BOOST_ACTIVATED")))
+                {
+                    return AttemptActivateBoost(boost.BoostConfig.BoostType);
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
         /// The boost items of the boost bar: every boost the inventory counts, owned or not.
         /// </summary>
         public IEnumerable<BoostItemData> GetBoostBarBoostItemDataIEnumerable()

@@ -7,6 +7,8 @@ namespace Game
     {
         ROCKET,
         SHIELD,
-        COIN_MULTIPLIER
+        COIN_MULTIPLIER,
+        CUPID,
+        COIN_BUBBLE
     }
 }

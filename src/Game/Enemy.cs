@@ -4,6 +4,7 @@ namespace Game {
 	using UnityEngine;
 	using Sticky.Utils;
 	using Sticky.Utils.Services;
+	using Sticky.Utils.Weave;
 
 	/// <summary>
 	/// An enemy that patrols its platform, turning at walls and, if it can fall, at the platform's
@@ -123,10 +124,29 @@ namespace Game {
 				GlobalServiceLocator.Instance.Get<GlobalEvents>().Invoke(new EnemyKilledEvent(enemyType));
 			}
 			if (playHitEffect && hitEffectPrefab != null) {
-				Instantiate(hitEffectPrefab, transform.position, Quaternion.identity);
+				GameObject hitEffect = Instantiate(hitEffectPrefab, transform.position, Quaternion.identity);
+				// A hit effect that sprays coins gives those the rules set for this kind of enemy.
+				KillCoinFX killCoinFX = hitEffect.GetComponent<KillCoinFX>();
+				if (killCoinFX != null && killedByPlayer) {
+					killCoinFX.SpawnCoinFX(GlobalServiceLocator.Instance.Get<RuleService>().GetIntRule(CoinsDroppedRule()).Value);
+				}
 			}
 			EnemyDiedEvent();
 			Destroy(gameObject);
+		}
+
+		/// <summary>
+		/// The rule that names how many coins a kill of this kind of enemy gives.
+		/// </summary>
+		private string CoinsDroppedRule() {
+			switch (enemyType) {
+				case EnemyType.GUARD: return WeaveRuleIDs.COINS_DROPPED_GUARD;
+				case EnemyType.GUARD_HELMET: return WeaveRuleIDs.COINS_DROPPED_GUARD_HELMET;
+				case EnemyType.BIRD: return WeaveRuleIDs.COINS_DROPPED_BIRD;
+				case EnemyType.CHARGER: return WeaveRuleIDs.COINS_DROPPED_CHARGER;
+				case EnemyType.HALBERDIER: return WeaveRuleIDs.COINS_DROPPED_HALBERDIER;
+				default: return WeaveRuleIDs.NONE;
+			}
 		}
 
 		public virtual void Stop() {

@@ -1,5 +1,5 @@
 // Part of the stand-in for the Unity engine: what a script's OnCollision...2D message is given; the
-// collider is the other one, as in Unity.
+// collider is the other one, and its gameObject that of the other's body (or of the collider without one), as in Unity.
 namespace UnityEngine
 {
     public class Collision2D
@@ -11,7 +11,7 @@ namespace UnityEngine
 
         public GameObject gameObject
         {
-            get { return collider.gameObject; }
+            get { return collider.attachedRigidbody != null ? collider.attachedRigidbody.gameObject : collider.gameObject; }
         }
 
         internal Collision2D(Collider2D self, Collider2D other)

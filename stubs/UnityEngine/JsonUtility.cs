@@ -58,7 +58,7 @@ namespace UnityEngine
 
             public override bool CanConvert(Type objectType)
             {
-                return typeof(Object).IsAssignableFrom(objectType) && !typeof(Component).IsAssignableFrom(objectType) && objectType != typeof(GameObject);
+                return typeof(Object).IsAssignableFrom(objectType) && !typeof(Component).IsAssignableFrom(objectType);
             }
 
             public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)

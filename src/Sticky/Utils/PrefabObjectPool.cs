@@ -46,6 +46,11 @@ namespace Sticky.Utils
 		/// </summary>
 		public T GetPoolableObject()
 		{
+			// An object destroyed while out of the pool (a picked-up boost) is not handed out again.
+			while (pooled.Count > 0 && pooled.Peek() == null)
+			{
+				pooled.Pop();
+			}
 			if (pooled.Count == 0 && canGrow)
 			{
 				FillPool(growAmount);

@@ -1,0 +1,151 @@
+using System.Reflection;
+using Sticky.Utils.Flow;
+using Sticky.Utils.NodeCore;
+using Sticky.Utils.Tracking;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class RunContentTests : EngineTest
+    {
+        /// <summary>Starts the program's flow and its run from the main menu's play button; the run's player.</summary>
+        private static Player StartRun()
+        {
+            new GameObject("FlowLayerStack").AddComponent<FlowLayerStack>().Activator
+                .PushStateMachine(Resources.Load<StateMachineData>("Flow/Startup"), true, true, true);
+            PlayerLoop.RunFrames(Mathf.CeilToInt(0.5f / PlayerLoop.FrameTime));
+            HostPointer.Click(GameObject.Find("playButton"));
+            PlayerLoop.RunFrames(Mathf.CeilToInt(1f / PlayerLoop.FrameTime));
+            return Player.PlayerInstance;
+        }
+
+        private static void RunSeconds(float seconds)
+        {
+            PlayerLoop.RunFrames(Mathf.CeilToInt(seconds / PlayerLoop.FrameTime));
+        }
+
+        private static void Touch(Component a, Component b)
+        {
+            Physics2D.Contact(a.GetComponent<Collider2D>(), b.GetComponent<Collider2D>(), "Enter");
+        }
+
+        private static GameObject Enemy(EnemyType type, Vector3 position)
+        {
+            GameObject enemy = Object.Instantiate(Get<EnemyLibrary>().GetPrefab(type), position, Quaternion.identity);
+            PlayerLoop.RunFrame();
+            return enemy;
+        }
+
+        [Fact]
+        public void AKissedLadySendsHerKissesToTheHudAndTheyAreCountedOnce()
+        {
+            Player player = StartRun();
+            LadySpawner spawner = new GameObject("LadySpawner").AddComponent<LadySpawner>();
+            spawner.transform.position = player.transform.position + new Vector3(1f, 0f, 0f);
+            spawner.SetKissesGiven(2);
+            spawner.Spawn(0);
+            PlayerLoop.RunFrame();
+            Lady lady = spawner.GetComponentInChildren<Lady>();
+
+            Touch(player, lady);
+            RunSeconds(0.5f);
+            Touch(player, lady);
+            RunSeconds(3f);
+
+            Assert.True(lady.HasBeenKissed);
+            StatLogger stats = Get<StatLogger>();
+            Assert.Equal(2f, stats.GetTotalForStatsOfType("SessionKissesReceived"));
+            Assert.Equal(2f, stats.GetStat(GetLadyType(lady).ToString(), "SessionKissesReceived"));
+        }
+
+        private static LadyType GetLadyType(Lady lady)
+        {
+            return ((LadyConfig)typeof(Lady).GetField("ladyConfig", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(lady)).LadyType;
+        }
+
+        [Fact]
+        public void AStompKillsTheEnemyWhileASideHitKillsThePlayer()
+        {
+            Player player = StartRun();
+            GameObject bird = Enemy(EnemyType.BIRD, player.transform.position + Vector3.up);
+            GameObject charger = Enemy(EnemyType.CHARGER, player.transform.position + Vector3.right);
+
+            Physics2D.Contact(player.GetComponent<Collider2D>(), bird.transform.Find("Foot").GetComponent<Collider2D>(), "Enter");
+            PlayerLoop.RunFrame();
+            Assert.True(bird == null);
+            Assert.Equal(1f, Get<StatLogger>().GetStat("BIRD", "SessionEnemyTypesKilled"));
+            Assert.True(Get<GameService>().IsRunning);
+
+            Touch(player, charger.transform);
+            PlayerLoop.RunFrame();
+            Assert.True(Get<GameService>().IsGameEnded);
+            Assert.Contains(EnemyType.CHARGER, player.CausesOfDeath);
+        }
+
+        [Fact]
+        public void AShieldAbsorbsOneSideHitAndEndsThere()
+        {
+            Player player = StartRun();
+            Get<BoostService>().AttemptActivateBoost(BoostType.SHIELD);
+            GameObject first = Enemy(EnemyType.CHARGER, player.transform.position + Vector3.right);
+            GameObject second = Enemy(EnemyType.CHARGER, player.transform.position + Vector3.left);
+
+            Touch(player, first.transform);
+            PlayerLoop.RunFrame();
+            Assert.True(first == null);
+            Assert.False(Get<BoostService>().IsBoostActive(BoostType.SHIELD));
+            Assert.False(Get<GameService>().IsGameEnded);
+
+            Touch(player, second.transform);
+            Assert.True(Get<GameService>().IsGameEnded);
+        }
+
+        [Fact]
+        public void CoinsPickedUpUnderTheCoinMultiplierAreMultipliedIntoTheInventoryAtTheRunsEnd()
+        {
+            Player player = StartRun();
+            InventoryService inventory = Get<InventoryService>();
+            int before = inventory.GetItemQuantity("coin");
+            Sticky.Utils.GlobalEvents events = Get<Sticky.Utils.GlobalEvents>();
+            events.Invoke(new CoinPickedUpEvent(1));
+            Get<BoostService>().AttemptActivateBoost(BoostType.COIN_MULTIPLIER);
+            events.Invoke(new CoinPickedUpEvent(1));
+            events.Invoke(new CoinPickedUpEvent(1));
+
+            Assert.True(Get<BoostCoinMultiplierService>().HasBeenActivated);
+            Assert.Equal(2, Get<BoostCoinMultiplierService>().MultipliedCoinAmountWithoutPickedUpCoins);
+            player.Die(EnemyType.WATER);
+            PlayerLoop.RunFrame();
+            Assert.Equal(before + 2, inventory.GetItemQuantity("coin"));
+        }
+
+        [Fact]
+        public void ABoostPickedUpInTheTowerAndOneTakenFromTheInventoryPutTheirEffectsOnThePlayerUntilTheyEnd()
+        {
+            Player player = StartRun();
+            Get<InventoryService>().AttemptAddItemQuantity("boost2", 1, new Sticky.Utils.Weave.ItemGainData("TEST"));
+            BoostPickup pickup = Get<BoostPoolService>().GetBoost(BoostType.ROCKET);
+            Touch(player, pickup);
+            PlayerLoop.RunFrame();
+            Assert.True(pickup == null);
+            Assert.True(Get<BoostService>().IsBoostActive(BoostType.ROCKET));
+            Assert.NotNull(player.transform.Find("RocketEffect(Clone)"));
+
+            var row = new GameObject("boostRow");
+            row.AddComponent<Button>();
+            row.AddComponent<BoostItemViewUIV4>().Initialize(new BoostItemData(Get<InventoryService>().GetItemData("boost2")));
+            HostPointer.Click(row);
+            Assert.True(Get<BoostService>().IsBoostActive(BoostType.SHIELD));
+            Assert.Equal(0, Get<InventoryService>().GetItemQuantity("boost2"));
+            Assert.NotNull(player.transform.Find("ShieldEffect(Clone)"));
+
+            RunSeconds(10.5f);
+            Assert.False(Get<BoostService>().IsBoostActive(BoostType.SHIELD));
+            Assert.Null(player.transform.Find("ShieldEffect(Clone)"));
+            Assert.Null(player.transform.Find("RocketEffect(Clone)"));
+        }
+    }
+}
