@@ -9,7 +9,8 @@ namespace Game
     /// <summary>
     /// The run, scoped to the flow's game state: it counts the time played while the run goes on and is
     /// not paused, and ends with the player's death. The player and the camera are the ones the game's
-    /// screen holds. Its end moves the flow on from the game state (NextEvent on the state's channel).
+    /// screen holds. Its end moves the flow on from the game state (NextEvent on the state's channel); a run
+    /// that a button quits goes back to the menu (BackEvent), one it restarts starts again (StartGameEvent).
     /// </summary>
     public class GameService : BasicScopedService, ICommunicant
     {
@@ -74,7 +75,14 @@ namespace Game
             {
                 Player.Initialize(GlobalServiceLocator.Instance.Get<GameSettingsService>().ShouldRespawnInsteadOfDying);
             }
+            globalEvents.Subscribe<GameEndedEvent>(OnGameEndedEvent);
             globalEvents.Invoke(new GameStartedEvent());
+        }
+
+        public override void Stop()
+        {
+            globalEvents.Unsubscribe<GameEndedEvent>(OnGameEndedEvent);
+            base.Stop();
         }
 
         /// <summary>
@@ -110,6 +118,22 @@ namespace Game
             }
             IsObjectiveReached = true;
             globalEvents.Invoke(new GoalReachedEvent());
+        }
+
+        /// <summary>
+        /// Ends the run that a button quits or restarts (GameEndingButtonEventSender) and moves the flow on.
+        /// </summary>
+        private void OnGameEndedEvent(GameEndedEvent evt)
+        {
+            if (!evt.QuitsGame && !evt.RestartsGame)
+            {
+                return;
+            }
+            IsGameEnded = true;
+            if (communicationChannel != null)
+            {
+                communicationChannel.Invoke(evt.QuitsGame ? (FlowEvent)new BackEvent() : new StartGameEvent());
+            }
         }
 
         private void Update()
