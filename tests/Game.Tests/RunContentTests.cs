@@ -132,7 +132,7 @@ namespace Game.Tests
             PlayerLoop.RunFrame();
             Assert.True(pickup == null);
             Assert.True(Get<BoostService>().IsBoostActive(BoostType.ROCKET));
-            Assert.NotNull(player.transform.Find("RocketEffect(Clone)"));
+            Assert.Single(player.GetComponentsInChildren<BoostEffect>());
 
             var row = new GameObject("boostRow");
             row.AddComponent<Button>();
@@ -140,12 +140,11 @@ namespace Game.Tests
             HostPointer.Click(row);
             Assert.True(Get<BoostService>().IsBoostActive(BoostType.SHIELD));
             Assert.Equal(0, Get<InventoryService>().GetItemQuantity("boost2"));
-            Assert.NotNull(player.transform.Find("ShieldEffect(Clone)"));
+            Assert.Equal(2, player.GetComponentsInChildren<BoostEffect>().Length);
 
             RunSeconds(10.5f);
             Assert.False(Get<BoostService>().IsBoostActive(BoostType.SHIELD));
-            Assert.Null(player.transform.Find("ShieldEffect(Clone)"));
-            Assert.Null(player.transform.Find("RocketEffect(Clone)"));
+            Assert.Empty(player.GetComponentsInChildren<BoostEffect>());
         }
     }
 }
