@@ -59,6 +59,7 @@ namespace Game.Tests
             StatLogger stats = Get<StatLogger>();
             Assert.Equal(2f, stats.GetTotalForStatsOfType("SessionKissesReceived"));
             Assert.Equal(2f, stats.GetStat(GetLadyType(lady).ToString(), "SessionKissesReceived"));
+            Assert.Equal("2", GameObject.Find("kisses").GetComponent<Text>().text);
         }
 
         private static LadyType GetLadyType(Lady lady)
