@@ -126,8 +126,8 @@ namespace Game.Tests
         [Fact]
         public void ABoostPickedUpInTheTowerAndOneTakenFromTheInventoryPutTheirEffectsOnThePlayerUntilTheyEnd()
         {
-            Player player = StartRun();
             Get<InventoryService>().AttemptAddItemQuantity("boost2", 1, new Sticky.Utils.Weave.ItemGainData("TEST"));
+            Player player = StartRun();
             BoostPickup pickup = Get<BoostPoolService>().GetBoost(BoostType.ROCKET);
             Touch(player, pickup);
             PlayerLoop.RunFrame();
@@ -135,10 +135,7 @@ namespace Game.Tests
             Assert.True(Get<BoostService>().IsBoostActive(BoostType.ROCKET));
             Assert.Single(player.GetComponentsInChildren<BoostEffect>());
 
-            var row = new GameObject("boostRow");
-            row.AddComponent<Button>();
-            row.AddComponent<BoostItemViewUIV4>().Initialize(new BoostItemData(Get<InventoryService>().GetItemData("boost2")));
-            HostPointer.Click(row);
+            HostPointer.Click(GameObject.Find("BoostItem(Clone)"));
             Assert.True(Get<BoostService>().IsBoostActive(BoostType.SHIELD));
             Assert.Equal(0, Get<InventoryService>().GetItemQuantity("boost2"));
             Assert.Equal(2, player.GetComponentsInChildren<BoostEffect>().Length);
