@@ -14,18 +14,12 @@ namespace UnityEngine
             get { return collider.gameObject; }
         }
 
-        internal Collision2D(Collider2D self, Collider2D other)
+        internal Collision2D(Collider2D self, Collider2D other, Vector2 relativeVelocity)
         {
             collider = other;
             otherCollider = self;
-            relativeVelocity = VelocityOf(other) - VelocityOf(self);
+            this.relativeVelocity = relativeVelocity;
             contacts = new[] { new ContactPoint2D { collider = other, otherCollider = self } };
-        }
-
-        private static Vector2 VelocityOf(Collider2D collider)
-        {
-            Rigidbody2D body = collider.attachedRigidbody;
-            return body != null ? body.velocity : Vector2.zero;
         }
     }
 }

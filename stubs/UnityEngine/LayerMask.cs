@@ -1,7 +1,8 @@
 // Part of the stand-in for the Unity engine: a set of layers as bits. The game's own layer names live
-// in its project settings, which are not here: Unity's built-in names keep their numbers, and each
-// other name gets the next free user layer (from 8) the first time it is asked for, so the scripts
-// and the host agree on it.
+// in its project settings, which are not here: Unity's built-in names keep their numbers, the layers
+// the level's data names keep theirs (Ground 8, Wall 9; a mask in the data is 1 << layer), and each
+// other name gets the next free user layer the first time it is asked for, so the scripts and the
+// host agree on it.
 using System;
 using System.Collections.Generic;
 
@@ -10,7 +11,7 @@ namespace UnityEngine
     [Serializable]
     public struct LayerMask
     {
-        private static readonly List<string> names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null };
+        private static readonly List<string> names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null, "Ground", "Wall" };
 
         public int value;
 

@@ -1,6 +1,6 @@
 // Part of the stand-in for the Unity engine: the frame loop. The host (the program's start or a
 // test) runs it one frame at a time; each frame advances Time, takes the input fed for it, sends
-// Start, FixedUpdate (once a fixed step of scaled time), Update, steps the coroutines, sends LateUpdate
+// Start, FixedUpdate and the 2D physics step (once a fixed step of scaled time), Update, steps the coroutines, sends LateUpdate
 // and carries out the destroys that are due. Script messages are found by name, private ones too.
 using System;
 using System.Collections;
@@ -118,6 +118,7 @@ namespace UnityEngine
             while (Time.NextFixedStep())
             {
                 SendToActive("FixedUpdate");
+                Physics2D.Simulate(Time.fixedDeltaTime);
             }
             SendToActive("Update");
             foreach (MonoBehaviour behaviour in behaviours.OfType<MonoBehaviour>().ToArray())
@@ -157,6 +158,7 @@ namespace UnityEngine
             pendingDestroys.Clear();
             Time.Reset();
             Input.Reset();
+            Physics2D.Reset();
         }
     }
 }

@@ -1,6 +1,6 @@
-// Part of the stand-in for the Unity engine: a 2D rigid body. It holds its values; nothing is
-// simulated (no gravity, no motion from velocity, no contact). A force changes the velocity as one
-// fixed step of it would; MovePosition moves the transform.
+// Part of the stand-in for the Unity engine: a 2D rigid body. Physics2D moves it by its velocity at
+// each fixed step, under gravity unless it is kinematic. A force changes the velocity as one fixed
+// step of it would; MovePosition moves the transform.
 namespace UnityEngine
 {
     public class Rigidbody2D : Component
