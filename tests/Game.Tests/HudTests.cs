@@ -1,0 +1,101 @@
+using Sticky.Utils;
+using Sticky.Utils.Flow;
+using Sticky.Utils.NodeCore;
+using Sticky.Utils.NodeRuntime;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    public class HudTests : WeaveServerTest
+    {
+        private LayerActivator game;
+
+        /// <summary>Starts the flow as the program does and plays from the main menu.</summary>
+        private void StartRun()
+        {
+            game = new GameObject("FlowLayerStack").AddComponent<FlowLayerStack>().Activator
+                .PushStateMachine(Resources.Load<StateMachineData>("Flow/Startup"), true, true, true);
+            RunUntil(() => game.CurrentState.Name == "MainMenu");
+            HostPointer.Click(GameObject.Find("playButton"));
+            PlayerLoop.RunFrames(10);
+        }
+
+        private static void Click(string name)
+        {
+            HostPointer.Click(GameObject.Find(name));
+            PlayerLoop.RunFrame();
+        }
+
+        [Fact]
+        public void ThePauseButtonStopsTheRunsTimeUntilContinueResumesIt()
+        {
+            StartRun();
+            GameService run = Get<GameService>();
+
+            Click("pauseButton");
+            float paused = run.TimePlayed;
+            PlayerLoop.RunFrames(30);
+
+            Assert.Equal("Paused", GameObject.Find("title").GetComponent<Text>().text);
+            Assert.Equal(paused, run.TimePlayed);
+            Assert.Equal(0f, Time.timeScale);
+
+            Click("continueButton");
+            PlayerLoop.RunFrames(30);
+
+            Assert.Same(game, game.TopLayer);
+            Assert.True(run.TimePlayed > paused);
+        }
+
+        [Fact]
+        public void HomeEndsTheRunInTheMenuAndReplayStartsAFreshRun()
+        {
+            StartRun();
+            GameService run = Get<GameService>();
+            PlayerLoop.RunFrames(30);
+
+            Click("pauseButton");
+            Click("replayButton");
+
+            Assert.Equal("Game", game.CurrentState.Name);
+            Assert.Same(game, game.TopLayer);
+            Assert.True(run.IsRunning);
+            Assert.True(run.TimePlayed < 0.1f);
+            Assert.Equal(1f, Time.timeScale);
+
+            Click("pauseButton");
+            Click("homeButton");
+
+            Assert.Equal("MainMenu", game.CurrentState.Name);
+            Assert.False(run.IsRunning);
+            Assert.Equal(1f, Time.timeScale);
+        }
+
+        [Fact]
+        public void TheCoinBarsStoreButtonOpensTheStorePopupOverTheRun()
+        {
+            StartRun();
+
+            Click("storeButton");
+
+            Assert.Equal("Store", game.TopLayer.CurrentState.Name);
+            Assert.NotNull(GameObject.Find("Shop(Clone)"));
+            Click("backButton");
+            Assert.Same(game, game.TopLayer);
+        }
+
+        [Fact]
+        public void ReachingTheGoalShowsTheGoalScreenOverTheRun()
+        {
+            StartRun();
+
+            Get<GameService>().CelebrateObjectiveReached();
+            PlayerLoop.RunFrames(Mathf.CeilToInt(1.2f / PlayerLoop.FrameTime));
+
+            Assert.Equal("Tournament complete!", GameObject.Find("goalReached").GetComponent<Text>().text);
+        }
+    }
+}
