@@ -46,6 +46,10 @@ namespace Start
             // The first scene asks for the service that brings the game up to date with Weave on a login or
             // when it finds the server (rules, rewards, achievements, the feed); nothing else asks for it.
             GlobalServiceLocator.Instance.Get<UpdateStateOnLoginOrGoOnlineService>();
+            // It also asks for the services that bring the kisses (and the levels they give) and the achievements'
+            // gear rewards back from Weave.
+            GlobalServiceLocator.Instance.Get<RestoreGameKissesService>();
+            GlobalServiceLocator.Instance.Get<RestoreAchievementRewardsService>();
             // The first scene holds the flow's layer stack, which starts the first state machine.
             flowLayerStack = new GameObject("FlowLayerStack").AddComponent<FlowLayerStack>();
             flowLayerStack.Activator.PushStateMachine(Resources.Load<StateMachineData>("Flow/Startup"), true, true, true);
@@ -79,6 +83,11 @@ namespace Start
             while (!quit)
             {
                 PlayerLoop.RunFrame();
+                // The flow quit the game (QuitEvent ended its layer).
+                if (flowLayerStack.Activator.TopLayer == flowLayerStack.Activator)
+                {
+                    break;
+                }
                 if (commandDone && Time.frameCount >= busyUntilFrame)
                 {
                     commandDone = false;
@@ -112,6 +121,13 @@ namespace Start
                     int frames = words[0] == "tap" ? 1 : Frames(words[3]);
                     Input.PressMouseButton(0, new Vector3(Number(words[1]), Number(words[2]), 0f), frames);
                     busyUntilFrame = Time.frameCount + frames + 1;
+                    break;
+                case "swipe":
+                    // A touch at X1 Y1 held for SECONDS while it moves to X2 Y2; the next command waits until it is
+                    // let go.
+                    int swipeFrames = Frames(words[5]);
+                    Input.MoveMouseButton(0, new Vector3(Number(words[1]), Number(words[2]), 0f), new Vector3(Number(words[3]), Number(words[4]), 0f), swipeFrames);
+                    busyUntilFrame = Time.frameCount + swipeFrames + 1;
                     break;
                 case "key":
                     if (Enum.TryParse(words[1], true, out KeyCode key))
@@ -167,6 +183,8 @@ namespace Start
                         break;
                     }
                     animator.Play(words[2]);
+                    // Its animation tells the object's state handler that it entered the state.
+                    animator.GetComponent<Sticky.Utils.PlayerScripts.BiomechanicStateHandler>()?.EnterState(words[2]);
                     break;
                 case "stat":
                     StatLogger stats = GlobalServiceLocator.Instance.Get<StatLogger>();

@@ -36,6 +36,8 @@ namespace Game
         protected void Awake()
         {
             weaveLoginService = GlobalServiceLocator.Instance.Get<WeaveLoginService>();
+            // The intro is shown once: the next start skips it (SkipIntroRule).
+            StickyPlayerPrefs.Set(SkipIntroRule.SKIP_INTRO_KEY, true);
 
             loginButton.onClick.AddListener(() =>
             {

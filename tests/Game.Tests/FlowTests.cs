@@ -53,7 +53,7 @@ namespace Game.Tests
         [Fact]
         public void TheStartShowsTheFirstStateAndAFlowEventMovesIt()
         {
-            string output = StartTests.RunStart("wait 0.1\nstate\nevent GoToIntroEvent\nstate\nevent BackEvent\nquit\n").Replace("\r", "");
+            string output = StartTests.RunStart("wait 0.1\nclick skipButton\nstate\nevent GoToIntroEvent\nstate\nevent BackEvent\nquit\n").Replace("\r", "");
 
             Assert.Contains("> state\nStartup: MainMenu\nshowing: MainMenu(Clone)\n", output);
             Assert.Contains("> event GoToIntroEvent\n[Flow] Startup: Intro\n", output);

@@ -44,7 +44,7 @@ namespace Game.Tests
             int coins = inventory.GetItemQuantity("coin");
             inventory.AttemptAddItemQuantity("coin", GachaponLootService.DEFAULT_COST, new ItemGainData("TEST"));
 
-            string output = StartTests.RunStart("wait 0.1\nclick gachaponButton\ntexts\nclick payButton\nwait 0.1\nstate\nclick adsButton\nstate\ntexts\nquit\n").Replace("\r", "");
+            string output = StartTests.RunStart("wait 0.1\nclick skipButton\nclick gachaponButton\ntexts\nclick payButton\nwait 0.1\nstate\nclick adsButton\nstate\ntexts\nquit\n").Replace("\r", "");
 
             Assert.Contains("payButton: Play for 100", output);
             Assert.Contains("> state\nStartup: GachaponPlay\n", output);

@@ -54,7 +54,7 @@ namespace Game.Tests
         [Fact]
         public void ARunFromTheMenuCountsAJumpAndKeepsItsCoinAndEndsInTheResultWhenThePlayerFallsIntoTheWater()
         {
-            string run = StartTests.RunStart("wait 0.1\nclick playButton\nitem coin\ntouch Player Platform\ntap 540 900\nwait 0.5\nstat SessionScoreType Times_Jumped\ntouch Player Coin\nwait 2\ntouch Player Water\nstate\nquit\n").Replace("\r", "");
+            string run = StartTests.RunStart("wait 0.1\nclick skipButton\nclick playButton\nitem coin\ntouch Player Platform\ntap 540 900\nwait 0.5\nstat SessionScoreType Times_Jumped\ntouch Player Coin\nwait 2\ntouch Player Water\nstate\nquit\n").Replace("\r", "");
             GlobalServiceLocator.Instance.Dispose();
             PlayerLoop.Reset();
             string again = StartTests.RunStart("wait 0.1\nitem coin\nquit\n");

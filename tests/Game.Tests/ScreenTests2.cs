@@ -7,7 +7,7 @@ namespace Game.Tests
         [Fact]
         public void TheTournamentsButtonListsTheServersTournamentAndBackReturnsToTheMenu()
         {
-            string output = StartTests.RunStart("wait 1\nclick tournamentsButton\nwait 0.1\ntexts\nclick backButton\nstate\nquit\n").Replace("\r", "");
+            string output = StartTests.RunStart("wait 1\nclick skipButton\nclick tournamentsButton\nwait 0.1\ntexts\nclick backButton\nstate\nquit\n").Replace("\r", "");
 
             Assert.Contains("activeToggle: Active (1)\n", output);
             Assert.Contains("title: Daily tournament\nobjective: Climb the highest in one run\n", output);
@@ -17,7 +17,7 @@ namespace Game.Tests
         [Fact]
         public void TheAchievementsButtonShowsEachAchievementsProgress()
         {
-            string output = StartTests.RunStart("wait 0.1\nclick achievementsButton\nstate\ntexts\nquit\n").Replace("\r", "");
+            string output = StartTests.RunStart("wait 0.1\nclick skipButton\nclick achievementsButton\nstate\ntexts\nquit\n").Replace("\r", "");
 
             Assert.Contains("Startup: Achievements\n", output);
             Assert.Contains("title: Jumper\nprogress: 0/10\n", output);

@@ -40,7 +40,7 @@ namespace Game.Tests
         public void TheSettingsPopupsSoundChoiceIsSavedAndShownAgainAfterARestart()
         {
             PlayerPrefs.DeleteAll();
-            string first = RunStart("wait 0.1\nclick settingsButton\nstate\nclick soundButton\ntexts\nclick closeButton\nstate\nquit\n").Replace("\r", "");
+            string first = RunStart("wait 0.1\nclick skipButton\nclick settingsButton\nstate\nclick soundButton\ntexts\nclick closeButton\nstate\nquit\n").Replace("\r", "");
             GlobalServiceLocator.Instance.Dispose();
             PlayerLoop.Reset();
             string second = RunStart("wait 0.1\nclick settingsButton\ntexts\nquit\n");
