@@ -11,12 +11,13 @@ namespace Game.Tests
 {
     public class RunContentTests : EngineTest
     {
-        /// <summary>Starts the program's flow and its run from the main menu's play button; the run's player.</summary>
+        /// <summary>Starts the program's flow (skipping the first start's intro) and its run from the main menu's play button; the run's player.</summary>
         private static Player StartRun()
         {
             new GameObject("FlowLayerStack").AddComponent<FlowLayerStack>().Activator
                 .PushStateMachine(Resources.Load<StateMachineData>("Flow/Startup"), true, true, true);
             PlayerLoop.RunFrames(Mathf.CeilToInt(0.5f / PlayerLoop.FrameTime));
+            HostPointer.Click(GameObject.Find("skipButton"));
             HostPointer.Click(GameObject.Find("playButton"));
             PlayerLoop.RunFrames(Mathf.CeilToInt(1f / PlayerLoop.FrameTime));
             return Player.PlayerInstance;
