@@ -46,6 +46,8 @@ namespace Start
             // The first scene asks for the service that brings the game up to date with Weave on a login or
             // when it finds the server (rules, rewards, achievements, the feed); nothing else asks for it.
             GlobalServiceLocator.Instance.Get<UpdateStateOnLoginOrGoOnlineService>();
+            // The game pings the Weave server as it comes up, so a server found brings its rules (through that service).
+            GlobalServiceLocator.Instance.Get<Sticky.Utils.Server.IPingServer>().Ping();
             // The first scene holds the flow's layer stack, which starts the first state machine.
             flowLayerStack = new GameObject("FlowLayerStack").AddComponent<FlowLayerStack>();
             flowLayerStack.Activator.PushStateMachine(Resources.Load<StateMachineData>("Flow/Startup"), true, true, true);

@@ -47,7 +47,7 @@ namespace UnityEngine
 
         /// <summary>
         /// A field that holds an asset reads a Resources path (a string) as that asset, or the asset's own
-        /// fields inline (an object).
+        /// fields inline (an object); one that holds a component reads a Resources path as that prefab's component.
         /// </summary>
         private sealed class AssetReferenceConverter : JsonConverter
         {
@@ -58,11 +58,17 @@ namespace UnityEngine
 
             public override bool CanConvert(Type objectType)
             {
-                return typeof(Object).IsAssignableFrom(objectType) && !typeof(Component).IsAssignableFrom(objectType) && objectType != typeof(GameObject);
+                return typeof(Object).IsAssignableFrom(objectType) && objectType != typeof(GameObject);
             }
 
             public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
             {
+                if (typeof(Component).IsAssignableFrom(objectType))
+                {
+                    reader.Skip();
+                    GameObject prefab = reader.TokenType == JsonToken.String ? Resources.Load<GameObject>((string)reader.Value) : null;
+                    return prefab != null ? prefab.GetComponent(objectType) : null;
+                }
                 if (reader.TokenType == JsonToken.String)
                 {
                     return Resources.Load((string)reader.Value, objectType);

@@ -1,6 +1,6 @@
 // Part of the stand-in for the Unity engine: loads assets from the Resources folder beside the
 // program (the game's src/Resources, copied there by the build). A ScriptableObject is read from
-// PATH.json, a GameObject prefab as Prefab says, other art (a sprite, a texture...) as a blank asset of
+// PATH.json, a GameObject prefab as Prefab says, a TextAsset as the file's text, other art (a sprite, a texture...) as a blank asset of
 // its type when PATH.json is there (nothing is drawn). A loaded asset is kept, so each later load returns the
 // same object.
 using System;
@@ -38,6 +38,10 @@ namespace UnityEngine
             else if (File.Exists(file) && typeof(ScriptableObject).IsAssignableFrom(systemTypeInstance))
             {
                 asset = ScriptableObject.CreateLoaded(systemTypeInstance, File.ReadAllText(file));
+            }
+            else if (File.Exists(file) && systemTypeInstance == typeof(TextAsset))
+            {
+                asset = new TextAsset { text = File.ReadAllText(file) };
             }
             else if (File.Exists(file) && !typeof(Component).IsAssignableFrom(systemTypeInstance) && !systemTypeInstance.IsAbstract)
             {

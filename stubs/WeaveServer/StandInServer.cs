@@ -86,14 +86,11 @@ namespace WeaveServer
         private int rewardCount;
         private int reactionCount;
 
-        /// <summary>The remote rules: key, value, and how the client reads the value (1 int, 2 float, 3 string, 4 bool).</summary>
-        public readonly List<(string key, string value, int type)> Rules = new List<(string, string, int)>
-        {
-            ("fullWeaveEnabled", "false", 4),
-            ("canExitWeaveSocialFlow", "true", 4),
-            ("scoreServerTimeout", "10", 1),
-            ("distanceBetweenPlatforms", "3.5", 2),
-        };
+        /// <summary>
+        /// The remote rules: key, value, and how the client reads the value (1 int, 2 float, 3 string, 4 bool);
+        /// at first the default rules the game bundles (src/Resources/WeaveRules.json, copied beside the server).
+        /// </summary>
+        public readonly List<(string key, string value, int type)> Rules = ReadRules();
 
         /// <summary>Coupon codes and the items each gives once to a user.</summary>
         public readonly Dictionary<string, (string item, int quantity)> CouponRewards = new Dictionary<string, (string, int)>
@@ -123,6 +120,14 @@ namespace WeaveServer
 
         /// <summary>When set, hears each request and the status it was answered with.</summary>
         public Action<string> Log;
+
+        private static List<(string, string, int)> ReadRules()
+        {
+            using (JsonDocument rules = JsonDocument.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "WeaveRules.json"))))
+            {
+                return rules.RootElement.GetProperty("data").EnumerateArray().Select(r => (r.GetProperty("key").GetString(), r.GetProperty("value").GetString(), r.GetProperty("type").GetInt32())).ToList();
+            }
+        }
 
         /// <summary>Starts serving on 127.0.0.1 at this port, or at a free one when it is 0.</summary>
         public StandInServer(int port)

@@ -54,7 +54,9 @@ namespace Game.Tests
         [Fact]
         public void ARunFromTheMenuCountsAJumpAndKeepsItsCoinAndEndsInTheResultWhenThePlayerFallsIntoTheWater()
         {
-            string run = StartTests.RunStart("wait 0.1\nclick playButton\nitem coin\ntouch Player Platform\ntap 540 900\nwait 0.5\nstat SessionScoreType Times_Jumped\ntouch Player Coin\nwait 2\ntouch Player Water\nstate\nquit\n").Replace("\r", "");
+            // The jump lands on the start chunk's upper platform, whose coin the player walks through; not
+            // jumping again, the player walks off its edge and falls into the water below the camera.
+            string run = StartTests.RunStart("wait 0.1\nclick playButton\nitem coin\ntap 540 900\nwait 0.5\nstat SessionScoreType Times_Jumped\nwait 4\nstate\nquit\n").Replace("\r", "");
             GlobalServiceLocator.Instance.Dispose();
             PlayerLoop.Reset();
             string again = StartTests.RunStart("wait 0.1\nitem coin\nquit\n");

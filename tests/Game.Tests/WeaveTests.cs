@@ -51,7 +51,8 @@ namespace Game.Tests
             RunUntil(() => errors.Count == 3);
 
             Assert.Equal(new[] { "AUTHENTICATION_FAILED", "NOT_LOGGED_IN", "SERVER_ERROR" }, errors);
-            Assert.False(Get<RuleService>().GetBoolRule("canExitWeaveSocialFlow", false).Value);
+            // A failed retrieval keeps the rules the service started from (the bundled defaults).
+            Assert.True(Get<RuleService>().GetBoolRule("canExitWeaveSocialFlow", false).Value);
         }
     }
 }

@@ -4,6 +4,7 @@ using System.Globalization;
 using Sticky.Utils.Data;
 using Sticky.Utils.ErrorHandling;
 using Sticky.Utils.Services;
+using UnityEngine;
 
 namespace Sticky.Utils.Weave
 {
@@ -11,22 +12,32 @@ namespace Sticky.Utils.Weave
 
 	/// <summary>
 	/// Holds the remote rules (settings the backend can change) retrieved from Weave; a rule that is
-	/// missing, out of its dates or not of the asked type gives the caller's default.
+	/// missing, out of its dates or not of the asked type gives the caller's default. The last rules
+	/// retrieved are kept in the saved data, and the service starts from them; before any retrieval it
+	/// starts from the default rules bundled with the game (Resources/WeaveRules).
 	/// </summary>
 	public class RuleService : IService
 	{
 		public event RulesRetrievedHandler RulesRetrievedEvent;
 
+		private const string DEFAULT_RULES = "WeaveRules";
+
 		private readonly WeaveRequestService weaveRequestService;
+		private readonly LocalDataManager localDataManager;
+		private readonly DataPacket savedRules;
 		private Dictionary<string, WeaveRule> rules = new Dictionary<string, WeaveRule>();
 		private string lastResponse;
 
 		public bool IsRetrievingRules { get; private set; }
 		public bool HasRetrievedRules { get; private set; }
 
-		public RuleService(WeaveRequestService weaveRequestService)
+		public RuleService(WeaveRequestService weaveRequestService, LocalDataManager localDataManager)
 		{
 			this.weaveRequestService = weaveRequestService;
+			this.localDataManager = localDataManager;
+			savedRules = localDataManager.GetDataPacket("rules");
+			lastResponse = savedRules.GetString("response");
+			ReadRules(lastResponse ?? Resources.Load<TextAsset>(DEFAULT_RULES).text);
 		}
 
 		public void RetrieveRules()
@@ -80,16 +91,23 @@ namespace Sticky.Utils.Weave
 
 			bool rulesChanged = result.ResponseText != lastResponse;
 			lastResponse = result.ResponseText;
-			var retrieved = new Dictionary<string, WeaveRule>();
-			DataContainer[] ruleArray = DataContainerJSONSerializer.Deserialize(result.ResponseText).GetDataContainerArray("data", new DataContainer[0]);
+			ReadRules(result.ResponseText);
+			savedRules.Set("response", lastResponse);
+			localDataManager.Save(savedRules);
+			HasRetrievedRules = true;
+			RulesRetrievedEvent?.Invoke(true, rulesChanged, null);
+		}
+
+		private void ReadRules(string response)
+		{
+			var read = new Dictionary<string, WeaveRule>();
+			DataContainer[] ruleArray = DataContainerJSONSerializer.Deserialize(response).GetDataContainerArray("data", new DataContainer[0]);
 			foreach (DataContainer ruleData in ruleArray)
 			{
 				var rule = new WeaveRule(ruleData);
-				retrieved[rule.Key] = rule;
+				read[rule.Key] = rule;
 			}
-			rules = retrieved;
-			HasRetrievedRules = true;
-			RulesRetrievedEvent?.Invoke(true, rulesChanged, null);
+			rules = read;
 		}
 	}
 }

@@ -1,3 +1,4 @@
+using Sticky.Utils.Data;
 using Sticky.Utils.Services;
 
 namespace Sticky.Utils.Weave
@@ -6,7 +7,7 @@ namespace Sticky.Utils.Weave
 	{
 		public RuleService Construct(IServiceLocator serviceLocator)
 		{
-			return new RuleService(serviceLocator.Get<WeaveRequestService>());
+			return new RuleService(serviceLocator.Get<WeaveRequestService>(), serviceLocator.Get<LocalDataManager>());
 		}
 	}
 }
