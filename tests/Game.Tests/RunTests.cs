@@ -56,7 +56,7 @@ namespace Game.Tests
         {
             // The jump lands on the start chunk's upper platform, whose coin the player walks through; not
             // jumping again, the player walks off its edge and falls into the water below the camera.
-            string run = StartTests.RunStart("wait 0.1\nclick playButton\nitem coin\ntap 540 900\nwait 0.5\nstat SessionScoreType Times_Jumped\nwait 4\nstate\nquit\n").Replace("\r", "");
+            string run = StartTests.RunStart("wait 0.1\nclick skipButton\nclick playButton\nitem coin\ntap 540 900\nwait 0.5\nstat SessionScoreType Times_Jumped\nwait 4\nstate\nquit\n").Replace("\r", "");
             GlobalServiceLocator.Instance.Dispose();
             PlayerLoop.Reset();
             string again = StartTests.RunStart("wait 0.1\nitem coin\nquit\n");
