@@ -8,13 +8,17 @@ namespace Game
 {
     /// <summary>
     /// The run, scoped to the flow's game state: it counts the time played while the run goes on and is
-    /// not paused, and ends with the player's death. The player and the camera are the ones the game's
+    /// not paused, and ends with the player's death or once its goal is celebrated. The player and the camera are the ones the game's
     /// screen holds. Its end moves the flow on from the game state (NextEvent on the state's channel); a run
     /// that a button quits goes back to the menu (BackEvent), one it restarts starts again (StartGameEvent).
     /// </summary>
     public class GameService : BasicScopedService, ICommunicant
     {
+        // The goal screen's camera pan and dimming (MainCamera, GoalReachedScreen) take 1.15 s; then it is read.
+        private const float GOAL_SCREEN_TIME = 2f;
+
         private readonly GlobalEvents globalEvents;
+        private float goalReachedAt;
         private IEventDispatcher communicationChannel;
         private Player player;
         private MainCamera mainCamera;
@@ -90,12 +94,20 @@ namespace Game
         /// </summary>
         public void GameOver()
         {
+            EndRun(true);
+        }
+
+        /// <summary>
+        /// Ends the run, with the player's death or not, and moves on to the result; only the first call counts.
+        /// </summary>
+        private void EndRun(bool playerDied)
+        {
             if (IsGameEnded)
             {
                 return;
             }
             IsGameEnded = true;
-            globalEvents.Invoke(new GameEndedEvent(TimePlayed, true, false, false));
+            globalEvents.Invoke(new GameEndedEvent(TimePlayed, playerDied, false, false));
             if (communicationChannel != null)
             {
                 communicationChannel.Invoke(new NextEvent());
@@ -108,7 +120,8 @@ namespace Game
         }
 
         /// <summary>
-        /// Marks the objective reached and raises GoalReachedEvent, once a run.
+        /// Marks the objective reached and raises GoalReachedEvent, once a run; the player stops and the goal
+        /// screen shows, and once it has (GOAL_SCREEN_TIME of game time) the run ends without a death.
         /// </summary>
         public void CelebrateObjectiveReached()
         {
@@ -117,6 +130,7 @@ namespace Game
                 return;
             }
             IsObjectiveReached = true;
+            goalReachedAt = TimePlayed;
             globalEvents.Invoke(new GoalReachedEvent());
         }
 
@@ -141,6 +155,10 @@ namespace Game
             if (IsRunning && !IsGameEnded && !IsPaused)
             {
                 TimePlayed += Time.deltaTime;
+                if (IsObjectiveReached && TimePlayed >= goalReachedAt + GOAL_SCREEN_TIME)
+                {
+                    EndRun(false);
+                }
             }
         }
     }

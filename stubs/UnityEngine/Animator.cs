@@ -1,6 +1,8 @@
 // Part of the stand-in for the Unity engine: an animator. It has no controller, so nothing plays and
 // no transition runs: it holds the parameters the scripts set, and is in the state last given to
-// Play (by the host, as a finished transition would leave it), else in none.
+// Play (by the host, as a finished transition would leave it), else in none. Entering a state sends
+// the animation event the game's clips carry as they start: EnterState with the state's name, to the
+// scripts of the animator's object.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -32,6 +34,7 @@ namespace UnityEngine
         public void Play(string stateName)
         {
             stateHash = StringToHash(stateName);
+            PlayerLoop.SendMessageToActive(gameObject, "EnterState", stateName);
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)

@@ -19,7 +19,7 @@ namespace Game.Tests
             Assert.Contains("> state\nStartup: Customization\nshowing: Customization(Clone)\n", output);
             Assert.Contains("title: Customize\n", output);
             int before = int.Parse(Regex.Match(output, @"coin: (\d+)").Groups[1].Value);
-            Assert.Contains("objectiveText: Free play\ntimeText: \nscoreTitle: Height\nscoreAmount: 0\ncoins: " + (before + 1) + "\nkissesCollected: +0\n", output);
+            Assert.Contains("objectiveText: Free play\ntimeText: \nscoreTitle: Height\nscoreAmount: 1\ncoins: " + (before + 1) + "\ncoinsAdded: +1\nkissesCollected: +0\n", output);
             Assert.Contains("level: Level 1\nbottomKisses: 0/10\n", output);
         }
     }
