@@ -19,6 +19,8 @@ namespace Game.Tests
             PlayerPrefs.SetInt(Game.SkipIntroRule.SKIP_INTRO_KEY, 1);
             game = new GameObject("FlowLayerStack").AddComponent<FlowLayerStack>().Activator
                 .PushStateMachine(Resources.Load<StateMachineData>("Flow/Startup"), true, true, true);
+            RunUntil(() => game.CurrentState.Name == "Intro");
+            HostPointer.Click(GameObject.Find("skipButton"));
             RunUntil(() => game.CurrentState.Name == "MainMenu");
             HostPointer.Click(GameObject.Find("playButton"));
             PlayerLoop.RunFrames(10);
