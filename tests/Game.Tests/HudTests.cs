@@ -16,7 +16,6 @@ namespace Game.Tests
         /// <summary>Starts the flow as the program does and plays from the main menu.</summary>
         private void StartRun()
         {
-            PlayerPrefs.SetInt(Game.SkipIntroRule.SKIP_INTRO_KEY, 1);
             game = new GameObject("FlowLayerStack").AddComponent<FlowLayerStack>().Activator
                 .PushStateMachine(Resources.Load<StateMachineData>("Flow/Startup"), true, true, true);
             RunUntil(() => game.CurrentState.Name == "Intro");
