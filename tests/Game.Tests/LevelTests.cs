@@ -76,6 +76,7 @@ namespace Game.Tests
             // The difficulty stretch from height 20 opens with the transition chunk.
             Get<GlobalEvents>().Invoke(new HeightReachedEvent(14));
             Assert.Contains(spawnService.SpawnedChunks, c => c.name == "Transition(Clone)" && c.transform.position.y >= 20 * distance);
+            PlayerLoop.RunFrame();
 
             Get<GlobalEvents>().Invoke(new HeightReachedEvent(30));
             PlayerLoop.RunFrame();
