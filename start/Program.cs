@@ -46,6 +46,8 @@ namespace Start
             // The first scene asks for the service that brings the game up to date with Weave on a login or
             // when it finds the server (rules, rewards, achievements, the feed); nothing else asks for it.
             GlobalServiceLocator.Instance.Get<UpdateStateOnLoginOrGoOnlineService>();
+            // It also asks for the service that puts the items of a claimed reward popup into the inventory.
+            GlobalServiceLocator.Instance.Get<RewardHandlerService>();
             // The first scene holds the flow's layer stack, which starts the first state machine.
             flowLayerStack = new GameObject("FlowLayerStack").AddComponent<FlowLayerStack>();
             flowLayerStack.Activator.PushStateMachine(Resources.Load<StateMachineData>("Flow/Startup"), true, true, true);

@@ -1,5 +1,6 @@
 // Part of the stand-in for the Unity engine: what Unity's serialization gives a script's serialized
-// fields that its data leaves empty: an empty string, an empty array or list, a new serializable object.
+// fields that its data leaves empty: an empty string, an empty array or list, a new serializable object
+// (in the elements of a list or an array too).
 using System;
 using System.Collections;
 using System.Reflection;
@@ -27,6 +28,17 @@ namespace UnityEngine
                     if (value != null && depth < 7 && !(value is Object) && !(value is string) && !(value is IEnumerable) && field.FieldType.IsClass && field.FieldType.IsSerializable)
                     {
                         Apply(value, depth + 1);
+                    }
+                    else if (value is IList list && depth < 7)
+                    {
+                        // The elements of a list or an array of serializable objects get theirs too.
+                        foreach (object element in list)
+                        {
+                            if (element != null && !(element is Object) && !(element is string) && element.GetType().IsClass && element.GetType().IsSerializable)
+                            {
+                                Apply(element, depth + 1);
+                            }
+                        }
                     }
                 }
             }
