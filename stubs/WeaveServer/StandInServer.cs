@@ -268,7 +268,7 @@ namespace WeaveServer
                     }
                     if (!user.Coupons.Add(path[1]))
                     {
-                        return (409, Error("coupon already claimed"));
+                        return (410, Error("coupon already claimed"));
                     }
                     return (200, new { data = new { rewards = new[] { new { id = reward.item, quantity = reward.quantity } } } });
                 case "tournaments" when path.Length == 5 && path[4] == "pay":

@@ -1,5 +1,5 @@
-// Part of the stand-in for the Unity engine: a UI text field; holds its text, and every change of the
-// text invokes onValueChanged. No keyboard opens.
+// Part of the stand-in for the Unity engine: a UI text field; holds its text, shows it in its text
+// component (if it has one), and every change of the text invokes onValueChanged. No keyboard opens.
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 
@@ -13,6 +13,9 @@ namespace UnityEngine.UI
 
         public bool readOnly { get; set; }
 
+        /// <summary>The text that shows what is typed.</summary>
+        public Text textComponent { get; set; }
+
         public string text
         {
             get { return textValue; }
@@ -24,6 +27,10 @@ namespace UnityEngine.UI
                     return;
                 }
                 textValue = value;
+                if (textComponent != null)
+                {
+                    textComponent.text = textValue;
+                }
                 onValueChanged.Invoke(textValue);
             }
         }
