@@ -1,12 +1,13 @@
 using Sticky.Utils.Flow;
 using Sticky.Utils.Services;
+using Sticky.Utils.Weave;
 using UnityEngine;
 
 namespace Game
 {
     /// <summary>
     /// One play of the gachapon: on start it draws whether the first prize is won, with the
-    /// fourth pick's win chance, and shows it in the crystal ball; on stop the ball goes back to
+    /// fourth pick's win chance (the "fourthPickWinChance" rule), and shows it in the crystal ball; on stop the ball goes back to
     /// undefined.
     /// </summary>
     public class GachaponGameScopedService : BasicScopedService
@@ -22,7 +23,7 @@ namespace Game
         {
             base.Start();
 
-            WonFirstPrize = Random.value < DEFAULT_WIN_CHANCE;
+            WonFirstPrize = Random.value < GlobalServiceLocator.Instance.Get<RuleService>().GetFloatRule(WeaveRuleIDs.GACHAPON_FOURTH_PICK_WIN_CHANCE, DEFAULT_WIN_CHANCE).Value;
             GlobalServiceLocator.Instance.Get<GachaponCrystalBallStateService>().SetState(WonFirstPrize ? CrystalBallState.WIN : CrystalBallState.LOSE);
         }
 

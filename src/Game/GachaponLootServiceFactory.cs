@@ -1,4 +1,5 @@
 using Sticky.Utils.Services;
+using Sticky.Utils.Weave;
 
 namespace Game
 {
@@ -6,7 +7,7 @@ namespace Game
     {
         public GachaponLootService Construct(IServiceLocator serviceLocator)
         {
-            return new GachaponLootService(serviceLocator.Get<InventoryService>(), serviceLocator.Get<ItemLibrary>());
+            return new GachaponLootService(serviceLocator.Get<InventoryService>(), serviceLocator.Get<ItemLibrary>(), serviceLocator.Get<RuleService>(), serviceLocator.Get<DuplicateLootService>());
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Sticky.Utils.Flow;
 using Sticky.Utils.Services;
 using Sticky.Utils.Store.IAP;
 using Sticky.Utils.Weave;
@@ -9,7 +10,7 @@ namespace Game
 {
     /// <summary>
     /// The store's products, bought through the platform's store (IIAPStore); a paid product adds its
-    /// quantity of its item to the inventory.
+    /// quantity of its item to the inventory and shows the purchase's claim dialog.
     /// </summary>
     public class GameInAppPurchaseService : ScriptableObject, IService
     {
@@ -61,6 +62,7 @@ namespace Game
                 {
                     GlobalServiceLocator.Instance.Get<InventoryService>().AttemptAddItemQuantity(data.Config.ItemType, data.Config.Quantity, new ItemGainData("IAP", false, null, null, productId));
                     GlobalServiceLocator.Instance.Get<PurchasesPopupDataService>().SetPurchaseConfig(data.Config);
+                    GlobalServiceLocator.Instance.Get<GamePopupService>().ShowPopup(Popups.ITEM_PURCHASED);
                 }
                 callback(paid);
             });

@@ -1,13 +1,14 @@
 using System;
 using Sticky.Utils;
+using Sticky.Utils.Flow;
 using Sticky.Utils.Services;
 using Sticky.Utils.Weave;
 
 namespace Game
 {
     /// <summary>
-    /// An in-game purchase the player is short of currency for: the store shows the Difference still
-    /// missing of the item, and once gains cover it the caller is told the purchase can be paid.
+    /// An in-game purchase the player is short of currency for: the store opens and shows the Difference
+    /// still missing of the item, and once gains cover it the caller is told the purchase can be paid.
     /// </summary>
     public class InGamePurchaseService : IService
     {
@@ -38,7 +39,7 @@ namespace Game
         }
 
         /// <summary>
-        /// Notes the purchase for the store, opened in this context; a later call replaces it.
+        /// Notes the purchase and opens the store in this context; a later call replaces it.
         /// </summary>
         public void PurchaseCurrency(string itemId, int cost, CurrencyPurchaseContext context, Action<bool> onErrorHandled)
         {
@@ -48,6 +49,7 @@ namespace Game
             this.onErrorHandled = onErrorHandled;
             globalEvents.Unsubscribe<ItemGainedEvent>(OnItemGainedEvent);
             globalEvents.Subscribe<ItemGainedEvent>(OnItemGainedEvent);
+            GlobalServiceLocator.Instance.Get<GamePopupService>().ShowPopup(Popups.STORE_POPUP);
         }
 
         private void OnItemGainedEvent(ItemGainedEvent itemGainedEvent)

@@ -93,6 +93,19 @@ namespace WeaveServer
             ("canExitWeaveSocialFlow", "true", 4),
             ("scoreServerTimeout", "10", 1),
             ("distanceBetweenPlatforms", "3.5", 2),
+            ("gachaponCost", "100", 1),
+            ("gachaponAddedVaultAmount", "10", 1),
+            ("fourthPickWinChance", "0.25", 2),
+            ("commonPoolWeight", "60", 1),
+            ("uncommonPoolWeight", "25", 1),
+            ("rarePoolWeight", "10", 1),
+            ("epicPoolWeight", "4", 1),
+            ("consumablePoolWeight", "30", 1),
+            ("jackpotPoolWeight", "5", 1),
+            ("duplicateCommonReturnValue", "10", 1),
+            ("duplicateUncommonReturnValue", "20", 1),
+            ("duplicateRareReturnValue", "50", 1),
+            ("duplicateEpicReturnValue", "100", 1),
         };
 
         /// <summary>Coupon codes and the items each gives once to a user.</summary>

@@ -44,13 +44,13 @@ namespace Game.Tests
             int coins = inventory.GetItemQuantity("coin");
             inventory.AttemptAddItemQuantity("coin", GachaponLootService.DEFAULT_COST, new ItemGainData("TEST"));
 
-            string output = StartTests.RunStart("wait 0.1\nclick gachaponButton\ntexts\nclick payButton\nwait 0.1\nstate\nclick adsButton\nstate\ntexts\nquit\n").Replace("\r", "");
+            string output = StartTests.RunStart("wait 0.1\nclick gachaponButton\ntexts\nclick payButton\nwait 0.1\nclick openButton\nclick continueButton\nstate\nclick adsButton\nstate\ntexts\nquit\n").Replace("\r", "");
 
             Assert.Contains("payButton: Play for 100", output);
-            Assert.Contains("> state\nStartup: GachaponPlay\n", output);
+            Assert.Contains("> state\nStartup: GachaponOffer\n", output);
             Assert.Contains("TryAgainLater: TryAgainLater\n", output);
             Assert.Contains("message: Something went wrong. Please try again later.\n", output);
-            Assert.Equal(coins, inventory.GetItemQuantity("coin"));
+            Assert.Equal(coins + GlobalServiceLocator.Instance.Get<GachaponLootService>().LastLootCoinConversionAmount, inventory.GetItemQuantity("coin"));
         }
 
         [Fact]
@@ -117,11 +117,12 @@ namespace Game.Tests
             string itemType = loot.GetNextLootItemConfig(true).ItemType;
             inventory.AttemptAddItemQuantity(itemType, 1, new ItemGainData("TEST"));
             int coins = inventory.GetItemQuantity("coin");
+            int duplicateCoins = GlobalServiceLocator.Instance.Get<DuplicateLootService>().GetBoostPackValueForRarity(loot.GetNextLootItemConfig(true));
             loot.ClaimLoot(true);
 
-            Assert.Equal(GachaponLootService.DUPLICATE_COIN_AMOUNT, loot.LastLootCoinConversionAmount);
+            Assert.Equal(duplicateCoins, loot.LastLootCoinConversionAmount);
             Assert.Equal(1, inventory.GetItemQuantity(itemType));
-            Assert.Equal(coins + GachaponLootService.DUPLICATE_COIN_AMOUNT, inventory.GetItemQuantity("coin"));
+            Assert.Equal(coins + duplicateCoins, inventory.GetItemQuantity("coin"));
         }
     }
 }
