@@ -52,6 +52,8 @@ namespace Start
             GlobalServiceLocator.Instance.Get<RestoreAchievementRewardsService>();
             // The game pings the Weave server as it comes up, so a server found brings its rules (through that service).
             GlobalServiceLocator.Instance.Get<Sticky.Utils.Server.IPingServer>().Ping();
+            // It also asks for the service that puts the items of a claimed reward popup into the inventory.
+            GlobalServiceLocator.Instance.Get<RewardHandlerService>();
             // The first scene holds the flow's layer stack, which starts the first state machine.
             flowLayerStack = new GameObject("FlowLayerStack").AddComponent<FlowLayerStack>();
             flowLayerStack.Activator.PushStateMachine(Resources.Load<StateMachineData>("Flow/Startup"), true, true, true);
