@@ -46,6 +46,10 @@ namespace Start
             // The first scene asks for the service that brings the game up to date with Weave on a login or
             // when it finds the server (rules, rewards, achievements, the feed); nothing else asks for it.
             GlobalServiceLocator.Instance.Get<UpdateStateOnLoginOrGoOnlineService>();
+            // It also asks for the services that follow the game from its start: the achievements a run or a
+            // login moves, and the offline best score that moves to the default tournament once it is known.
+            GlobalServiceLocator.Instance.Get<AchievementTrackerService>();
+            GlobalServiceLocator.Instance.Get<MigrateLocalDefaultScoreToTourney>();
             // The first scene holds the flow's layer stack, which starts the first state machine.
             flowLayerStack = new GameObject("FlowLayerStack").AddComponent<FlowLayerStack>();
             flowLayerStack.Activator.PushStateMachine(Resources.Load<StateMachineData>("Flow/Startup"), true, true, true);

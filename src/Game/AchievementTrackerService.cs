@@ -58,6 +58,8 @@ namespace Game
             this.globalEvents.Subscribe<GameStartedEvent>(OnGameStartedEvent);
             this.globalEvents.Subscribe<BreakPreviousRecordEvent>(OnBreakPreviousRecordEvent);
             this.globalEvents.Subscribe<PlayerDiedEvent>(OnPlayerDiedEvent);
+            // A run's stats count once, when it ends (before its state's stats trackers clear them).
+            this.globalEvents.Subscribe<GameEndedEvent>(evt => ProcessAchievementProgress());
 
             // LoggedInEvent only covers logins after subscription, so a login that already
             // happened is credited here.

@@ -8,7 +8,7 @@ namespace Game
 	{
 		public JoinTournamentService Construct(IServiceLocator serviceLocator)
 		{
-			return new JoinTournamentService(serviceLocator.Get<TournamentService>(), serviceLocator.Get<WeaveLoginService>());
+			return new JoinTournamentService(serviceLocator.Get<TournamentService>(), serviceLocator.Get<WeaveLoginService>(), serviceLocator.Get<PayEntryFeeFromInventoryService>());
 		}
 	}
 }

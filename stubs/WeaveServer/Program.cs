@@ -1,5 +1,6 @@
 // Part of the stand-in for the game's backend server (Weave): starts it on 127.0.0.1 at the port given
-// (5080 by default, the port of src/Resources/WeaveConfigurationData.json) and serves until stopped.
+// (5080 by default, the port of src/Resources/WeaveConfigurationData.json) and serves until stopped; a
+// second number ends its daily tournament this many seconds after the start (then its players get their rewards).
 using System;
 using System.Threading;
 
@@ -14,6 +15,12 @@ namespace WeaveServer
             using (var server = new StandInServer(args.Length > 0 ? int.Parse(args[0]) : DefaultPort))
             {
                 server.Log = Console.WriteLine;
+                if (args.Length > 1)
+                {
+                    var daily = server.Tournaments[0];
+                    daily.end = DateTime.UtcNow.AddSeconds(int.Parse(args[1]));
+                    server.Tournaments[0] = daily;
+                }
                 Console.WriteLine("Weave stand-in server listening on " + server.URL + " (Ctrl+C stops it)");
                 var stop = new ManualResetEvent(false);
                 Console.CancelKeyPress += (sender, e) => { e.Cancel = true; stop.Set(); };

@@ -38,6 +38,8 @@ namespace WeaveServer
         {
             public int Id;
             public string AchievementId;
+            public string TournamentId = string.Empty;
+            public string LeaderboardId = string.Empty;
             public string Item;
             public int Quantity;
             public bool Claimed;
@@ -79,8 +81,12 @@ namespace WeaveServer
         private readonly object stateLock = new object();
         private readonly List<User> users = new List<User>();
         private readonly Dictionary<string, User> sessions = new Dictionary<string, User>();
-        // Each leaderboard keeps each user's best score.
-        private readonly Dictionary<string, Dictionary<User, int>> leaderboards = new Dictionary<string, Dictionary<User, int>>();
+        // Each leaderboard keeps every score submitted to it, with its time: a user's score is the best of them,
+        // or their sum on an increment board.
+        private readonly Dictionary<string, List<(User user, int value, DateTime time)>> leaderboards = new Dictionary<string, List<(User, int, DateTime)>>();
+
+        /// <summary>The leaderboards the client sends increments to: a user's score on them is the sum.</summary>
+        public readonly HashSet<string> IncrementBoards = new HashSet<string> { "kissLeaderboard" };
         private readonly List<Post> posts = new List<Post>();
         private readonly List<Friendship> friendships = new List<Friendship>();
         private int rewardCount;
@@ -101,17 +107,32 @@ namespace WeaveServer
             { "WELCOME", ("coin", 100) },
         };
 
-        /// <summary>The achievements: their IDs, goals and the item each rewards once reached (none by default).</summary>
-        public readonly Dictionary<string, (int goal, string item, int quantity)> Achievements = new Dictionary<string, (int, string, int)>();
+        /// <summary>
+        /// The achievements: their IDs, goals and the item each rewards once reached; by default the game's own
+        /// (ConfigDataAchievements.json, copied beside the server).
+        /// </summary>
+        public readonly Dictionary<string, (int goal, string item, int quantity)> Achievements = GameAchievements();
 
         /// <summary>
         /// The tournaments: ID, tournament config ID, objective, slot, and the entry fee of its one
-        /// leaderboard ("ID-board", open from start to end); by default one running for a day.
+        /// leaderboard ("ID-board", open from start to end); by default two running for a day: the daily one, and
+        /// one without a fee whose "...DuringTourney" objective adds up the runs (its board is cumulative).
         /// </summary>
         public readonly List<(string id, string config, string objective, int slot, string feeItem, int fee, DateTime start, DateTime end)> Tournaments = new List<(string, string, string, int, string, int, DateTime, DateTime)>
         {
             ("daily", "daily", "MostHeightSingleGame", 0, "coin", 10, DateTime.UtcNow.AddHours(-1), DateTime.UtcNow.AddDays(1)),
+            ("coins", "daily", "MostCoinsDuringTourney", 1, string.Empty, 0, DateTime.UtcNow.AddHours(-1), DateTime.UtcNow.AddDays(1)),
         };
+
+        /// <summary>The rank ranges of every tournament's rewards, given to its players once it has ended.</summary>
+        public readonly List<(int start, int end, string item, int quantity)> TournamentRewards = new List<(int, int, string, int)>
+        {
+            (1, 1, "coin", 100),
+            (2, 10, "coin", 25),
+        };
+
+        // The tournament leaderboards whose rewards were given.
+        private readonly HashSet<string> rewarded = new HashSet<string>();
 
         // The users who paid each tournament leaderboard's entry fee.
         private readonly Dictionary<string, HashSet<User>> paid = new Dictionary<string, HashSet<User>>();
@@ -191,6 +212,7 @@ namespace WeaveServer
         private (int, object) Answer(string method, string[] path, NameValueCollection query, NameValueCollection form, User user, string session, string appId)
         {
             bool post = method == "POST";
+            RewardEndedTournaments();
             switch (path[0])
             {
                 case "ping":
@@ -212,7 +234,7 @@ namespace WeaveServer
                 case "rules":
                     return (200, new { data = Rules.Select(r => new { key = r.key, value = r.value, type = r.type }) });
                 case "leaderboards" when path.Length > 2 && path[2] == "scores":
-                    return post ? SubmitScore(path[1], form["value"], user) : Scores(path[1], query, user);
+                    return post ? SubmitScore(path[1], form["value"], user) : Scores(path[1], query, user, Time(query["from"], DateTime.MinValue), Time(query["to"], DateTime.MaxValue));
                 case "users" when path.Length > 2 && path[2] == "friendships":
                     return user == null ? (401, Error("not logged in")) : Friendships(post, path, query, form, user);
                 case "achievements":
@@ -286,7 +308,8 @@ namespace WeaveServer
                     }
                     return paid[path[3]].Add(user) ? (200, new { data = new { } }) : (409, Error("already paid"));
                 case "tournaments":
-                    return (200, new { data = Tournaments.Where(t => path.Length == 1 || t.id == path[1]).Select(t => Json(t, user)) });
+                    DateTime from = Time(query["from"], DateTime.MinValue), to = Time(query["to"], DateTime.MaxValue);
+                    return (200, new { data = Tournaments.Where(t => (path.Length == 1 || t.id == path[1]) && t.start < to && t.end > from).Select(t => Json(t, user)) });
                 case "feed":
                     return Feed(post, path, query, form, user, appId);
                 default:
@@ -368,8 +391,8 @@ namespace WeaveServer
         }
 
         /// <summary>
-        /// "rewards" lists the user's unclaimed rewards; "rewards/ID/claim" and "rewards/achievements/ID/claim"
-        /// claim one (409 when it was claimed already). Leaderboards give no rewards here.
+        /// "rewards" lists the user's unclaimed rewards; "rewards/ID/claim", "rewards/achievements/ID/claim" and
+        /// "rewards/leaderboards/ID/claim" (an ended tournament's) claim one (409 when it was claimed already).
         /// </summary>
         private (int, object) Rewards(bool post, string[] path, User user)
         {
@@ -378,7 +401,9 @@ namespace WeaveServer
                 var unclaimed = user.Rewards.Where(r => !r.Claimed).ToList();
                 return (200, new { data = unclaimed.Select(Json), total = unclaimed.Count });
             }
-            Reward reward = path.Length > 3 && path[1] == "achievements" ? user.Rewards.FirstOrDefault(r => r.AchievementId == path[2]) : user.Rewards.FirstOrDefault(r => r.Id.ToString() == path[1] && path[1] != "leaderboards");
+            Reward reward = path.Length > 3 && path[1] == "achievements" ? user.Rewards.FirstOrDefault(r => r.AchievementId == path[2])
+                : path.Length > 3 && path[1] == "leaderboards" ? user.Rewards.FirstOrDefault(r => r.LeaderboardId == path[2])
+                : user.Rewards.FirstOrDefault(r => r.Id.ToString() == path[1]);
             if (reward == null)
             {
                 return (404, Error("no such reward"));
@@ -393,7 +418,7 @@ namespace WeaveServer
 
         private static object Json(Reward reward)
         {
-            return new { achievement_id = reward.AchievementId, tournament_id = string.Empty, leaderboard_id = string.Empty, created_at = reward.CreatedAt.ToString("o"), rewards = new[] { new { id = reward.Id, item = reward.Item, quantity = reward.Quantity, app_id = string.Empty, claimed = reward.Claimed } } };
+            return new { achievement_id = reward.AchievementId ?? string.Empty, tournament_id = reward.TournamentId, leaderboard_id = reward.LeaderboardId, created_at = reward.CreatedAt.ToString("o"), rewards = new[] { new { id = reward.Id, item = reward.Item, quantity = reward.Quantity, app_id = string.Empty, claimed = reward.Claimed } } };
         }
 
         private (int, object) Register(string username, string email, string password)
@@ -417,14 +442,13 @@ namespace WeaveServer
             {
                 return (401, Error("not logged in"));
             }
-            Dictionary<User, int> board = Board(table);
-            board[user] = System.Math.Max(board.TryGetValue(user, out int best) ? best : int.MinValue, int.Parse(value));
-            return (200, new { data = Ranked(board).First(row => row.user == user).json });
+            Submissions(table).Add((user, int.Parse(value), DateTime.UtcNow));
+            return (200, new { data = Ranked(Board(table)).First(row => row.user == user).json });
         }
 
-        private (int, object) Scores(string table, NameValueCollection query, User user)
+        private (int, object) Scores(string table, NameValueCollection query, User user, DateTime from, DateTime to)
         {
-            Dictionary<User, int> board = Board(table);
+            Dictionary<User, int> board = Board(table, from, to);
             if (query["relations"] == "1")
             {
                 // Friends only: the user and those whose friendship the user has.
@@ -519,13 +543,67 @@ namespace WeaveServer
             return (DateTime.UtcNow - DateTime.UnixEpoch).TotalSeconds;
         }
 
-        private Dictionary<User, int> Board(string table)
+        private List<(User user, int value, DateTime time)> Submissions(string table)
         {
             if (!leaderboards.ContainsKey(table))
             {
-                leaderboards[table] = new Dictionary<User, int>();
+                leaderboards[table] = new List<(User, int, DateTime)>();
             }
             return leaderboards[table];
+        }
+
+        /// <summary>Each user's score from the submissions between from and to: their sum on an increment or cumulative board, else the best.</summary>
+        private Dictionary<User, int> Board(string table, DateTime? from = null, DateTime? to = null)
+        {
+            bool sum = IncrementBoards.Contains(table) || Tournaments.Any(t => t.id + "-board" == table && Cumulative(t.objective));
+            return Submissions(table).Where(s => s.time >= (from ?? DateTime.MinValue) && s.time <= (to ?? DateTime.MaxValue)).GroupBy(s => s.user)
+                .ToDictionary(g => g.Key, g => sum ? g.Sum(s => s.value) : g.Max(s => s.value));
+        }
+
+        private static bool Cumulative(string objective)
+        {
+            return objective.EndsWith("DuringTourney");
+        }
+
+        /// <summary>A time the client sends as seconds since 1970, or the default when it sends none.</summary>
+        private static DateTime Time(string seconds, DateTime none)
+        {
+            return seconds == null ? none : DateTime.UnixEpoch.AddSeconds(double.Parse(seconds, System.Globalization.CultureInfo.InvariantCulture));
+        }
+
+        /// <summary>Gives the players of each tournament that has ended the rewards of their rank, once.</summary>
+        private void RewardEndedTournaments()
+        {
+            foreach (var t in Tournaments.Where(t => t.end < DateTime.UtcNow && rewarded.Add(t.id + "-board")))
+            {
+                int rank = 0;
+                foreach (var (user, json) in Ranked(Board(t.id + "-board")))
+                {
+                    rank++;
+                    foreach (var range in TournamentRewards.Where(r => r.start <= rank && rank <= r.end))
+                    {
+                        user.Rewards.Add(new Reward { Id = ++rewardCount, TournamentId = t.id, LeaderboardId = t.id + "-board", Item = range.item, Quantity = range.quantity, CreatedAt = DateTime.UtcNow });
+                    }
+                }
+            }
+        }
+
+        /// <summary>The achievements of the game's ConfigDataAchievements.json: ID, goal and the first reward item.</summary>
+        private static Dictionary<string, (int, string, int)> GameAchievements()
+        {
+            var achievements = new Dictionary<string, (int, string, int)>();
+            string file = Path.Combine(AppContext.BaseDirectory, "ConfigDataAchievements.json");
+            if (!File.Exists(file))
+            {
+                return achievements;
+            }
+            foreach (JsonElement config in JsonDocument.Parse(File.ReadAllText(file)).RootElement.GetProperty("achievementConfig").EnumerateArray())
+            {
+                JsonElement item = config.TryGetProperty("reward", out JsonElement reward) ? reward.GetProperty("items")[0] : default;
+                achievements[config.GetProperty("achievementID").GetString()] = (config.TryGetProperty("goal", out JsonElement goal) ? goal.GetInt32() : 1,
+                    item.ValueKind == JsonValueKind.Object ? item.GetProperty("itemType").GetString() : string.Empty, item.ValueKind == JsonValueKind.Object ? item.GetProperty("quantity").GetInt32() : 0);
+            }
+            return achievements;
         }
 
         private static IEnumerable<(User user, object json)> Ranked(Dictionary<User, int> board)
@@ -537,11 +615,12 @@ namespace WeaveServer
         {
             string board = t.id + "-board";
             var vault = new { item = t.feeItem, entry_fee = t.fee, entry_deposit = 0, ranges = new object[0] };
+            var ranges = TournamentRewards.Select(r => new { type = "rank", start = r.start, end = r.end, item = r.item, quantity = r.quantity });
             return new
             {
                 id = t.id, meta = new { tournamentConfigID = t.config, objective = t.objective, slot = t.slot }, starting_at = t.start.ToString("o"), ending_at = t.end.ToString("o"),
-                capacity = -1, tournament_repeat_size = 0, tournament_repeat_type = "None", leaderboard_duration_size = 0, leaderboard_duration_type = "None", attempts = -1, ranges = new object[0], vault = vault,
-                leaderboards = new[] { new { id = board, sort_order = "desc", cumulative = false, opened_at = t.start.ToString("o"), closed_at = t.end.ToString("o"), reward_generated = false, participants = Board(board).Count, vault = new { quantity = 0, paid = paid.ContainsKey(board) && paid[board].Contains(user) } } },
+                capacity = -1, tournament_repeat_size = 0, tournament_repeat_type = "None", leaderboard_duration_size = 0, leaderboard_duration_type = "None", attempts = -1, ranges = ranges, vault = vault,
+                leaderboards = new[] { new { id = board, sort_order = "desc", cumulative = Cumulative(t.objective), opened_at = t.start.ToString("o"), closed_at = t.end.ToString("o"), reward_generated = rewarded.Contains(board), participants = Board(board).Count, vault = new { quantity = 0, paid = paid.ContainsKey(board) && paid[board].Contains(user) } } },
             };
         }
 

@@ -19,6 +19,7 @@ namespace Game.Tests
             Tournament tournament = RetrieveTournaments()[0][0].Key;
             TimedLeaderboardConfigData leaderboard = tournament.AvailableLeaderboard;
             var joined = new List<bool>();
+            Get<InventoryService>().AttemptAddItemQuantity("coin", leaderboard.EntryFeeQuantity, new ItemGainData("TEST"));
 
             Get<JoinTournamentService>().TryJoinTournament(tournament, leaderboard, joined.Add);
             RunUntil(() => joined.Count == 1);

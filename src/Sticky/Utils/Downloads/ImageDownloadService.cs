@@ -17,10 +17,14 @@ namespace Sticky.Utils.Downloads
 
 		/// <summary>
 		/// Shows the URL's image in the Image once it is there, then calls onLoaded; a failed download is
-		/// logged and changes nothing.
+		/// logged and changes nothing. An empty URL (a user without a picture) asks for nothing.
 		/// </summary>
 		public void LoadImage(Image image, string url, Action onLoaded = null)
 		{
+			if (string.IsNullOrEmpty(url))
+			{
+				return;
+			}
 			Sprite sprite;
 			if (url != null && sprites.TryGetValue(url, out sprite))
 			{
