@@ -50,6 +50,8 @@ namespace Start
             // login moves, and the offline best score that moves to the default tournament once it is known.
             GlobalServiceLocator.Instance.Get<AchievementTrackerService>();
             GlobalServiceLocator.Instance.Get<MigrateLocalDefaultScoreToTourney>();
+            // It also asks for the service that puts the items of a claimed reward popup into the inventory.
+            GlobalServiceLocator.Instance.Get<RewardHandlerService>();
             // The first scene holds the flow's layer stack, which starts the first state machine.
             flowLayerStack = new GameObject("FlowLayerStack").AddComponent<FlowLayerStack>();
             flowLayerStack.Activator.PushStateMachine(Resources.Load<StateMachineData>("Flow/Startup"), true, true, true);
