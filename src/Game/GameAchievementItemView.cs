@@ -35,6 +35,12 @@ namespace Game
             progressElement.Get<UIElementTextSetting>().SetData(Mathf.Min(achievement.Progress, achievement.Goal) + "/" + achievement.Goal);
             image.sprite = achievement.Image;
             completedGO.SetActive(achievement.HasBeenCompleted);
+            // The bar's claim row, where the bar has one.
+            AchievementScreenContentItemV5 contentItem = GetComponent<AchievementScreenContentItemV5>();
+            if (contentItem != null)
+            {
+                contentItem.Initialize(achievement);
+            }
         }
 
         public void SetToggleGroup(ToggleGroup toggleGroup)

@@ -20,7 +20,7 @@ namespace Game.Tests
             string output = StartTests.RunStart("wait 0.1\nclick achievementsButton\nstate\ntexts\nquit\n").Replace("\r", "");
 
             Assert.Contains("Startup: Achievements\n", output);
-            Assert.Contains("title: Jumper\nprogress: 0/10\n", output);
+            Assert.Contains("title: Jumper\ndescription: Jump 10 times\nprogress: 0/10\n", output);
         }
     }
 }
