@@ -240,7 +240,7 @@ namespace WeaveServer
                 case "achievements":
                     return user == null && (post || path.Length > 1) ? (401, Error("not logged in")) : Achievement(post, path, form, user);
                 case "rewards":
-                    return user == null ? (401, Error("not logged in")) : Rewards(post, path, user);
+                    return user == null ? (401, Error("not logged in")) : Rewards(path, user);
                 case "users" when path.Length > 2:
                     if (user == null && (path[1] == "me" || post))
                     {
@@ -394,9 +394,10 @@ namespace WeaveServer
         /// "rewards" lists the user's unclaimed rewards; "rewards/ID/claim", "rewards/achievements/ID/claim" and
         /// "rewards/leaderboards/ID/claim" (an ended tournament's) claim one (409 when it was claimed already).
         /// </summary>
-        private (int, object) Rewards(bool post, string[] path, User user)
+        private (int, object) Rewards(string[] path, User user)
         {
-            if (!post)
+            // The client asks for a claim with a GET as well as a POST.
+            if (path.Length == 1)
             {
                 var unclaimed = user.Rewards.Where(r => !r.Claimed).ToList();
                 return (200, new { data = unclaimed.Select(Json), total = unclaimed.Count });
