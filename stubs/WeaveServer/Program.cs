@@ -1,6 +1,6 @@
 // Part of the stand-in for the game's backend server (Weave): starts it on 127.0.0.1 at the port given
 // (5080 by default, the port of src/Resources/WeaveConfigurationData.json) and serves until stopped; a
-// second number ends its daily tournament this many seconds after the start (then its players get their rewards).
+// second number ends its tournaments this many seconds after the start (then their players get their rewards).
 using System;
 using System.Threading;
 
@@ -15,11 +15,11 @@ namespace WeaveServer
             using (var server = new StandInServer(args.Length > 0 ? int.Parse(args[0]) : DefaultPort))
             {
                 server.Log = Console.WriteLine;
-                if (args.Length > 1)
+                for (int i = 0; args.Length > 1 && i < server.Tournaments.Count; i++)
                 {
-                    var daily = server.Tournaments[0];
-                    daily.end = DateTime.UtcNow.AddSeconds(int.Parse(args[1]));
-                    server.Tournaments[0] = daily;
+                    var tournament = server.Tournaments[i];
+                    tournament.end = DateTime.UtcNow.AddSeconds(int.Parse(args[1]));
+                    server.Tournaments[i] = tournament;
                 }
                 Console.WriteLine("Weave stand-in server listening on " + server.URL + " (Ctrl+C stops it)");
                 var stop = new ManualResetEvent(false);

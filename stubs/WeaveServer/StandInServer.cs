@@ -121,7 +121,7 @@ namespace WeaveServer
         public readonly List<(string id, string config, string objective, int slot, string feeItem, int fee, DateTime start, DateTime end)> Tournaments = new List<(string, string, string, int, string, int, DateTime, DateTime)>
         {
             ("daily", "daily", "MostHeightSingleGame", 0, "coin", 10, DateTime.UtcNow.AddHours(-1), DateTime.UtcNow.AddDays(1)),
-            ("coins", "daily", "MostCoinsDuringTourney", 1, string.Empty, 0, DateTime.UtcNow.AddHours(-1), DateTime.UtcNow.AddDays(1)),
+            ("coins", "coins", "MostCoinsDuringTourney", 1, string.Empty, 0, DateTime.UtcNow.AddHours(-1), DateTime.UtcNow.AddDays(1)),
         };
 
         /// <summary>The rank ranges of every tournament's rewards, given to its players once it has ended.</summary>
