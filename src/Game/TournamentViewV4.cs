@@ -217,6 +217,8 @@ namespace Game
 			this.tournament = tournament;
 			this.leaderboard = leaderboard;
 			this.objective = objective;
+			// The tournament's full leaderboard (its toggle opens it) shows this leaderboard.
+			TournamentLeaderboardUI.LeaderboardID = leaderboard.LeaderboardID;
 
 			tourneyTitleText.SetData(tournamentConfig.GetUpdatedTitle(tournament.MetaData));
 			if (preTournamentService.HasInfo)
