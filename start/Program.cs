@@ -56,6 +56,8 @@ namespace Start
             // gear rewards back from Weave.
             GlobalServiceLocator.Instance.Get<RestoreGameKissesService>();
             GlobalServiceLocator.Instance.Get<RestoreAchievementRewardsService>();
+            // The game pings the Weave server as it comes up, so a server found brings its rules (through that service).
+            GlobalServiceLocator.Instance.Get<Sticky.Utils.Server.IPingServer>().Ping();
             // The first scene holds the flow's layer stack, which starts the first state machine.
             flowLayerStack = new GameObject("FlowLayerStack").AddComponent<FlowLayerStack>();
             flowLayerStack.Activator.PushStateMachine(Resources.Load<StateMachineData>("Flow/Startup"), true, true, true);

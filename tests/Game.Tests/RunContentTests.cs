@@ -14,6 +14,7 @@ namespace Game.Tests
         /// <summary>Starts the program's flow and its run from the main menu's play button; the run's player.</summary>
         private static Player StartRun()
         {
+            PlayerPrefs.SetInt(SkipIntroRule.SKIP_INTRO_KEY, 1);
             new GameObject("FlowLayerStack").AddComponent<FlowLayerStack>().Activator
                 .PushStateMachine(Resources.Load<StateMachineData>("Flow/Startup"), true, true, true);
             PlayerLoop.RunFrames(Mathf.CeilToInt(0.5f / PlayerLoop.FrameTime));
@@ -71,8 +72,9 @@ namespace Game.Tests
         public void AStompKillsTheEnemyWhileASideHitKillsThePlayer()
         {
             Player player = StartRun();
-            GameObject bird = Enemy(EnemyType.BIRD, player.transform.position + Vector3.up);
-            GameObject charger = Enemy(EnemyType.CHARGER, player.transform.position + Vector3.right);
+            // Placed apart from the player, so only the touches the test tells of meet it.
+            GameObject bird = Enemy(EnemyType.BIRD, player.transform.position + Vector3.up * 3f);
+            GameObject charger = Enemy(EnemyType.CHARGER, player.transform.position + Vector3.right * 3f);
 
             Physics2D.Contact(player.GetComponent<Collider2D>(), bird.transform.Find("Foot").GetComponent<Collider2D>(), "Enter");
             PlayerLoop.RunFrame();
