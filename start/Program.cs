@@ -46,6 +46,10 @@ namespace Start
             // The first scene asks for the service that brings the game up to date with Weave on a login or
             // when it finds the server (rules, rewards, achievements, the feed); nothing else asks for it.
             GlobalServiceLocator.Instance.Get<UpdateStateOnLoginOrGoOnlineService>();
+            // It also asks for the trackers that post the player's moments (friends, achievements, a
+            // first game, a level up) to the feed.
+            GlobalServiceLocator.Instance.Get<WeaveUI.WeaveSocialPostTrackerService>();
+            GlobalServiceLocator.Instance.Get<GameSocialPostTrackerService>();
             // The first scene holds the flow's layer stack, which starts the first state machine.
             flowLayerStack = new GameObject("FlowLayerStack").AddComponent<FlowLayerStack>();
             flowLayerStack.Activator.PushStateMachine(Resources.Load<StateMachineData>("Flow/Startup"), true, true, true);
@@ -206,6 +210,13 @@ namespace Start
                         break;
                     }
                     flowLayerStack.Activator.TopLayer.CommunicationChannel.Invoke(type, Activator.CreateInstance(type));
+                    break;
+                case "url":
+                    // The host opening the game by a link: the app leaves the foreground, the platform
+                    // keeps the link's address where StartURLService reads it, and the app resumes.
+                    PlayerLoop.Broadcast("OnApplicationPause", true);
+                    PlayerPrefs.SetString("openedByURL", words[1]);
+                    PlayerLoop.Broadcast("OnApplicationPause", false);
                     break;
                 case "quit":
                     quit = true;

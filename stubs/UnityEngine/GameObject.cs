@@ -233,13 +233,14 @@ namespace UnityEngine
             {
                 RunDeactivation();
             }
-            foreach (Transform child in transform.Children.ToArray())
-            {
-                child.gameObject.DestroyNow();
-            }
+            // Its own components go first: their OnDestroy may still reach the children, as in Unity.
             foreach (Component component in components.Where(c => c != transformComponent).ToArray())
             {
                 component.DestroyNow();
+            }
+            foreach (Transform child in transform.Children.ToArray())
+            {
+                child.gameObject.DestroyNow();
             }
             transform.SetParent(null);
             transformComponent.destroyed = true;

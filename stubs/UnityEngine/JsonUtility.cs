@@ -46,8 +46,8 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// A field that holds an asset reads a Resources path (a string) as that asset, or the asset's own
-        /// fields inline (an object).
+        /// A field that holds an asset reads a Resources path (a string) as that asset (a GameObject as its
+        /// prefab), or the asset's own fields inline (an object).
         /// </summary>
         private sealed class AssetReferenceConverter : JsonConverter
         {
@@ -58,7 +58,7 @@ namespace UnityEngine
 
             public override bool CanConvert(Type objectType)
             {
-                return typeof(Object).IsAssignableFrom(objectType) && !typeof(Component).IsAssignableFrom(objectType) && objectType != typeof(GameObject);
+                return typeof(Object).IsAssignableFrom(objectType) && !typeof(Component).IsAssignableFrom(objectType);
             }
 
             public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)

@@ -32,6 +32,8 @@ namespace WeaveServer
             public HashSet<string> Coupons = new HashSet<string>();
             public Dictionary<string, int> AchievementProgress = new Dictionary<string, int>();
             public List<Reward> Rewards = new List<Reward>();
+            // The apps the user logged in to or posted from.
+            public HashSet<string> Apps = new HashSet<string>();
         }
 
         private class Reward
@@ -181,9 +183,10 @@ namespace WeaveServer
                 }
             }
             Log?.Invoke(context.Request.HttpMethod + " " + context.Request.Url.PathAndQuery + " -> " + status);
-            byte[] bytes = Encoding.UTF8.GetBytes(JsonSerializer.Serialize(body));
+            // A page (the registration form) is its text; every other answer is JSON.
+            byte[] bytes = Encoding.UTF8.GetBytes(body as string ?? JsonSerializer.Serialize(body));
             context.Response.StatusCode = status;
-            context.Response.ContentType = "application/json";
+            context.Response.ContentType = body is string ? "text/html" : "application/json";
             context.Response.OutputStream.Write(bytes, 0, bytes.Length);
             context.Response.Close();
         }
@@ -195,6 +198,8 @@ namespace WeaveServer
             {
                 case "ping":
                     return (200, new { data = new { time = Now() } });
+                case "register" when !post:
+                    return (200, RegisterPage);
                 case "register":
                     return Register(form["username"], form["email"], form["password"]);
                 case "auth" when path.Length > 1 && path[1] == "login":
@@ -205,10 +210,14 @@ namespace WeaveServer
                     }
                     string sessionId = Guid.NewGuid().ToString("N");
                     sessions[sessionId] = found;
+                    found.Apps.Add(appId);
                     return (200, new { data = new { session_id = sessionId, user = Json(found) } });
                 case "auth" when path.Length > 1 && path[1] == "logout":
                     sessions.Remove(session ?? string.Empty);
                     return (200, new { data = new { } });
+                case "password" when path.Length > 1 && path[1] == "email":
+                    // The reset mail goes nowhere; a known user name or e-mail is answered as sent.
+                    return users.Any(u => u.Username == form["username"] || (u.Email != null && u.Email == form["email"])) ? (200, new { data = new { } }) : (404, Error("no such user"));
                 case "rules":
                     return (200, new { data = Rules.Select(r => new { key = r.key, value = r.value, type = r.type }) });
                 case "leaderboards" when path.Length > 2 && path[2] == "scores":
@@ -231,7 +240,7 @@ namespace WeaveServer
                     }
                     if (path[2] == "apps")
                     {
-                        return (200, new { active_apps = 1 });
+                        return (200, new { active_apps = profileUser.Apps.Count(a => a.Length > 0) });
                     }
                     if (post)
                     {
@@ -309,7 +318,7 @@ namespace WeaveServer
             User other = users.FirstOrDefault(u => u.Id.ToString() == form["user_id"] || (form["username"] != null && u.Username == form["username"]) || (form["email"] != null && u.Email == form["email"]));
             if (other == null || other == user || path.Length < 4)
             {
-                return (404, Error("no such user"));
+                return (422, Error("no such user"));
             }
             Friendship between = friendships.FirstOrDefault(f => (f.Sender == user && f.Recipient == other) || (f.Sender == other && f.Recipient == user));
             switch (path[3])
@@ -451,8 +460,8 @@ namespace WeaveServer
         }
 
         /// <summary>
-        /// The feed: "feed" lists (newest first, by app_ids, usernames and friends=1, which here is the
-        /// user's own posts) or posts; "feed/ID" is a post; "feed/ID/reactions" lists a post's likes and
+        /// The feed: "feed" lists (newest first, by app_ids, usernames and friends=1, the user's and
+        /// the user's friends' posts) or posts; "feed/ID" is a post; "feed/ID/reactions" lists a post's likes and
         /// comments or adds one (type 0 like, 1 comment; body); "feed/ID/unlike" takes the user's like back.
         /// </summary>
         private (int, object) Feed(bool post, string[] path, NameValueCollection query, NameValueCollection form, User user, string appId)
@@ -463,6 +472,7 @@ namespace WeaveServer
             }
             if (path.Length == 1 && post)
             {
+                user.Apps.Add(appId);
                 var created = new Post { Id = posts.Count + 1, User = user, AppId = appId, Title = form["title"], MetaData = JsonDocument.Parse(form["meta_data"] ?? "{}").RootElement, PictureURL = form["picture_url"], Action = form["action"], CreatedAt = Now() };
                 posts.Add(created);
                 return (201, new { data = Json(created, user, false) });
@@ -471,7 +481,7 @@ namespace WeaveServer
             {
                 string[] apps = (query["app_ids"] ?? string.Empty).Split(',', StringSplitOptions.RemoveEmptyEntries);
                 string[] names = (query["usernames"] ?? string.Empty).Split(',', StringSplitOptions.RemoveEmptyEntries);
-                var feed = posts.Where(p => (apps.Length == 0 || apps.Contains(p.AppId)) && (names.Length == 0 || names.Contains(p.User.Username)) && (query["friends"] != "1" || p.User == user));
+                var feed = posts.Where(p => (apps.Length == 0 || apps.Contains(p.AppId)) && (names.Length == 0 || names.Contains(p.User.Username)) && (query["friends"] != "1" || p.User == user || IsFriend(user, p.User)));
                 return (200, new { data = feed.Reverse().Select(p => Json(p, user, false)) });
             }
             Post target = posts.FirstOrDefault(p => p.Id.ToString() == path[1]);
@@ -513,6 +523,15 @@ namespace WeaveServer
         {
             return new { id = reaction.Id, userId = reaction.User.Id.ToString(), user = Json(reaction.User), postId = post.Id, type = reaction.Type, body = reaction.Body, createdAt = reaction.CreatedAt, updatedAt = reaction.CreatedAt };
         }
+
+        private bool IsFriend(User user, User other)
+        {
+            return friendships.Any(f => f.Status == "accepted" && (f.Sender == user && f.Recipient == other || f.Recipient == user && f.Sender == other));
+        }
+
+        private const string RegisterPage = "<html><body><form method=\"post\" action=\"/register\">"
+            + "<input name=\"username\" placeholder=\"username\"> <input name=\"email\" placeholder=\"e-mail\"> "
+            + "<input name=\"password\" type=\"password\" placeholder=\"password\"> <button type=\"submit\">Register</button></form></body></html>";
 
         private static double Now()
         {

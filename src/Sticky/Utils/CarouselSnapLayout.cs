@@ -14,6 +14,11 @@ namespace Sticky.Utils
 		private float screenWidth = 1080f;
 		[SerializeField]
 		private float snapDuration = 0.3f;
+		/// <summary>
+		/// Holds one dot a screen, in order: the current page's dot is active, the others inactive.
+		/// </summary>
+		[SerializeField]
+		private Transform dots;
 
 		/// <summary>
 		/// The screen it shows or slides to.
@@ -36,16 +41,31 @@ namespace Sticky.Utils
 
 		public void GoToScreen(int screen)
 		{
-			CurrentPage = screen;
+			SetPage(screen);
 			StopAllCoroutines();
 			StartCoroutine(Tween.Run(transform.localPosition.x, -screen * screenWidth, snapDuration, Easing.EaseOutExpo, SetX));
 		}
 
 		public void GoToScreenInstant(int screen)
 		{
-			CurrentPage = screen;
+			SetPage(screen);
 			StopAllCoroutines();
 			SetX(-screen * screenWidth);
+		}
+
+		protected void Awake()
+		{
+			SetPage(CurrentPage);
+		}
+
+		private void SetPage(int screen)
+		{
+			CurrentPage = screen;
+			WeaveUI.DotControllerUI[] pageDots = dots.GetComponentsInChildren<WeaveUI.DotControllerUI>(true);
+			for (int i = 0; i < pageDots.Length; i++)
+			{
+				pageDots[i].SwitchState(i == screen);
+			}
 		}
 
 		private void SetX(float x)

@@ -33,11 +33,12 @@ namespace Sticky.Utils.NodeRuntime
 		public Action[] Actions { get; private set; }
 
 		/// <summary>
-		/// Makes the state current with new rules and actions; remember keeps the state left, to go back to.
+		/// Makes the state current with new rules and actions; remember keeps the state left, to go back to,
+		/// unless it only passes on (all its transitions wait for no event), as a "Clear state" does.
 		/// </summary>
 		public void MoveTo(StateNode state, bool remember)
 		{
-			if (remember && CurrentState != null)
+			if (remember && CurrentState != null && CurrentState.transitions.Any(t => !string.IsNullOrEmpty(t.on)))
 			{
 				history.Push(CurrentState);
 			}
