@@ -129,9 +129,13 @@ namespace Start
                     }
                     break;
                 case "click":
-                    // Clicks the active GameObject of this name, as a tap on it would.
+                    // Clicks the active GameObject of this name, as a tap on it would; "#N" after the name
+                    // picks the N-th of several that share it.
                     string name = command.Substring(command.IndexOf(' ') + 1).Trim();
-                    GameObject target = GameObject.Find(name);
+                    int hash = name.LastIndexOf(" #");
+                    int nth = hash > 0 && int.TryParse(name.Substring(hash + 2), out int n) ? n : 1;
+                    name = hash > 0 && nth > 0 ? name.Substring(0, hash) : name;
+                    GameObject target = nth == 1 ? GameObject.Find(name) : UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.name == name && g.activeInHierarchy).Skip(nth - 1).FirstOrDefault();
                     if (target == null)
                     {
                         Console.WriteLine("no active GameObject named " + name);

@@ -3,7 +3,8 @@
 // users, sessions, rules, scores, tournaments, achievements and their rewards, the vault, coupons,
 // friendships and the feed in memory. The client's paths are
 // "/apps/APP_ID/ENDPOINT" (any app ID is served alike) and "/ping"; "/register" stands in for the
-// registration web page. A request that needs a user without a valid X-Session header gets 401.
+// registration web page (a plain form), "/avatars/NAME.png" for the avatar pictures. A request that
+// needs a user without a valid X-Session header gets 401.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -183,10 +184,10 @@ namespace WeaveServer
                 }
             }
             Log?.Invoke(context.Request.HttpMethod + " " + context.Request.Url.PathAndQuery + " -> " + status);
-            // A page (the registration form) is its text; every other answer is JSON.
-            byte[] bytes = Encoding.UTF8.GetBytes(body as string ?? JsonSerializer.Serialize(body));
+            // A page (the registration form) is its text, a picture its bytes; every other answer is JSON.
+            byte[] bytes = body as byte[] ?? Encoding.UTF8.GetBytes(body as string ?? JsonSerializer.Serialize(body));
             context.Response.StatusCode = status;
-            context.Response.ContentType = body is string ? "text/html" : "application/json";
+            context.Response.ContentType = body is string ? "text/html" : body is byte[] ? "image/png" : "application/json";
             context.Response.OutputStream.Write(bytes, 0, bytes.Length);
             context.Response.Close();
         }
@@ -200,6 +201,9 @@ namespace WeaveServer
                     return (200, new { data = new { time = Now() } });
                 case "register" when !post:
                     return (200, RegisterPage);
+                case "avatars" when path.Length > 1:
+                    // The avatars the game offers (ImageURLContainer): each is one blank pixel here.
+                    return (200, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAAC0lEQVR4nGP4DwQACfsD/fteaysAAAAASUVORK5CYII="));
                 case "register":
                     return Register(form["username"], form["email"], form["password"]);
                 case "auth" when path.Length > 1 && path[1] == "login":
