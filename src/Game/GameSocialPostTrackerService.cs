@@ -18,9 +18,9 @@ namespace Game
 			this.postService = postService;
 			this.scoreService = scoreService;
 
-			// A non-zero local score means the player has played before, so the first-play
-			// handlers are never attached.
-			noScoreSubmittedYet = (scoreService.GetLocalScore("kissLeaderboard") == 0);
+			// A positive local score means the player has played before, so the first-play
+			// handlers are never attached; ScoreService gives -1 for no score.
+			noScoreSubmittedYet = (scoreService.GetLocalScore("kissLeaderboard") <= 0);
 
 			if(noScoreSubmittedYet)
 			{
