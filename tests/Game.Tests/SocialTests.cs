@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using Sticky.Utils.Score;
 using Sticky.Utils.Services;
 using Sticky.Utils.Users;
@@ -135,6 +136,29 @@ namespace Game.Tests
             Assert.Contains("profileName: bobby", other);
             Assert.Contains("unfriendButton: Unfriend", other);
             Assert.DoesNotContain("achievementsToggle", other);
+        }
+
+        [Fact]
+        public void ALinkBackIntoTheGameFillsTheLoginsAccountAndTheRegisterButtonOpensTheRegistrationPage()
+        {
+            string output = StartTests.RunStart("wait 0.2\nclick loginButton\nclick registerButton\nclick registrationButton\nclick registerBackButton\nurl weave://open?username=anna&from=mail\ntype password secret1\nclick button\nwait 0.5\ntexts\nquit\n");
+
+            Assert.Contains("OpenURL: " + Get<WeaveConfigurationData>().WeaveRegistrationURL + "\n", output.Replace("\r", ""));
+            Assert.Contains("username: anna", output);
+        }
+
+        [Fact]
+        public async Task TheServerSendsAPasswordMailForAKnownUserOnlyAndServesTheRegistrationForm()
+        {
+            var answers = new System.Collections.Generic.List<bool>();
+            Get<WeaveLoginService>().ResetPassword("anna", (success, error) => answers.Add(success));
+            RunUntil(() => answers.Count == 1);
+            Get<WeaveLoginService>().ResetPassword("nobody", (success, error) => answers.Add(success));
+            RunUntil(() => answers.Count == 2);
+            string page = await new System.Net.Http.HttpClient().GetStringAsync(server.URL + "/register");
+
+            Assert.Equal(new[] { true, false }, answers);
+            Assert.Contains("<form method=\"post\" action=\"/register\">", page);
         }
 
         /// <summary>A fresh start of the game on a device of this user's own, logged in (not remembered).</summary>
