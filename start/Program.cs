@@ -58,6 +58,10 @@ namespace Start
             GlobalServiceLocator.Instance.Get<RestoreAchievementRewardsService>();
             // The game pings the Weave server as it comes up, so a server found brings its rules (through that service).
             GlobalServiceLocator.Instance.Get<Sticky.Utils.Server.IPingServer>().Ping();
+            // It also asks for the trackers that post the player's moments (friends, achievements, a
+            // first game, a level up) to the feed.
+            GlobalServiceLocator.Instance.Get<WeaveUI.WeaveSocialPostTrackerService>();
+            GlobalServiceLocator.Instance.Get<GameSocialPostTrackerService>();
             // The first scene holds the flow's layer stack, which starts the first state machine.
             flowLayerStack = new GameObject("FlowLayerStack").AddComponent<FlowLayerStack>();
             flowLayerStack.Activator.PushStateMachine(Resources.Load<StateMachineData>("Flow/Startup"), true, true, true);
@@ -149,9 +153,13 @@ namespace Start
                     }
                     break;
                 case "click":
-                    // Clicks the active GameObject of this name, as a tap on it would.
+                    // Clicks the active GameObject of this name, as a tap on it would; "#N" after the name
+                    // picks the N-th of several that share it.
                     string name = command.Substring(command.IndexOf(' ') + 1).Trim();
-                    GameObject target = GameObject.Find(name);
+                    int hash = name.LastIndexOf(" #");
+                    int nth = hash > 0 && int.TryParse(name.Substring(hash + 2), out int n) ? n : 1;
+                    name = hash > 0 && nth > 0 ? name.Substring(0, hash) : name;
+                    GameObject target = nth == 1 ? GameObject.Find(name) : UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.name == name && g.activeInHierarchy).Skip(nth - 1).FirstOrDefault();
                     if (target == null)
                     {
                         Console.WriteLine("no active GameObject named " + name);
@@ -232,6 +240,13 @@ namespace Start
                         break;
                     }
                     flowLayerStack.Activator.TopLayer.CommunicationChannel.Invoke(type, Activator.CreateInstance(type));
+                    break;
+                case "url":
+                    // The host opening the game by a link: the app leaves the foreground, the platform
+                    // keeps the link's address where StartURLService reads it, and the app resumes.
+                    PlayerLoop.Broadcast("OnApplicationPause", true);
+                    PlayerPrefs.SetString("openedByURL", words[1]);
+                    PlayerLoop.Broadcast("OnApplicationPause", false);
                     break;
                 case "quit":
                     quit = true;

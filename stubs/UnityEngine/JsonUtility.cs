@@ -46,8 +46,9 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// A field that holds an asset reads a Resources path (a string) as that asset, or the asset's own
-        /// fields inline (an object); one that holds a component reads a Resources path as that prefab's component.
+        /// A field that holds an asset reads a Resources path (a string) as that asset (a GameObject as its
+        /// prefab), or the asset's own fields inline (an object); one that holds a component reads a Resources
+        /// path as that prefab's component.
         /// </summary>
         private sealed class AssetReferenceConverter : JsonConverter
         {
