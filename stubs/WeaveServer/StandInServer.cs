@@ -3,7 +3,8 @@
 // users, sessions, rules, scores, tournaments, achievements and their rewards, the vault, coupons,
 // friendships and the feed in memory. The client's paths are
 // "/apps/APP_ID/ENDPOINT" (any app ID is served alike) and "/ping"; "/register" stands in for the
-// registration web page. A request that needs a user without a valid X-Session header gets 401.
+// registration web page (a plain form), "/avatars/NAME.png" for the avatar pictures. A request that
+// needs a user without a valid X-Session header gets 401.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -32,12 +33,16 @@ namespace WeaveServer
             public HashSet<string> Coupons = new HashSet<string>();
             public Dictionary<string, int> AchievementProgress = new Dictionary<string, int>();
             public List<Reward> Rewards = new List<Reward>();
+            // The apps the user logged in to or posted from.
+            public HashSet<string> Apps = new HashSet<string>();
         }
 
         private class Reward
         {
             public int Id;
             public string AchievementId;
+            public string TournamentId = string.Empty;
+            public string LeaderboardId = string.Empty;
             public string Item;
             public int Quantity;
             public bool Claimed;
@@ -79,21 +84,22 @@ namespace WeaveServer
         private readonly object stateLock = new object();
         private readonly List<User> users = new List<User>();
         private readonly Dictionary<string, User> sessions = new Dictionary<string, User>();
-        // Each leaderboard keeps each user's best score.
-        private readonly Dictionary<string, Dictionary<User, int>> leaderboards = new Dictionary<string, Dictionary<User, int>>();
+        // Each leaderboard keeps every score submitted to it, with its time: a user's score is the best of them,
+        // or their sum on an increment board.
+        private readonly Dictionary<string, List<(User user, int value, DateTime time)>> leaderboards = new Dictionary<string, List<(User, int, DateTime)>>();
+
+        /// <summary>The leaderboards the client sends increments to: a user's score on them is the sum.</summary>
+        public readonly HashSet<string> IncrementBoards = new HashSet<string> { "kissLeaderboard" };
         private readonly List<Post> posts = new List<Post>();
         private readonly List<Friendship> friendships = new List<Friendship>();
         private int rewardCount;
         private int reactionCount;
 
-        /// <summary>The remote rules: key, value, and how the client reads the value (1 int, 2 float, 3 string, 4 bool).</summary>
-        public readonly List<(string key, string value, int type)> Rules = new List<(string, string, int)>
-        {
-            ("fullWeaveEnabled", "false", 4),
-            ("canExitWeaveSocialFlow", "true", 4),
-            ("scoreServerTimeout", "10", 1),
-            ("distanceBetweenPlatforms", "3.5", 2),
-        };
+        /// <summary>
+        /// The remote rules: key, value, and how the client reads the value (1 int, 2 float, 3 string, 4 bool);
+        /// at first the default rules the game bundles (src/Resources/WeaveRules.json, copied beside the server).
+        /// </summary>
+        public readonly List<(string key, string value, int type)> Rules = ReadRules();
 
         /// <summary>Coupon codes and the items each gives once to a user.</summary>
         public readonly Dictionary<string, (string item, int quantity)> CouponRewards = new Dictionary<string, (string, int)>
@@ -101,17 +107,32 @@ namespace WeaveServer
             { "WELCOME", ("coin", 100) },
         };
 
-        /// <summary>The achievements: their IDs, goals and the item each rewards once reached (none by default).</summary>
-        public readonly Dictionary<string, (int goal, string item, int quantity)> Achievements = new Dictionary<string, (int, string, int)>();
+        /// <summary>
+        /// The achievements: their IDs, goals and the item each rewards once reached; by default the game's own
+        /// (ConfigDataAchievements.json, copied beside the server).
+        /// </summary>
+        public readonly Dictionary<string, (int goal, string item, int quantity)> Achievements = GameAchievements();
 
         /// <summary>
         /// The tournaments: ID, tournament config ID, objective, slot, and the entry fee of its one
-        /// leaderboard ("ID-board", open from start to end); by default one running for a day.
+        /// leaderboard ("ID-board", open from start to end); by default two running for a day: the daily one, and
+        /// one without a fee whose "...DuringTourney" objective adds up the runs (its board is cumulative).
         /// </summary>
         public readonly List<(string id, string config, string objective, int slot, string feeItem, int fee, DateTime start, DateTime end)> Tournaments = new List<(string, string, string, int, string, int, DateTime, DateTime)>
         {
             ("daily", "daily", "MostHeightSingleGame", 0, "coin", 10, DateTime.UtcNow.AddHours(-1), DateTime.UtcNow.AddDays(1)),
+            ("coins", "coins", "MostCoinsDuringTourney", 1, string.Empty, 0, DateTime.UtcNow.AddHours(-1), DateTime.UtcNow.AddDays(1)),
         };
+
+        /// <summary>The rank ranges of every tournament's rewards, given to its players once it has ended.</summary>
+        public readonly List<(int start, int end, string item, int quantity)> TournamentRewards = new List<(int, int, string, int)>
+        {
+            (1, 1, "coin", 100),
+            (2, 10, "coin", 25),
+        };
+
+        // The tournament leaderboards whose rewards were given.
+        private readonly HashSet<string> rewarded = new HashSet<string>();
 
         // The users who paid each tournament leaderboard's entry fee.
         private readonly Dictionary<string, HashSet<User>> paid = new Dictionary<string, HashSet<User>>();
@@ -123,6 +144,14 @@ namespace WeaveServer
 
         /// <summary>When set, hears each request and the status it was answered with.</summary>
         public Action<string> Log;
+
+        private static List<(string, string, int)> ReadRules()
+        {
+            using (JsonDocument rules = JsonDocument.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "WeaveRules.json"))))
+            {
+                return rules.RootElement.GetProperty("data").EnumerateArray().Select(r => (r.GetProperty("key").GetString(), r.GetProperty("value").GetString(), r.GetProperty("type").GetInt32())).ToList();
+            }
+        }
 
         /// <summary>Starts serving on 127.0.0.1 at this port, or at a free one when it is 0.</summary>
         public StandInServer(int port)
@@ -181,9 +210,10 @@ namespace WeaveServer
                 }
             }
             Log?.Invoke(context.Request.HttpMethod + " " + context.Request.Url.PathAndQuery + " -> " + status);
-            byte[] bytes = Encoding.UTF8.GetBytes(JsonSerializer.Serialize(body));
+            // A page (the registration form) is its text, a picture its bytes; every other answer is JSON.
+            byte[] bytes = body as byte[] ?? Encoding.UTF8.GetBytes(body as string ?? JsonSerializer.Serialize(body));
             context.Response.StatusCode = status;
-            context.Response.ContentType = "application/json";
+            context.Response.ContentType = body is string ? "text/html" : body is byte[] ? "image/png" : "application/json";
             context.Response.OutputStream.Write(bytes, 0, bytes.Length);
             context.Response.Close();
         }
@@ -191,10 +221,16 @@ namespace WeaveServer
         private (int, object) Answer(string method, string[] path, NameValueCollection query, NameValueCollection form, User user, string session, string appId)
         {
             bool post = method == "POST";
+            RewardEndedTournaments();
             switch (path[0])
             {
                 case "ping":
                     return (200, new { data = new { time = Now() } });
+                case "register" when !post:
+                    return (200, RegisterPage);
+                case "avatars" when path.Length > 1:
+                    // The avatars the game offers (ImageURLContainer): each is one blank pixel here.
+                    return (200, Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAAC0lEQVR4nGP4DwQACfsD/fteaysAAAAASUVORK5CYII="));
                 case "register":
                     return Register(form["username"], form["email"], form["password"]);
                 case "auth" when path.Length > 1 && path[1] == "login":
@@ -205,20 +241,24 @@ namespace WeaveServer
                     }
                     string sessionId = Guid.NewGuid().ToString("N");
                     sessions[sessionId] = found;
+                    found.Apps.Add(appId);
                     return (200, new { data = new { session_id = sessionId, user = Json(found) } });
                 case "auth" when path.Length > 1 && path[1] == "logout":
                     sessions.Remove(session ?? string.Empty);
                     return (200, new { data = new { } });
+                case "password" when path.Length > 1 && path[1] == "email":
+                    // The reset mail goes nowhere; a known user name or e-mail is answered as sent.
+                    return users.Any(u => u.Username == form["username"] || (u.Email != null && u.Email == form["email"])) ? (200, new { data = new { } }) : (404, Error("no such user"));
                 case "rules":
                     return (200, new { data = Rules.Select(r => new { key = r.key, value = r.value, type = r.type }) });
                 case "leaderboards" when path.Length > 2 && path[2] == "scores":
-                    return post ? SubmitScore(path[1], form["value"], user) : Scores(path[1], query, user);
+                    return post ? SubmitScore(path[1], form["value"], user) : Scores(path[1], query, user, Time(query["from"], DateTime.MinValue), Time(query["to"], DateTime.MaxValue));
                 case "users" when path.Length > 2 && path[2] == "friendships":
                     return user == null ? (401, Error("not logged in")) : Friendships(post, path, query, form, user);
                 case "achievements":
                     return user == null && (post || path.Length > 1) ? (401, Error("not logged in")) : Achievement(post, path, form, user);
                 case "rewards":
-                    return user == null ? (401, Error("not logged in")) : Rewards(post, path, user);
+                    return user == null ? (401, Error("not logged in")) : Rewards(path, user);
                 case "users" when path.Length > 2:
                     if (user == null && (path[1] == "me" || post))
                     {
@@ -231,7 +271,7 @@ namespace WeaveServer
                     }
                     if (path[2] == "apps")
                     {
-                        return (200, new { active_apps = 1 });
+                        return (200, new { active_apps = profileUser.Apps.Count(a => a.Length > 0) });
                     }
                     if (post)
                     {
@@ -268,7 +308,7 @@ namespace WeaveServer
                     }
                     if (!user.Coupons.Add(path[1]))
                     {
-                        return (409, Error("coupon already claimed"));
+                        return (410, Error("coupon already claimed"));
                     }
                     return (200, new { data = new { rewards = new[] { new { id = reward.item, quantity = reward.quantity } } } });
                 case "tournaments" when path.Length == 5 && path[4] == "pay":
@@ -286,7 +326,8 @@ namespace WeaveServer
                     }
                     return paid[path[3]].Add(user) ? (200, new { data = new { } }) : (409, Error("already paid"));
                 case "tournaments":
-                    return (200, new { data = Tournaments.Where(t => path.Length == 1 || t.id == path[1]).Select(t => Json(t, user)) });
+                    DateTime from = Time(query["from"], DateTime.MinValue), to = Time(query["to"], DateTime.MaxValue);
+                    return (200, new { data = Tournaments.Where(t => (path.Length == 1 || t.id == path[1]) && t.start < to && t.end > from).Select(t => Json(t, user)) });
                 case "feed":
                     return Feed(post, path, query, form, user, appId);
                 default:
@@ -309,7 +350,7 @@ namespace WeaveServer
             User other = users.FirstOrDefault(u => u.Id.ToString() == form["user_id"] || (form["username"] != null && u.Username == form["username"]) || (form["email"] != null && u.Email == form["email"]));
             if (other == null || other == user || path.Length < 4)
             {
-                return (404, Error("no such user"));
+                return (422, Error("no such user"));
             }
             Friendship between = friendships.FirstOrDefault(f => (f.Sender == user && f.Recipient == other) || (f.Sender == other && f.Recipient == user));
             switch (path[3])
@@ -368,17 +409,20 @@ namespace WeaveServer
         }
 
         /// <summary>
-        /// "rewards" lists the user's unclaimed rewards; "rewards/ID/claim" and "rewards/achievements/ID/claim"
-        /// claim one (409 when it was claimed already). Leaderboards give no rewards here.
+        /// "rewards" lists the user's unclaimed rewards; "rewards/ID/claim", "rewards/achievements/ID/claim" and
+        /// "rewards/leaderboards/ID/claim" (an ended tournament's) claim one (409 when it was claimed already).
         /// </summary>
-        private (int, object) Rewards(bool post, string[] path, User user)
+        private (int, object) Rewards(string[] path, User user)
         {
-            if (!post)
+            // The client asks for a claim with a GET as well as a POST.
+            if (path.Length == 1)
             {
                 var unclaimed = user.Rewards.Where(r => !r.Claimed).ToList();
                 return (200, new { data = unclaimed.Select(Json), total = unclaimed.Count });
             }
-            Reward reward = path.Length > 3 && path[1] == "achievements" ? user.Rewards.FirstOrDefault(r => r.AchievementId == path[2]) : user.Rewards.FirstOrDefault(r => r.Id.ToString() == path[1] && path[1] != "leaderboards");
+            Reward reward = path.Length > 3 && path[1] == "achievements" ? user.Rewards.FirstOrDefault(r => r.AchievementId == path[2])
+                : path.Length > 3 && path[1] == "leaderboards" ? user.Rewards.FirstOrDefault(r => r.LeaderboardId == path[2])
+                : user.Rewards.FirstOrDefault(r => r.Id.ToString() == path[1]);
             if (reward == null)
             {
                 return (404, Error("no such reward"));
@@ -393,7 +437,7 @@ namespace WeaveServer
 
         private static object Json(Reward reward)
         {
-            return new { achievement_id = reward.AchievementId, tournament_id = string.Empty, leaderboard_id = string.Empty, created_at = reward.CreatedAt.ToString("o"), rewards = new[] { new { id = reward.Id, item = reward.Item, quantity = reward.Quantity, app_id = string.Empty, claimed = reward.Claimed } } };
+            return new { achievement_id = reward.AchievementId ?? string.Empty, tournament_id = reward.TournamentId, leaderboard_id = reward.LeaderboardId, created_at = reward.CreatedAt.ToString("o"), rewards = new[] { new { id = reward.Id, item = reward.Item, quantity = reward.Quantity, app_id = string.Empty, claimed = reward.Claimed } } };
         }
 
         private (int, object) Register(string username, string email, string password)
@@ -417,14 +461,13 @@ namespace WeaveServer
             {
                 return (401, Error("not logged in"));
             }
-            Dictionary<User, int> board = Board(table);
-            board[user] = System.Math.Max(board.TryGetValue(user, out int best) ? best : int.MinValue, int.Parse(value));
-            return (200, new { data = Ranked(board).First(row => row.user == user).json });
+            Submissions(table).Add((user, int.Parse(value), DateTime.UtcNow));
+            return (200, new { data = Ranked(Board(table)).First(row => row.user == user).json });
         }
 
-        private (int, object) Scores(string table, NameValueCollection query, User user)
+        private (int, object) Scores(string table, NameValueCollection query, User user, DateTime from, DateTime to)
         {
-            Dictionary<User, int> board = Board(table);
+            Dictionary<User, int> board = Board(table, from, to);
             if (query["relations"] == "1")
             {
                 // Friends only: the user and those whose friendship the user has.
@@ -451,8 +494,8 @@ namespace WeaveServer
         }
 
         /// <summary>
-        /// The feed: "feed" lists (newest first, by app_ids, usernames and friends=1, which here is the
-        /// user's own posts) or posts; "feed/ID" is a post; "feed/ID/reactions" lists a post's likes and
+        /// The feed: "feed" lists (newest first, by app_ids, usernames and friends=1, the user's and
+        /// the user's friends' posts) or posts; "feed/ID" is a post; "feed/ID/reactions" lists a post's likes and
         /// comments or adds one (type 0 like, 1 comment; body); "feed/ID/unlike" takes the user's like back.
         /// </summary>
         private (int, object) Feed(bool post, string[] path, NameValueCollection query, NameValueCollection form, User user, string appId)
@@ -463,6 +506,7 @@ namespace WeaveServer
             }
             if (path.Length == 1 && post)
             {
+                user.Apps.Add(appId);
                 var created = new Post { Id = posts.Count + 1, User = user, AppId = appId, Title = form["title"], MetaData = JsonDocument.Parse(form["meta_data"] ?? "{}").RootElement, PictureURL = form["picture_url"], Action = form["action"], CreatedAt = Now() };
                 posts.Add(created);
                 return (201, new { data = Json(created, user, false) });
@@ -471,7 +515,7 @@ namespace WeaveServer
             {
                 string[] apps = (query["app_ids"] ?? string.Empty).Split(',', StringSplitOptions.RemoveEmptyEntries);
                 string[] names = (query["usernames"] ?? string.Empty).Split(',', StringSplitOptions.RemoveEmptyEntries);
-                var feed = posts.Where(p => (apps.Length == 0 || apps.Contains(p.AppId)) && (names.Length == 0 || names.Contains(p.User.Username)) && (query["friends"] != "1" || p.User == user));
+                var feed = posts.Where(p => (apps.Length == 0 || apps.Contains(p.AppId)) && (names.Length == 0 || names.Contains(p.User.Username)) && (query["friends"] != "1" || p.User == user || IsFriend(user, p.User)));
                 return (200, new { data = feed.Reverse().Select(p => Json(p, user, false)) });
             }
             Post target = posts.FirstOrDefault(p => p.Id.ToString() == path[1]);
@@ -514,18 +558,81 @@ namespace WeaveServer
             return new { id = reaction.Id, userId = reaction.User.Id.ToString(), user = Json(reaction.User), postId = post.Id, type = reaction.Type, body = reaction.Body, createdAt = reaction.CreatedAt, updatedAt = reaction.CreatedAt };
         }
 
+        private bool IsFriend(User user, User other)
+        {
+            return friendships.Any(f => f.Status == "accepted" && (f.Sender == user && f.Recipient == other || f.Recipient == user && f.Sender == other));
+        }
+
+        private const string RegisterPage = "<html><body><form method=\"post\" action=\"/register\">"
+            + "<input name=\"username\" placeholder=\"username\"> <input name=\"email\" placeholder=\"e-mail\"> "
+            + "<input name=\"password\" type=\"password\" placeholder=\"password\"> <button type=\"submit\">Register</button></form></body></html>";
+
         private static double Now()
         {
             return (DateTime.UtcNow - DateTime.UnixEpoch).TotalSeconds;
         }
 
-        private Dictionary<User, int> Board(string table)
+        private List<(User user, int value, DateTime time)> Submissions(string table)
         {
             if (!leaderboards.ContainsKey(table))
             {
-                leaderboards[table] = new Dictionary<User, int>();
+                leaderboards[table] = new List<(User, int, DateTime)>();
             }
             return leaderboards[table];
+        }
+
+        /// <summary>Each user's score from the submissions between from and to: their sum on an increment or cumulative board, else the best.</summary>
+        private Dictionary<User, int> Board(string table, DateTime? from = null, DateTime? to = null)
+        {
+            bool sum = IncrementBoards.Contains(table) || Tournaments.Any(t => t.id + "-board" == table && Cumulative(t.objective));
+            return Submissions(table).Where(s => s.time >= (from ?? DateTime.MinValue) && s.time <= (to ?? DateTime.MaxValue)).GroupBy(s => s.user)
+                .ToDictionary(g => g.Key, g => sum ? g.Sum(s => s.value) : g.Max(s => s.value));
+        }
+
+        private static bool Cumulative(string objective)
+        {
+            return objective.EndsWith("DuringTourney");
+        }
+
+        /// <summary>A time the client sends as seconds since 1970, or the default when it sends none.</summary>
+        private static DateTime Time(string seconds, DateTime none)
+        {
+            return seconds == null ? none : DateTime.UnixEpoch.AddSeconds(double.Parse(seconds, System.Globalization.CultureInfo.InvariantCulture));
+        }
+
+        /// <summary>Gives the players of each tournament that has ended the rewards of their rank, once.</summary>
+        private void RewardEndedTournaments()
+        {
+            foreach (var t in Tournaments.Where(t => t.end < DateTime.UtcNow && rewarded.Add(t.id + "-board")))
+            {
+                int rank = 0;
+                foreach (var (user, json) in Ranked(Board(t.id + "-board")))
+                {
+                    rank++;
+                    foreach (var range in TournamentRewards.Where(r => r.start <= rank && rank <= r.end))
+                    {
+                        user.Rewards.Add(new Reward { Id = ++rewardCount, TournamentId = t.id, LeaderboardId = t.id + "-board", Item = range.item, Quantity = range.quantity, CreatedAt = DateTime.UtcNow });
+                    }
+                }
+            }
+        }
+
+        /// <summary>The achievements of the game's ConfigDataAchievements.json: ID, goal and the first reward item.</summary>
+        private static Dictionary<string, (int, string, int)> GameAchievements()
+        {
+            var achievements = new Dictionary<string, (int, string, int)>();
+            string file = Path.Combine(AppContext.BaseDirectory, "ConfigDataAchievements.json");
+            if (!File.Exists(file))
+            {
+                return achievements;
+            }
+            foreach (JsonElement config in JsonDocument.Parse(File.ReadAllText(file)).RootElement.GetProperty("achievementConfig").EnumerateArray())
+            {
+                JsonElement item = config.TryGetProperty("reward", out JsonElement reward) ? reward.GetProperty("items")[0] : default;
+                achievements[config.GetProperty("achievementID").GetString()] = (config.TryGetProperty("goal", out JsonElement goal) ? goal.GetInt32() : 1,
+                    item.ValueKind == JsonValueKind.Object ? item.GetProperty("itemType").GetString() : string.Empty, item.ValueKind == JsonValueKind.Object ? item.GetProperty("quantity").GetInt32() : 0);
+            }
+            return achievements;
         }
 
         private static IEnumerable<(User user, object json)> Ranked(Dictionary<User, int> board)
@@ -537,11 +644,12 @@ namespace WeaveServer
         {
             string board = t.id + "-board";
             var vault = new { item = t.feeItem, entry_fee = t.fee, entry_deposit = 0, ranges = new object[0] };
+            var ranges = TournamentRewards.Select(r => new { type = "rank", start = r.start, end = r.end, item = r.item, quantity = r.quantity });
             return new
             {
                 id = t.id, meta = new { tournamentConfigID = t.config, objective = t.objective, slot = t.slot }, starting_at = t.start.ToString("o"), ending_at = t.end.ToString("o"),
-                capacity = -1, tournament_repeat_size = 0, tournament_repeat_type = "None", leaderboard_duration_size = 0, leaderboard_duration_type = "None", attempts = -1, ranges = new object[0], vault = vault,
-                leaderboards = new[] { new { id = board, sort_order = "desc", cumulative = false, opened_at = t.start.ToString("o"), closed_at = t.end.ToString("o"), reward_generated = false, participants = Board(board).Count, vault = new { quantity = 0, paid = paid.ContainsKey(board) && paid[board].Contains(user) } } },
+                capacity = -1, tournament_repeat_size = 0, tournament_repeat_type = "None", leaderboard_duration_size = 0, leaderboard_duration_type = "None", attempts = -1, ranges = ranges, vault = vault,
+                leaderboards = new[] { new { id = board, sort_order = "desc", cumulative = Cumulative(t.objective), opened_at = t.start.ToString("o"), closed_at = t.end.ToString("o"), reward_generated = rewarded.Contains(board), participants = Board(board).Count, vault = new { quantity = 0, paid = paid.ContainsKey(board) && paid[board].Contains(user) } } },
             };
         }
 
