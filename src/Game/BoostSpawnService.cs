@@ -48,8 +48,8 @@ namespace Game
 
         private void SetNextSpawnTime()
         {
-            timeUntilSpawn = UnityEngine.Random.Range(ruleService.GetFloatRule(WeaveRuleIDs.MIN_WAIT_TIME_BEFORE_SPAWNING_BOOST, 10f).Value,
-                ruleService.GetFloatRule(WeaveRuleIDs.MAX_WAIT_TIME_BEFORE_SPAWNING_BOOST, 20f).Value);
+            timeUntilSpawn = UnityEngine.Random.Range(ruleService.GetFloatRule(WeaveRuleIDs.MIN_WAIT_TIME_BEFORE_SPAWNING_BOOST).Value,
+                ruleService.GetFloatRule(WeaveRuleIDs.MAX_WAIT_TIME_BEFORE_SPAWNING_BOOST).Value);
         }
 
         private void Update()
@@ -83,7 +83,7 @@ namespace Game
             foreach (Boost boost in boostConfigService.Boosts)
             {
                 BoostType type = boost.BoostConfig.BoostType;
-                if (boost.BoostConfig.PickupPrefab != null && (type != BoostType.COIN_MULTIPLIER || timeInRun >= ruleService.GetFloatRule(WeaveRuleIDs.TIME_BEFORE_COIN_MULTIPLIER_SPAWNS, 30f).Value))
+                if (boost.BoostConfig.PickupPrefab != null && (type != BoostType.COIN_MULTIPLIER || timeInRun >= ruleService.GetFloatRule(WeaveRuleIDs.TIME_BEFORE_COIN_MULTIPLIER_SPAWNS).Value))
                 {
                     types.Add(type);
                 }
@@ -95,8 +95,8 @@ namespace Game
             BoostType spawnType = types[UnityEngine.Random.Range(0, types.Count)];
             BoostPreSpawnedEvent(spawnType);
             spawnedPickup = GlobalServiceLocator.Instance.Get<BoostPoolService>().GetBoost(spawnType);
-            spawnedPickup.transform.position = new Vector3(0f, cameraPosition.y + ruleService.GetFloatRule(WeaveRuleIDs.SPAWN_OFFSET_FROM_CAMERA_FOR_BOOST, 10f).Value, 0f);
-            pickupTimeLeft = ruleService.GetFloatRule(WeaveRuleIDs.PICKUP_DURATION_BEFORE_DESTROYING_BOOST, 10f).Value;
+            spawnedPickup.transform.position = new Vector3(0f, cameraPosition.y + ruleService.GetFloatRule(WeaveRuleIDs.SPAWN_OFFSET_FROM_CAMERA_FOR_BOOST).Value, 0f);
+            pickupTimeLeft = ruleService.GetFloatRule(WeaveRuleIDs.PICKUP_DURATION_BEFORE_DESTROYING_BOOST).Value;
         }
     }
 }

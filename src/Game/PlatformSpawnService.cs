@@ -109,6 +109,8 @@ namespace Game
 				}
 				LevelChunk chunk = Instantiate(prefab, new Vector3(0f, spawnedHeight * gameSettingsService.DistanceBetweenPlatforms, 0f), Quaternion.identity);
 				chunk.SetTheme(gameSettingsService.StartTheme);
+				// Its ladies give a kiss more for each difficulty level of the height it starts at.
+				chunk.SetKissesGivenByLadies(gameSettingsService.GetCurrentDifficultyLevel(spawnedHeight) + 1);
 				spawnedChunks.Add(chunk);
 				spawnedHeight += Mathf.Max(1, chunk.HeightLevels);
 				lastChunk = prefab;
