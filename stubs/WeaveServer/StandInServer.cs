@@ -105,6 +105,7 @@ namespace WeaveServer
         public readonly Dictionary<string, (string item, int quantity)> CouponRewards = new Dictionary<string, (string, int)>
         {
             { "WELCOME", ("coin", 100) },
+            { "SHIELD", ("boost2", 1) },
         };
 
         /// <summary>
