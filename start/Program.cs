@@ -167,6 +167,11 @@ namespace Start
                         break;
                     }
                     animator.Play(words[2]);
+                    // The state's behaviour tells the object's BiomechanicStateHandler (a HUD waiting for "Idle").
+                    if (animator.GetComponent<Sticky.Utils.PlayerScripts.BiomechanicStateHandler>() is Sticky.Utils.PlayerScripts.BiomechanicStateHandler handler)
+                    {
+                        handler.EnterState(words[2]);
+                    }
                     break;
                 case "stat":
                     StatLogger stats = GlobalServiceLocator.Instance.Get<StatLogger>();

@@ -42,6 +42,7 @@ namespace Game
         public BoostPickup GetBoost(BoostType boostType)
         {
             if (boostPoolDict.ContainsKey(boostType)) {
+                GlobalServiceLocator.Instance.Get<BoostSpawnService>().PreSpawnBoost(boostType);
                 return boostPoolDict[boostType].GetPoolableObject();
             }
             return null;

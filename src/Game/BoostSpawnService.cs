@@ -9,5 +9,13 @@ namespace Game
     public class BoostSpawnService : IService
     {
         public event Action<BoostType> BoostPreSpawnedEvent = delegate { };
+
+        /// <summary>
+        /// Announces a boost of this type that the tower is about to show.
+        /// </summary>
+        public void PreSpawnBoost(BoostType boostType)
+        {
+            BoostPreSpawnedEvent(boostType);
+        }
     }
 }

@@ -97,5 +97,14 @@ namespace Game.Tests
 
             Assert.Equal("Tournament complete!", GameObject.Find("goalReached").GetComponent<Text>().text);
         }
+
+        [Fact]
+        public void ATapOnTheHudsTopBarDoesNotJump()
+        {
+            string output = StartTests.RunStart("wait 0.1\nclick playButton\ntouch Player Platform\ntap 540 1900\nwait 0.3\nstat SessionScoreType Times_Jumped\ntap 540 900\nwait 0.3\nstat SessionScoreType Times_Jumped\nquit\n").Replace("\r", "");
+
+            Assert.Contains("Times_Jumped of type SessionScoreType: 0\n[frame", output);
+            Assert.Contains("Times_Jumped of type SessionScoreType: 1\n", output);
+        }
     }
 }
