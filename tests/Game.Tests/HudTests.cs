@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using Sticky.Utils;
 using Sticky.Utils.Flow;
 using Sticky.Utils.NodeCore;
@@ -105,6 +106,16 @@ namespace Game.Tests
 
             Assert.Contains("Times_Jumped of type SessionScoreType: 0\n[frame", output);
             Assert.Contains("Times_Jumped of type SessionScoreType: 1\n", output);
+        }
+
+        [Fact]
+        public void TheHudsScoreFollowsTheHeightReached()
+        {
+            string output = StartTests.RunStart("wait 0.1\nclick playButton\nhold 540 900 0.5\nwait 1\nstat SessionScoreType Height_Reachted\ntexts\nquit\n").Replace("\r", "");
+
+            string height = Regex.Match(output, @"Height_Reachted of type SessionScoreType: (\d+)").Groups[1].Value;
+            Assert.NotEqual("0", height);
+            Assert.Contains("score: " + height + "\nhighscore: " + height + "\n", output);
         }
     }
 }
