@@ -42,7 +42,6 @@ namespace Game
         public BoostPickup GetBoost(BoostType boostType)
         {
             if (boostPoolDict.ContainsKey(boostType)) {
-                GlobalServiceLocator.Instance.Get<BoostSpawnService>().PreSpawnBoost(boostType);
                 return boostPoolDict[boostType].GetPoolableObject();
             }
             return null;

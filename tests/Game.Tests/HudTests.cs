@@ -19,6 +19,8 @@ namespace Game.Tests
         {
             game = new GameObject("FlowLayerStack").AddComponent<FlowLayerStack>().Activator
                 .PushStateMachine(Resources.Load<StateMachineData>("Flow/Startup"), true, true, true);
+            RunUntil(() => game.CurrentState.Name == "Intro");
+            HostPointer.Click(GameObject.Find("skipButton"));
             RunUntil(() => game.CurrentState.Name == "MainMenu");
             HostPointer.Click(GameObject.Find("playButton"));
             PlayerLoop.RunFrames(10);
@@ -102,7 +104,7 @@ namespace Game.Tests
         [Fact]
         public void ATapOnTheHudsTopBarDoesNotJump()
         {
-            string output = StartTests.RunStart("wait 0.1\nclick playButton\ntouch Player Platform\ntap 540 1900\nwait 0.3\nstat SessionScoreType Times_Jumped\ntap 540 900\nwait 0.3\nstat SessionScoreType Times_Jumped\nquit\n").Replace("\r", "");
+            string output = StartTests.RunStart("wait 0.1\nclick skipButton\nclick playButton\ntap 540 1900\nwait 0.3\nstat SessionScoreType Times_Jumped\ntap 540 900\nwait 0.3\nstat SessionScoreType Times_Jumped\nquit\n").Replace("\r", "");
 
             Assert.Contains("Times_Jumped of type SessionScoreType: 0\n[frame", output);
             Assert.Contains("Times_Jumped of type SessionScoreType: 1\n", output);
@@ -111,7 +113,7 @@ namespace Game.Tests
         [Fact]
         public void TheHudsScoreFollowsTheHeightReached()
         {
-            string output = StartTests.RunStart("wait 0.1\nclick playButton\nhold 540 900 0.5\nwait 1\nstat SessionScoreType Height_Reachted\ntexts\nquit\n").Replace("\r", "");
+            string output = StartTests.RunStart("wait 0.1\nclick skipButton\nclick playButton\nhold 540 900 0.5\nwait 1\nstat SessionScoreType Height_Reachted\ntexts\nquit\n").Replace("\r", "");
 
             string height = Regex.Match(output, @"Height_Reachted of type SessionScoreType: (\d+)").Groups[1].Value;
             Assert.NotEqual("0", height);
