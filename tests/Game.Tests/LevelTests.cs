@@ -73,8 +73,8 @@ namespace Game.Tests
             LevelChunk start = spawnService.SpawnedChunks.First();
             Assert.Equal("Start(Clone)", start.name);
             Assert.True(Top(spawnService.SpawnedChunks.Last(), distance) >= 8);
-            // The difficulty stretch from height 20 opens with the transition chunk.
-            Get<GlobalEvents>().Invoke(new HeightReachedEvent(14));
+            // The difficulty stretch from height 20 opens with the transition chunk (spawned ahead of the height reached).
+            Get<GlobalEvents>().Invoke(new HeightReachedEvent(20));
             Assert.Contains(spawnService.SpawnedChunks, c => c.name == "Transition(Clone)" && c.transform.position.y >= 20 * distance);
             PlayerLoop.RunFrame();
 
