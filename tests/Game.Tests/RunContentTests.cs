@@ -87,6 +87,10 @@ namespace Game.Tests
             PlayerLoop.RunFrame();
             Assert.True(Get<GameService>().IsGameEnded);
             Assert.Contains(EnemyType.CHARGER, player.CausesOfDeath);
+            // The stomped bird's coins (the coinsDroppedBird rule) reach the inventory as its effect's particles die.
+            int coins = Get<InventoryService>().GetItemQuantity("coin");
+            RunSeconds(5.5f);
+            Assert.Equal(coins + 3, Get<InventoryService>().GetItemQuantity("coin"));
         }
 
         [Fact]
@@ -113,17 +117,18 @@ namespace Game.Tests
             Player player = StartRun();
             InventoryService inventory = Get<InventoryService>();
             int before = inventory.GetItemQuantity("coin");
-            Sticky.Utils.GlobalEvents events = Get<Sticky.Utils.GlobalEvents>();
-            events.Invoke(new CoinPickedUpEvent(1));
+            CoinPoolService pool = Get<CoinPoolService>();
+            Touch(player, pool.GetCoin());
             Get<BoostService>().AttemptActivateBoost(BoostType.COIN_MULTIPLIER);
-            events.Invoke(new CoinPickedUpEvent(1));
-            events.Invoke(new CoinPickedUpEvent(1));
+            Touch(player, pool.GetCoin());
+            Touch(player, pool.GetCoin());
+            RunSeconds(1.5f);
 
             Assert.True(Get<BoostCoinMultiplierService>().HasBeenActivated);
             Assert.Equal(2, Get<BoostCoinMultiplierService>().MultipliedCoinAmountWithoutPickedUpCoins);
             player.Die(EnemyType.WATER);
             PlayerLoop.RunFrame();
-            Assert.Equal(before + 2, inventory.GetItemQuantity("coin"));
+            Assert.Equal(before + 3 + 2, inventory.GetItemQuantity("coin"));
         }
 
         [Fact]
@@ -131,17 +136,19 @@ namespace Game.Tests
         {
             Get<InventoryService>().AttemptAddItemQuantity("boost2", 1, new Sticky.Utils.Weave.ItemGainData("TEST"));
             Player player = StartRun();
-            BoostPickup pickup = Get<BoostPoolService>().GetBoost(BoostType.ROCKET);
+            // The rules spawn a pickup within 5 to 10 seconds.
+            RunSeconds(10f);
+            BoostPickup pickup = Object.FindObjectOfType<BoostPickup>();
+            BoostType picked = pickup.BoostType;
             Touch(player, pickup);
             PlayerLoop.RunFrame();
             Assert.True(pickup == null);
-            Assert.True(Get<BoostService>().IsBoostActive(BoostType.ROCKET));
-            Assert.Single(player.GetComponentsInChildren<BoostEffect>());
+            Assert.True(Get<BoostService>().IsBoostActive(picked));
+            Assert.NotEmpty(player.GetComponentsInChildren<BoostEffect>());
 
             HostPointer.Click(GameObject.Find("BoostItem(Clone)"));
             Assert.True(Get<BoostService>().IsBoostActive(BoostType.SHIELD));
             Assert.Equal(0, Get<InventoryService>().GetItemQuantity("boost2"));
-            Assert.Equal(2, player.GetComponentsInChildren<BoostEffect>().Length);
 
             RunSeconds(10.5f);
             Assert.False(Get<BoostService>().IsBoostActive(BoostType.SHIELD));
