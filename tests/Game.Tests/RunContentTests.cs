@@ -129,6 +129,11 @@ namespace Game.Tests
             player.Die(EnemyType.WATER);
             PlayerLoop.RunFrame();
             Assert.Equal(before + 3 + 2, inventory.GetItemQuantity("coin"));
+            // The result shows the multiplier and counts the run's coins up to the multiplied amount.
+            GameObject.Find("canvas").GetComponent<Animator>().Play("IdleInScreen");
+            RunSeconds(5f);
+            Assert.Equal("2X", GameObject.Find("boostMultiplier").GetComponent<Text>().text);
+            Assert.Equal("+5", GameObject.Find("coinsAdded").GetComponent<Text>().text);
         }
 
         [Fact]
