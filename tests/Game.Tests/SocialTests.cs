@@ -28,9 +28,9 @@ namespace Game.Tests
         public void ARequestSentFromTheFriendsTabShowsOnTheOthersPipAndIsAcceptedOnTheProfile()
         {
             LogInAfresh("anna", "secret1");
-            string anna = StartTests.RunStart("wait 0.2\nclick socialButton\nwait 0.3\nclick friendsTab\ntype friendNameOrEmail bobby\nclick addButton\nwait 0.3\ntexts\nquit\n");
+            string anna = StartTests.RunStart("wait 0.2\nclick skipButton\nclick socialButton\nwait 0.3\nclick friendsTab\ntype friendNameOrEmail bobby\nclick addButton\nwait 0.3\ntexts\nquit\n");
             LogInAfresh("bobby", "secret2");
-            string bobby = StartTests.RunStart("wait 0.2\nclick socialButton\nwait 0.3\nclick friendsTab\nwait 0.3\ntexts\nclick userName\nwait 0.3\nclick addFriendButton\nwait 0.3\ntexts\nquit\n");
+            string bobby = StartTests.RunStart("wait 0.2\nclick skipButton\nclick socialButton\nwait 0.3\nclick friendsTab\nwait 0.3\ntexts\nclick userName\nwait 0.3\nclick addFriendButton\nwait 0.3\ntexts\nquit\n");
 
             Assert.Contains("invitedText: Request sent", anna);
             Assert.Contains("requestPipFill: New friend request", bobby);
@@ -50,7 +50,7 @@ namespace Game.Tests
             Get<ScoreService>().SubmitScore(GameScoreService.KISS_LEADERBOARD_ID, 3, (success, error, score) => { });
             RunUntil(() => posted);
             LogInAfresh("bobby", "secret2");
-            string bobby = StartTests.RunStart("wait 0.2\nclick socialButton\nwait 0.3\nclick friendsFilter\nwait 0.3\ntexts\nclick likeToggle\nwait 0.3\nclick commentToggle\nwait 0.3\ntype commentInput well played\nwait 0.1\nclick sendCommentButton\nwait 0.3\ntexts\nquit\n").Replace("\r", "");
+            string bobby = StartTests.RunStart("wait 0.2\nclick skipButton\nclick socialButton\nwait 0.3\nclick friendsFilter\nwait 0.3\ntexts\nclick likeToggle\nwait 0.3\nclick commentToggle\nwait 0.3\ntype commentInput well played\nwait 0.1\nclick sendCommentButton\nwait 0.3\ntexts\nquit\n").Replace("\r", "");
             PostData post = null;
             Get<FeedService>().GetPost(1, (success, error, data) => post = data);
             RunUntil(() => post != null);
@@ -66,7 +66,7 @@ namespace Game.Tests
         public void TheAccountsNameAndPictureAreEditedAndSavedAndLoggingOutBringsBackTheLoginButton()
         {
             LogInAfresh("anna", "secret1");
-            string output = StartTests.RunStart("wait 0.2\nclick socialButton\nwait 0.3\nclick profileTab\nwait 0.3\nclick editProfileButton\ntype newUsername annie\nclick AvatarIcon(Clone) #2\nwait 0.5\nclick button\nwait 0.3\ntexts\nclick editProfileButton\nclick logoutButton\nwait 0.3\nstate\ntexts\nquit\n").Replace("\r", "");
+            string output = StartTests.RunStart("wait 0.2\nclick skipButton\nclick socialButton\nwait 0.3\nclick profileTab\nwait 0.3\nclick editProfileButton\ntype newUsername annie\nclick AvatarIcon(Clone) #2\nwait 0.5\nclick button\nwait 0.3\ntexts\nclick editProfileButton\nclick logoutButton\nwait 0.3\nstate\ntexts\nquit\n").Replace("\r", "");
             IUser annie = null;
             Get<WeaveUserService>().GetUser("1", (success, user) => annie = user);
             RunUntil(() => annie != null);
@@ -106,7 +106,7 @@ namespace Game.Tests
         {
             Befriend();
             LogInAfresh("anna", "secret1");
-            string output = StartTests.RunStart("wait 0.2\nclick socialButton\nwait 0.3\nclick friendsTab\nwait 0.3\nclick blockButton\nwait 0.3\ntexts\nquit\n").Replace("\r", "");
+            string output = StartTests.RunStart("wait 0.2\nclick skipButton\nclick socialButton\nwait 0.3\nclick friendsTab\nwait 0.3\nclick blockButton\nwait 0.3\ntexts\nquit\n").Replace("\r", "");
             IUser[] blocked = Get<FriendsService>().GetCachedBlockedUsers();
             IUser[] friends = Get<FriendsService>().GetCachedFriends();
             string unblocked = StartTests.RunStart("click unblockButton\nwait 0.3\ntexts\nquit\n");
@@ -124,7 +124,7 @@ namespace Game.Tests
         {
             Befriend();
             LogInAfresh("anna", "secret1");
-            string output = StartTests.RunStart("wait 0.2\nclick socialButton\nwait 0.3\nclick profileTab\nwait 0.3\nstate\ntexts\nclick friendsTab\nwait 0.3\nclick userName\nwait 0.3\nstate\ntexts\nquit\n").Replace("\r", "");
+            string output = StartTests.RunStart("wait 0.2\nclick skipButton\nclick socialButton\nwait 0.3\nclick profileTab\nwait 0.3\nstate\ntexts\nclick friendsTab\nwait 0.3\nclick userName\nwait 0.3\nstate\ntexts\nquit\n").Replace("\r", "");
             string you = output.Substring(0, output.IndexOf("> click friendsTab"));
             string other = output.Substring(output.IndexOf("> click userName"));
 
@@ -141,7 +141,7 @@ namespace Game.Tests
         [Fact]
         public void ALinkBackIntoTheGameFillsTheLoginsAccountAndTheRegisterButtonOpensTheRegistrationPage()
         {
-            string output = StartTests.RunStart("wait 0.2\nclick loginButton\nclick registerButton\nclick registrationButton\nclick registerBackButton\nurl weave://open?username=anna&from=mail\ntype password secret1\nclick button\nwait 0.5\ntexts\nquit\n");
+            string output = StartTests.RunStart("wait 0.2\nclick skipButton\nclick loginButton\nclick registerButton\nclick registrationButton\nclick registerBackButton\nurl weave://open?username=anna&from=mail\ntype password secret1\nclick button\nwait 0.5\ntexts\nquit\n");
 
             Assert.Contains("OpenURL: " + Get<WeaveConfigurationData>().WeaveRegistrationURL + "\n", output.Replace("\r", ""));
             Assert.Contains("username: anna", output);
