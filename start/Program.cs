@@ -46,9 +46,14 @@ namespace Start
             // The first scene asks for the service that brings the game up to date with Weave on a login or
             // when it finds the server (rules, rewards, achievements, the feed); nothing else asks for it.
             GlobalServiceLocator.Instance.Get<UpdateStateOnLoginOrGoOnlineService>();
-            // The first scene holds the flow's layer stack, which starts the first state machine.
-            flowLayerStack = new GameObject("FlowLayerStack").AddComponent<FlowLayerStack>();
-            flowLayerStack.Activator.PushStateMachine(Resources.Load<StateMachineData>("Flow/Startup"), true, true, true);
+            // It asks for the services that play the interface sounds, keep the reminders in step and count
+            // the time played.
+            GlobalServiceLocator.Instance.Get<Sticky.Utils.Audio.UIAudioService>();
+            GlobalServiceLocator.Instance.Get<NotificationScheduler>();
+            GlobalServiceLocator.Instance.Get<TotalTimePlayedTrackerService>();
+            // A scene the game loads is a prefab the host builds (Scenes/NAME); the main one is the first scene.
+            UnityEngine.SceneManagement.SceneManager.SceneBuilder = BuildScene;
+            BuildScene("Main");
             var ready = new AutoResetEvent(true);
             bool idle = true;
             bool commandDone = false;
@@ -91,8 +96,27 @@ namespace Start
                 }
                 Thread.Sleep((int)(PlayerLoop.FrameTime * 1000));
             }
+            // The host quits the application.
+            PlayerLoop.Broadcast("OnApplicationQuit");
             Console.WriteLine("stopped at frame " + Time.frameCount);
             return 0;
+        }
+
+        /// <summary>
+        /// Builds the scene of this name: the first scene ("Main") holds the flow's layer stack, which starts the first
+        /// state machine; another is the prefab Scenes/NAME, whose own layer stack (if it has one) the commands use.
+        /// </summary>
+        private static void BuildScene(string sceneName)
+        {
+            if (sceneName == "Main")
+            {
+                flowLayerStack = new GameObject("FlowLayerStack").AddComponent<FlowLayerStack>();
+                flowLayerStack.Activator.PushStateMachine(Resources.Load<StateMachineData>("Flow/Startup"), true, true, true);
+                return;
+            }
+            GameObject scene = Resources.Load<GameObject>("Scenes/" + sceneName);
+            UnityEngine.Object.Instantiate(scene).name = sceneName;
+            flowLayerStack = UnityEngine.Object.FindObjectOfType<FlowLayerStack>();
         }
 
         private static void Execute(string command)
@@ -206,6 +230,21 @@ namespace Start
                         break;
                     }
                     flowLayerStack.Activator.TopLayer.CommunicationChannel.Invoke(type, Activator.CreateInstance(type));
+                    break;
+                case "sounds":
+                    // The audio sources that are playing, each with its clip.
+                    foreach (AudioSource source in UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(a => a.isPlaying))
+                    {
+                        Console.WriteLine(source.name + ": " + source.clip.name);
+                    }
+                    break;
+                case "pause":
+                case "resume":
+                    // The host sends the application to the background or brings it back.
+                    PlayerLoop.Broadcast("OnApplicationPause", words[0] == "pause");
+                    break;
+                case "scene":
+                    UnityEngine.SceneManagement.SceneManager.LoadScene(words[1]);
                     break;
                 case "quit":
                     quit = true;

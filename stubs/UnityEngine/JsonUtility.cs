@@ -47,7 +47,7 @@ namespace UnityEngine
 
         /// <summary>
         /// A field that holds an asset reads a Resources path (a string) as that asset, or the asset's own
-        /// fields inline (an object).
+        /// fields inline (an object, with its "name" if it has one).
         /// </summary>
         private sealed class AssetReferenceConverter : JsonConverter
         {
@@ -71,13 +71,20 @@ namespace UnityEngine
                 {
                     return null;
                 }
-                string json = Newtonsoft.Json.Linq.JObject.Load(reader).ToString();
+                Newtonsoft.Json.Linq.JObject data = Newtonsoft.Json.Linq.JObject.Load(reader);
+                string json = data.ToString();
+                Object asset;
                 if (typeof(ScriptableObject).IsAssignableFrom(objectType))
                 {
-                    return ScriptableObject.CreateLoaded(objectType, json);
+                    asset = ScriptableObject.CreateLoaded(objectType, json);
                 }
-                object asset = Activator.CreateInstance(objectType, true);
-                FromJsonOverwrite(json, asset);
+                else
+                {
+                    asset = (Object)Activator.CreateInstance(objectType, true);
+                    FromJsonOverwrite(json, asset);
+                }
+                // An inline asset may name itself, as an asset file is named by its path.
+                asset.name = (string)data["name"];
                 return asset;
             }
 

@@ -48,8 +48,8 @@ namespace Game.Tests
 
             Assert.Contains("payButton: Play for 100", output);
             Assert.Contains("> state\nStartup: GachaponPlay\n", output);
-            Assert.Contains("TryAgainLater: TryAgainLater\n", output);
-            Assert.Contains("message: Something went wrong. Please try again later.\n", output);
+            Assert.Contains("NoAdAvailable: NoAdAvailable\n", output);
+            Assert.Contains("message: No ad is available right now. Please try again later.\n", output);
             Assert.Equal(coins, inventory.GetItemQuantity("coin"));
         }
 

@@ -24,7 +24,7 @@ namespace Game.Tests
             PlayerLoop.RunFrame();
 
             Assert.Same(popup, stack.Activator.TopLayer);
-            Assert.Equal("Something went wrong. Please try again later.", GameObject.Find("message").GetComponent<Text>().text);
+            Assert.Equal("No ad is available right now. Please try again later.", GameObject.Find("message").GetComponent<Text>().text);
 
             HostPointer.Click(GameObject.Find("okButton"));
             PlayerLoop.RunFrame();

@@ -42,13 +42,21 @@ namespace Sticky.Utils.Notifications
 		{
 			if (!notificationCenter.Scheduled.Contains(notification))
 			{
-				notificationCenter.Scheduled.Add(notification);
+				notificationCenter.Schedule(notification);
 			}
 		}
 
 		public void Cancel(StickyLocalNotification notification)
 		{
-			notificationCenter.Scheduled.Remove(notification);
+			notificationCenter.Cancel(notification);
+		}
+
+		/// <summary>
+		/// Asks the phone for the permission to notify; the phone asks the player once and keeps the answer.
+		/// </summary>
+		public void RequestNativePermission()
+		{
+			notificationCenter.RequestPermission();
 		}
 
 		/// <summary>
@@ -56,7 +64,10 @@ namespace Sticky.Utils.Notifications
 		/// </summary>
 		public void CancelAll(string localNotificationType = null, string customID = null)
 		{
-			notificationCenter.Scheduled.RemoveAll(notification => (string.IsNullOrEmpty(localNotificationType) || notification.LocalNotificationType == localNotificationType) && (string.IsNullOrEmpty(customID) || notification.CustomID == customID));
+			foreach (StickyLocalNotification notification in notificationCenter.Scheduled.FindAll(notification => (string.IsNullOrEmpty(localNotificationType) || notification.LocalNotificationType == localNotificationType) && (string.IsNullOrEmpty(customID) || notification.CustomID == customID)))
+			{
+				notificationCenter.Cancel(notification);
+			}
 		}
 
 		public bool IsScheduled(string localNotificationType, DateTime fireDate)
