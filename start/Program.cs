@@ -27,6 +27,7 @@ namespace Start
         private static bool quit;
         private static int busyUntilFrame;
         private static FlowLayerStack flowLayerStack;
+        private static string sceneLoaded;
 
         public static int Main(string[] args)
         {
@@ -89,7 +90,7 @@ namespace Start
             {
                 PlayerLoop.RunFrame();
                 // The flow quit the game (QuitEvent ended its layer).
-                if (flowLayerStack.Activator.TopLayer == flowLayerStack.Activator)
+                if (sceneLoaded == "Main" && flowLayerStack.Activator.TopLayer == flowLayerStack.Activator)
                 {
                     break;
                 }
@@ -117,6 +118,7 @@ namespace Start
         /// </summary>
         private static void BuildScene(string sceneName)
         {
+            sceneLoaded = sceneName;
             if (sceneName == "Main")
             {
                 flowLayerStack = new GameObject("FlowLayerStack").AddComponent<FlowLayerStack>();
