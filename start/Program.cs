@@ -51,6 +51,8 @@ namespace Start
             // gear rewards back from Weave.
             GlobalServiceLocator.Instance.Get<RestoreGameKissesService>();
             GlobalServiceLocator.Instance.Get<RestoreAchievementRewardsService>();
+            // It also asks for the service that puts the items of a claimed reward popup into the inventory.
+            GlobalServiceLocator.Instance.Get<RewardHandlerService>();
             // It asks for the services that play the interface sounds, keep the reminders in step and count
             // the time played.
             GlobalServiceLocator.Instance.Get<Sticky.Utils.Audio.UIAudioService>();
