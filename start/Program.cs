@@ -47,17 +47,27 @@ namespace Start
             // The first scene asks for the service that brings the game up to date with Weave on a login or
             // when it finds the server (rules, rewards, achievements, the feed); nothing else asks for it.
             GlobalServiceLocator.Instance.Get<UpdateStateOnLoginOrGoOnlineService>();
+            // It also asks for the services that follow the game from its start: the achievements a run or a
+            // login moves, and the offline best score that moves to the default tournament once it is known.
+            GlobalServiceLocator.Instance.Get<AchievementTrackerService>();
+            GlobalServiceLocator.Instance.Get<MigrateLocalDefaultScoreToTourney>();
+            // It also asks for the service that puts the items of a claimed reward popup into the inventory.
+            GlobalServiceLocator.Instance.Get<RewardHandlerService>();
             // It also asks for the services that bring the kisses (and the levels they give) and the achievements'
             // gear rewards back from Weave.
             GlobalServiceLocator.Instance.Get<RestoreGameKissesService>();
             GlobalServiceLocator.Instance.Get<RestoreAchievementRewardsService>();
-            // It also asks for the service that puts the items of a claimed reward popup into the inventory.
-            GlobalServiceLocator.Instance.Get<RewardHandlerService>();
             // It asks for the services that play the interface sounds, keep the reminders in step and count
             // the time played.
             GlobalServiceLocator.Instance.Get<Sticky.Utils.Audio.UIAudioService>();
             GlobalServiceLocator.Instance.Get<NotificationScheduler>();
             GlobalServiceLocator.Instance.Get<TotalTimePlayedTrackerService>();
+            // The game pings the Weave server as it comes up, so a server found brings its rules (through that service).
+            GlobalServiceLocator.Instance.Get<Sticky.Utils.Server.IPingServer>().Ping();
+            // It also asks for the trackers that post the player's moments (friends, achievements, a
+            // first game, a level up) to the feed.
+            GlobalServiceLocator.Instance.Get<WeaveUI.WeaveSocialPostTrackerService>();
+            GlobalServiceLocator.Instance.Get<GameSocialPostTrackerService>();
             // A scene the game loads is a prefab the host builds (Scenes/NAME); the main one is the first scene.
             UnityEngine.SceneManagement.SceneManager.SceneBuilder = BuildScene;
             BuildScene("Main");
@@ -169,9 +179,13 @@ namespace Start
                     }
                     break;
                 case "click":
-                    // Clicks the active GameObject of this name, as a tap on it would.
+                    // Clicks the active GameObject of this name, as a tap on it would; "#N" after the name
+                    // picks the N-th of several that share it.
                     string name = command.Substring(command.IndexOf(' ') + 1).Trim();
-                    GameObject target = GameObject.Find(name);
+                    int hash = name.LastIndexOf(" #");
+                    int nth = hash > 0 && int.TryParse(name.Substring(hash + 2), out int n) ? n : 1;
+                    name = hash > 0 && nth > 0 ? name.Substring(0, hash) : name;
+                    GameObject target = nth == 1 ? GameObject.Find(name) : UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.name == name && g.activeInHierarchy).Skip(nth - 1).FirstOrDefault();
                     if (target == null)
                     {
                         Console.WriteLine("no active GameObject named " + name);
@@ -267,6 +281,13 @@ namespace Start
                     break;
                 case "scene":
                     UnityEngine.SceneManagement.SceneManager.LoadScene(words[1]);
+                    break;
+                case "url":
+                    // The host opening the game by a link: the app leaves the foreground, the platform
+                    // keeps the link's address where StartURLService reads it, and the app resumes.
+                    PlayerLoop.Broadcast("OnApplicationPause", true);
+                    PlayerPrefs.SetString("openedByURL", words[1]);
+                    PlayerLoop.Broadcast("OnApplicationPause", false);
                     break;
                 case "quit":
                     quit = true;
