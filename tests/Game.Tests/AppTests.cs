@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using Sticky.Utils.Notifications;
 using Sticky.Utils.Score;
@@ -21,19 +22,21 @@ namespace Game.Tests
         [Fact]
         public void TheMenusMusicGivesWayToTheRunsAndAJumpPlaysItsSound()
         {
-            string output = StartTests.RunStart("wait 1\nsounds\nclick playButton\nwait 0.3\nsounds\ntap 540 900\nsounds\nquit\n").Replace("\r", "");
+            string[] sounds = StartTests.RunStart("wait 1\nsounds\nclick playButton\nwait 0.3\nsounds\ntap 540 900\nsounds\nquit\n").Replace("\r", "").Split("> sounds\n");
 
-            Assert.Contains("> sounds\nmusic: music-menu\n", output);
-            Assert.Contains("> sounds\nmusic: music-ingame\n[", output);
-            Assert.Contains("> sounds\nmusic: music-ingame\nJUMP: jump\n", output);
+            Assert.StartsWith("music: music-menu\n[", sounds[1]);
+            Assert.StartsWith("music: music-ingame\n", sounds[2]);
+            Assert.DoesNotContain("JUMP: jump\n", sounds[2]);
+            Assert.Contains("JUMP: jump\n", sounds[3]);
         }
 
         [Fact]
         public void NoSoundPlaysOnceSoundIsOffInTheSettings()
         {
-            string output = StartTests.RunStart("wait 0.1\nclick settingsButton\nclick soundButton\nclick soundButton\nclick closeButton\nclick playButton\nwait 0.3\ntap 540 900\nsounds\nquit\n").Replace("\r", "");
+            string output = StartTests.RunStart("wait 0.1\nclick settingsButton\nclick soundButton\nclick soundButton\nclick closeButton\nclick playButton\nwait 0.3\ntap 540 900\nsounds\nstat SessionScoreType Times_Jumped\nquit\n").Replace("\r", "");
 
             Assert.Contains("> sounds\n[", output);
+            Assert.Contains("Times_Jumped of type SessionScoreType: 1\n", output);
         }
 
         [Fact]
@@ -67,6 +70,41 @@ namespace Game.Tests
             }
             Assert.True(Get<LocalNotificationService>().DontAskAgain);
             Assert.Empty(Get<LocalNotificationService>().ScheduledNotifications);
+        }
+
+        [Fact]
+        public void AClaimedTournamentRewardCancelsItsReminders()
+        {
+            // The tournaments of the last day come to the client, so it hears that the ended one's rewards are given.
+            server.Rules.Add(("TournamentReceiveAmountOfDaysFrom", "1", 1));
+            server.Tournaments[1] = ("coins", "coins", "MostCoinsDuringTourney", 1, string.Empty, 0, DateTime.UtcNow.AddHours(-1), DateTime.UtcNow.AddSeconds(1.5));
+            Register("anna", "secret1");
+            Login();
+            bool? rules = null;
+            Get<RuleService>().RulesRetrievedEvent += (success, changed, error) => rules = success;
+            Get<RuleService>().RetrieveRules();
+            RunUntil(() => rules != null);
+            Get<LocalNotificationService>().RequestNativePermission();
+            Get<NotificationScheduler>();
+            RetrieveTournaments();
+            bool? submitted = null;
+            Get<ScoreService>().SubmitScore("coins-board", 3, (success, error, score) => submitted = success);
+            RunUntil(() => submitted != null);
+            Assert.Equal(2, Reminders("coins-board"));
+
+            System.Threading.Thread.Sleep(1500);
+            RetrieveTournaments();
+            bool? retrieved = null;
+            Get<RewardService>().RetrieveAvailableRewards((success, error, rewards) => retrieved = success);
+            RunUntil(() => retrieved == true);
+            Assert.Equal(2, Reminders("coins-board"));
+            RewardClaimData reward = Get<RewardService>().GetCachedUnclaimedRewards().Single(r => r.LeaderboardID == "coins-board");
+            bool? claimed = null;
+            Get<RewardService>().ClaimReward(reward.Rewards[0].RewardID, (success, error, claim) => claimed = success);
+            RunUntil(() => claimed != null);
+
+            Assert.True(claimed);
+            Assert.Equal(0, Reminders("coins-board"));
         }
 
         [Fact]
@@ -118,9 +156,7 @@ namespace Game.Tests
         {
             Register("anna", "secret1");
             Login();
-            bool? retrieved = null;
-            Get<TournamentService>().RetrieveTournaments((success, error) => retrieved = success);
-            RunUntil(() => retrieved == true);
+            RetrieveTournaments();
             Tournament tournament = Get<TournamentService>().Tournaments[0];
             TimedLeaderboardConfigData leaderboard = tournament.ActiveOrAvailableLeaderboard;
             Get<CurrentObjectiveService>().SetObjective(tournament, leaderboard);
@@ -129,6 +165,18 @@ namespace Game.Tests
             Get<ScoreService>().SubmitScore(leaderboard.LeaderboardID, 10, (success, error, score) => submitted = success);
             RunUntil(() => submitted != null);
             return leaderboard;
+        }
+
+        private static int Reminders(string leaderboardID)
+        {
+            return Get<LocalNotificationService>().ScheduledNotifications.Count(n => n.CustomID == leaderboardID);
+        }
+
+        private static void RetrieveTournaments()
+        {
+            bool? retrieved = null;
+            Get<TournamentService>().RetrieveTournaments((success, error) => retrieved = success);
+            RunUntil(() => retrieved == true);
         }
 
         private void Login()
