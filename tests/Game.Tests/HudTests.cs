@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using Sticky.Utils;
 using Sticky.Utils.Flow;
 using Sticky.Utils.NodeCore;
@@ -98,6 +99,25 @@ namespace Game.Tests
             PlayerLoop.RunFrames(Mathf.CeilToInt(1.2f / PlayerLoop.FrameTime));
 
             Assert.Equal("Tournament complete!", GameObject.Find("goalReached").GetComponent<Text>().text);
+        }
+
+        [Fact]
+        public void ATapOnTheHudsTopBarDoesNotJump()
+        {
+            string output = StartTests.RunStart("wait 0.1\nclick skipButton\nclick playButton\ntap 540 1900\nwait 0.3\nstat SessionScoreType Times_Jumped\ntap 540 900\nwait 0.3\nstat SessionScoreType Times_Jumped\nquit\n").Replace("\r", "");
+
+            Assert.Contains("Times_Jumped of type SessionScoreType: 0\n[frame", output);
+            Assert.Contains("Times_Jumped of type SessionScoreType: 1\n", output);
+        }
+
+        [Fact]
+        public void TheHudsScoreFollowsTheHeightReached()
+        {
+            string output = StartTests.RunStart("wait 0.1\nclick skipButton\nclick playButton\nhold 540 900 0.5\nwait 1\nstat SessionScoreType Height_Reachted\ntexts\nquit\n").Replace("\r", "");
+
+            string height = Regex.Match(output, @"Height_Reachted of type SessionScoreType: (\d+)").Groups[1].Value;
+            Assert.NotEqual("0", height);
+            Assert.Contains("score: " + height + "\nhighscore: " + height + "\n", output);
         }
     }
 }
