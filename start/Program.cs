@@ -27,6 +27,7 @@ namespace Start
         private static bool quit;
         private static int busyUntilFrame;
         private static FlowLayerStack flowLayerStack;
+        private static string sceneLoaded;
 
         public static int Main(string[] args)
         {
@@ -56,15 +57,20 @@ namespace Start
             // gear rewards back from Weave.
             GlobalServiceLocator.Instance.Get<RestoreGameKissesService>();
             GlobalServiceLocator.Instance.Get<RestoreAchievementRewardsService>();
+            // It asks for the services that play the interface sounds, keep the reminders in step and count
+            // the time played.
+            GlobalServiceLocator.Instance.Get<Sticky.Utils.Audio.UIAudioService>();
+            GlobalServiceLocator.Instance.Get<NotificationScheduler>();
+            GlobalServiceLocator.Instance.Get<TotalTimePlayedTrackerService>();
             // The game pings the Weave server as it comes up, so a server found brings its rules (through that service).
             GlobalServiceLocator.Instance.Get<Sticky.Utils.Server.IPingServer>().Ping();
             // It also asks for the trackers that post the player's moments (friends, achievements, a
             // first game, a level up) to the feed.
             GlobalServiceLocator.Instance.Get<WeaveUI.WeaveSocialPostTrackerService>();
             GlobalServiceLocator.Instance.Get<GameSocialPostTrackerService>();
-            // The first scene holds the flow's layer stack, which starts the first state machine.
-            flowLayerStack = new GameObject("FlowLayerStack").AddComponent<FlowLayerStack>();
-            flowLayerStack.Activator.PushStateMachine(Resources.Load<StateMachineData>("Flow/Startup"), true, true, true);
+            // A scene the game loads is a prefab the host builds (Scenes/NAME); the main one is the first scene.
+            UnityEngine.SceneManagement.SceneManager.SceneBuilder = BuildScene;
+            BuildScene("Main");
             var ready = new AutoResetEvent(true);
             bool idle = true;
             bool commandDone = false;
@@ -96,7 +102,7 @@ namespace Start
             {
                 PlayerLoop.RunFrame();
                 // The flow quit the game (QuitEvent ended its layer).
-                if (flowLayerStack.Activator.TopLayer == flowLayerStack.Activator)
+                if (sceneLoaded == "Main" && flowLayerStack.Activator.TopLayer == flowLayerStack.Activator)
                 {
                     break;
                 }
@@ -112,8 +118,28 @@ namespace Start
                 }
                 Thread.Sleep((int)(PlayerLoop.FrameTime * 1000));
             }
+            // The host quits the application.
+            PlayerLoop.Broadcast("OnApplicationQuit");
             Console.WriteLine("stopped at frame " + Time.frameCount);
             return 0;
+        }
+
+        /// <summary>
+        /// Builds the scene of this name: the first scene ("Main") holds the flow's layer stack, which starts the first
+        /// state machine; another is the prefab Scenes/NAME, whose own layer stack (if it has one) the commands use.
+        /// </summary>
+        private static void BuildScene(string sceneName)
+        {
+            sceneLoaded = sceneName;
+            if (sceneName == "Main")
+            {
+                flowLayerStack = new GameObject("FlowLayerStack").AddComponent<FlowLayerStack>();
+                flowLayerStack.Activator.PushStateMachine(Resources.Load<StateMachineData>("Flow/Startup"), true, true, true);
+                return;
+            }
+            GameObject scene = Resources.Load<GameObject>("Scenes/" + sceneName);
+            UnityEngine.Object.Instantiate(scene).name = sceneName;
+            flowLayerStack = UnityEngine.Object.FindObjectOfType<FlowLayerStack>();
         }
 
         private static void Execute(string command)
@@ -240,6 +266,21 @@ namespace Start
                         break;
                     }
                     flowLayerStack.Activator.TopLayer.CommunicationChannel.Invoke(type, Activator.CreateInstance(type));
+                    break;
+                case "sounds":
+                    // The audio sources that are playing, each with its clip.
+                    foreach (AudioSource source in UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(a => a.isPlaying))
+                    {
+                        Console.WriteLine(source.name + ": " + source.clip.name);
+                    }
+                    break;
+                case "pause":
+                case "resume":
+                    // The host sends the application to the background or brings it back.
+                    PlayerLoop.Broadcast("OnApplicationPause", words[0] == "pause");
+                    break;
+                case "scene":
+                    UnityEngine.SceneManagement.SceneManager.LoadScene(words[1]);
                     break;
                 case "url":
                     // The host opening the game by a link: the app leaves the foreground, the platform

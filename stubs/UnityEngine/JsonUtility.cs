@@ -47,7 +47,8 @@ namespace UnityEngine
 
         /// <summary>
         /// A field that holds an asset reads a Resources path (a string) as that asset (a GameObject as its
-        /// prefab), or the asset's own fields inline (an object); one that holds a component reads a Resources
+        /// prefab), or the asset's own fields inline (an object, with
+        /// its "name" if it has one); one that holds a component reads a Resources
         /// path as that prefab's component.
         /// </summary>
         private sealed class AssetReferenceConverter : JsonConverter
@@ -78,13 +79,20 @@ namespace UnityEngine
                 {
                     return null;
                 }
-                string json = Newtonsoft.Json.Linq.JObject.Load(reader).ToString();
+                Newtonsoft.Json.Linq.JObject data = Newtonsoft.Json.Linq.JObject.Load(reader);
+                string json = data.ToString();
+                Object asset;
                 if (typeof(ScriptableObject).IsAssignableFrom(objectType))
                 {
-                    return ScriptableObject.CreateLoaded(objectType, json);
+                    asset = ScriptableObject.CreateLoaded(objectType, json);
                 }
-                object asset = Activator.CreateInstance(objectType, true);
-                FromJsonOverwrite(json, asset);
+                else
+                {
+                    asset = (Object)Activator.CreateInstance(objectType, true);
+                    FromJsonOverwrite(json, asset);
+                }
+                // An inline asset may name itself, as an asset file is named by its path.
+                asset.name = (string)data["name"];
                 return asset;
             }
 
