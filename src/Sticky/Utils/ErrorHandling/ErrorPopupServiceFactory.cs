@@ -1,4 +1,5 @@
 using Sticky.Utils.Flow;
+using Sticky.Utils.Server;
 using Sticky.Utils.Services;
 
 namespace Sticky.Utils.ErrorHandling
@@ -7,7 +8,7 @@ namespace Sticky.Utils.ErrorHandling
 	{
 		public ErrorPopupService Construct(IServiceLocator serviceLocator)
 		{
-			return new ErrorPopupService(serviceLocator.Get<PopupService>());
+			return new ErrorPopupService(serviceLocator.Get<PopupService>(), serviceLocator, new ConnectionErrorResolutionChecker());
 		}
 	}
 }
