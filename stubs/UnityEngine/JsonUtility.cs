@@ -46,8 +46,10 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// A field that holds an asset reads a Resources path (a string) as that asset, or the asset's own
-        /// fields inline (an object).
+        /// A field that holds an asset reads a Resources path (a string) as that asset (a GameObject as its
+        /// prefab), or the asset's own fields inline (an object, with
+        /// its "name" if it has one); one that holds a component reads a Resources
+        /// path as that prefab's component.
         /// </summary>
         private sealed class AssetReferenceConverter : JsonConverter
         {
@@ -58,11 +60,17 @@ namespace UnityEngine
 
             public override bool CanConvert(Type objectType)
             {
-                return typeof(Object).IsAssignableFrom(objectType) && !typeof(Component).IsAssignableFrom(objectType);
+                return typeof(Object).IsAssignableFrom(objectType);
             }
 
             public override object ReadJson(JsonReader reader, Type objectType, object existingValue, JsonSerializer serializer)
             {
+                if (typeof(Component).IsAssignableFrom(objectType))
+                {
+                    reader.Skip();
+                    GameObject prefab = reader.TokenType == JsonToken.String ? Resources.Load<GameObject>((string)reader.Value) : null;
+                    return prefab != null ? prefab.GetComponent(objectType) : null;
+                }
                 if (reader.TokenType == JsonToken.String)
                 {
                     return Resources.Load((string)reader.Value, objectType);
@@ -71,13 +79,20 @@ namespace UnityEngine
                 {
                     return null;
                 }
-                string json = Newtonsoft.Json.Linq.JObject.Load(reader).ToString();
+                Newtonsoft.Json.Linq.JObject data = Newtonsoft.Json.Linq.JObject.Load(reader);
+                string json = data.ToString();
+                Object asset;
                 if (typeof(ScriptableObject).IsAssignableFrom(objectType))
                 {
-                    return ScriptableObject.CreateLoaded(objectType, json);
+                    asset = ScriptableObject.CreateLoaded(objectType, json);
                 }
-                object asset = Activator.CreateInstance(objectType, true);
-                FromJsonOverwrite(json, asset);
+                else
+                {
+                    asset = (Object)Activator.CreateInstance(objectType, true);
+                    FromJsonOverwrite(json, asset);
+                }
+                // An inline asset may name itself, as an asset file is named by its path.
+                asset.name = (string)data["name"];
                 return asset;
             }
 
