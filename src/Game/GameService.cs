@@ -8,12 +8,13 @@ namespace Game
 {
     /// <summary>
     /// The run, scoped to the flow's game state: it counts the time played while the run goes on and is
-    /// not paused, and ends with the player's death. The player and the camera are the ones the game's
-    /// screen holds. Its end moves the flow on from the game state (NextEvent on the state's channel); a run
+    /// not paused, and ends with the player's death. The player wears the equipped outfit (CharacterService); the
+    /// camera is the one the game's screen holds. Its end moves the flow on from the game state (NextEvent on the state's channel); a run
     /// that a button quits goes back to the menu (BackEvent), one it restarts starts again (StartGameEvent).
     /// </summary>
     public class GameService : BasicScopedService, ICommunicant
     {
+        private static readonly Vector3 StartPosition = new Vector3(0f, -3.4f, 0f);
         private readonly GlobalEvents globalEvents;
         private IEventDispatcher communicationChannel;
         private Player player;
@@ -69,7 +70,8 @@ namespace Game
             TimePlayed = 0f;
             IsGameEnded = false;
             IsObjectiveReached = false;
-            player = null;
+            // The run's player wears the equipped outfit (and trail), on the screen's start platform.
+            player = GlobalServiceLocator.Instance.Get<CharacterService>().SpawnCharacter(StartPosition);
             mainCamera = null;
             if (Player != null)
             {
@@ -82,6 +84,7 @@ namespace Game
         public override void Stop()
         {
             globalEvents.Unsubscribe<GameEndedEvent>(OnGameEndedEvent);
+            GlobalServiceLocator.Instance.Get<CharacterService>().Stop();
             base.Stop();
         }
 

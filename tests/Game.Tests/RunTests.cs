@@ -54,9 +54,10 @@ namespace Game.Tests
         [Fact]
         public void ARunFromTheMenuCountsAJumpAndKeepsItsCoinAndEndsInTheResultWhenThePlayerFallsIntoTheWater()
         {
-            string run = StartTests.RunStart("wait 0.1\nclick skipButton\nclick playButton\nitem coin\ntouch Player Platform\ntap 540 900\nwait 0.5\nstat SessionScoreType Times_Jumped\ntouch Player Coin\nwait 2\ntouch Player Water\nstate\nquit\n").Replace("\r", "");
-            GlobalServiceLocator.Instance.Dispose();
+            string run = StartTests.RunStart("wait 0.1\nclick skipButton\nclick playButton\nitem coin\ntouch player01(Clone) Platform\ntap 540 900\nwait 0.5\nstat SessionScoreType Times_Jumped\ntouch player01(Clone) Coin\nwait 2\ntouch player01(Clone) Water\nstate\nquit\n").Replace("\r", "");
+            // The run's objects go first: their OnDestroy still asks the old locator.
             PlayerLoop.Reset();
+            GlobalServiceLocator.Instance.Dispose();
             string again = StartTests.RunStart("wait 0.1\nitem coin\nquit\n");
 
             Assert.Contains("Times_Jumped of type SessionScoreType: 1\n", run);

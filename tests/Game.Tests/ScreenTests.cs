@@ -11,7 +11,7 @@ namespace Game.Tests
         public void TheMenuOpensTheShopAndTheCustomizationAndARunEndsInTheResultWithItsNumbers()
         {
             string output = StartTests.RunStart("wait 0.1\nclick skipButton\nclick storeButton\ntexts\nclick backButton\nclick customizationButton\nstate\ntexts\nclick backButton\n"
-                + "item coin\nclick playButton\ntouch Player Coin\nwait 2\ntouch Player Water\nplay canvas IdleInScreen\nwait 2\ntexts\nquit\n").Replace("\r", "");
+                + "item coin\nclick playButton\ntouch player01(Clone) Coin\nwait 2\ntouch player01(Clone) Water\nplay canvas IdleInScreen\nwait 2\ntexts\nquit\n").Replace("\r", "");
 
             Assert.Contains("shopText: Shop\n", output);
             Assert.Contains("amount: 500\n", output);
