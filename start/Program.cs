@@ -27,6 +27,7 @@ namespace Start
         private static bool quit;
         private static int busyUntilFrame;
         private static FlowLayerStack flowLayerStack;
+        private static string sceneLoaded;
 
         public static int Main(string[] args)
         {
@@ -46,13 +47,30 @@ namespace Start
             // The first scene asks for the service that brings the game up to date with Weave on a login or
             // when it finds the server (rules, rewards, achievements, the feed); nothing else asks for it.
             GlobalServiceLocator.Instance.Get<UpdateStateOnLoginOrGoOnlineService>();
+            // It also asks for the services that follow the game from its start: the achievements a run or a
+            // login moves, and the offline best score that moves to the default tournament once it is known.
+            GlobalServiceLocator.Instance.Get<AchievementTrackerService>();
+            GlobalServiceLocator.Instance.Get<MigrateLocalDefaultScoreToTourney>();
+            // It also asks for the service that puts the items of a claimed reward popup into the inventory.
+            GlobalServiceLocator.Instance.Get<RewardHandlerService>();
             // It also asks for the services that bring the kisses (and the levels they give) and the achievements'
             // gear rewards back from Weave.
             GlobalServiceLocator.Instance.Get<RestoreGameKissesService>();
             GlobalServiceLocator.Instance.Get<RestoreAchievementRewardsService>();
-            // The first scene holds the flow's layer stack, which starts the first state machine.
-            flowLayerStack = new GameObject("FlowLayerStack").AddComponent<FlowLayerStack>();
-            flowLayerStack.Activator.PushStateMachine(Resources.Load<StateMachineData>("Flow/Startup"), true, true, true);
+            // It asks for the services that play the interface sounds, keep the reminders in step and count
+            // the time played.
+            GlobalServiceLocator.Instance.Get<Sticky.Utils.Audio.UIAudioService>();
+            GlobalServiceLocator.Instance.Get<NotificationScheduler>();
+            GlobalServiceLocator.Instance.Get<TotalTimePlayedTrackerService>();
+            // The game pings the Weave server as it comes up, so a server found brings its rules (through that service).
+            GlobalServiceLocator.Instance.Get<Sticky.Utils.Server.IPingServer>().Ping();
+            // It also asks for the trackers that post the player's moments (friends, achievements, a
+            // first game, a level up) to the feed.
+            GlobalServiceLocator.Instance.Get<WeaveUI.WeaveSocialPostTrackerService>();
+            GlobalServiceLocator.Instance.Get<GameSocialPostTrackerService>();
+            // A scene the game loads is a prefab the host builds (Scenes/NAME); the main one is the first scene.
+            UnityEngine.SceneManagement.SceneManager.SceneBuilder = BuildScene;
+            BuildScene("Main");
             var ready = new AutoResetEvent(true);
             bool idle = true;
             bool commandDone = false;
@@ -84,7 +102,7 @@ namespace Start
             {
                 PlayerLoop.RunFrame();
                 // The flow quit the game (QuitEvent ended its layer).
-                if (flowLayerStack.Activator.TopLayer == flowLayerStack.Activator)
+                if (sceneLoaded == "Main" && flowLayerStack.Activator.TopLayer == flowLayerStack.Activator)
                 {
                     break;
                 }
@@ -100,8 +118,28 @@ namespace Start
                 }
                 Thread.Sleep((int)(PlayerLoop.FrameTime * 1000));
             }
+            // The host quits the application.
+            PlayerLoop.Broadcast("OnApplicationQuit");
             Console.WriteLine("stopped at frame " + Time.frameCount);
             return 0;
+        }
+
+        /// <summary>
+        /// Builds the scene of this name: the first scene ("Main") holds the flow's layer stack, which starts the first
+        /// state machine; another is the prefab Scenes/NAME, whose own layer stack (if it has one) the commands use.
+        /// </summary>
+        private static void BuildScene(string sceneName)
+        {
+            sceneLoaded = sceneName;
+            if (sceneName == "Main")
+            {
+                flowLayerStack = new GameObject("FlowLayerStack").AddComponent<FlowLayerStack>();
+                flowLayerStack.Activator.PushStateMachine(Resources.Load<StateMachineData>("Flow/Startup"), true, true, true);
+                return;
+            }
+            GameObject scene = Resources.Load<GameObject>("Scenes/" + sceneName);
+            UnityEngine.Object.Instantiate(scene).name = sceneName;
+            flowLayerStack = UnityEngine.Object.FindObjectOfType<FlowLayerStack>();
         }
 
         private static void Execute(string command)
@@ -141,9 +179,13 @@ namespace Start
                     }
                     break;
                 case "click":
-                    // Clicks the active GameObject of this name, as a tap on it would.
+                    // Clicks the active GameObject of this name, as a tap on it would; "#N" after the name
+                    // picks the N-th of several that share it.
                     string name = command.Substring(command.IndexOf(' ') + 1).Trim();
-                    GameObject target = GameObject.Find(name);
+                    int hash = name.LastIndexOf(" #");
+                    int nth = hash > 0 && int.TryParse(name.Substring(hash + 2), out int n) ? n : 1;
+                    name = hash > 0 && nth > 0 ? name.Substring(0, hash) : name;
+                    GameObject target = nth == 1 ? GameObject.Find(name) : UnityEngine.Object.FindObjectsOfType<Transform>().Select(t => t.gameObject).Where(g => g.name == name && g.activeInHierarchy).Skip(nth - 1).FirstOrDefault();
                     if (target == null)
                     {
                         Console.WriteLine("no active GameObject named " + name);
@@ -183,8 +225,6 @@ namespace Start
                         break;
                     }
                     animator.Play(words[2]);
-                    // Its animation tells the object's state handler that it entered the state.
-                    animator.GetComponent<Sticky.Utils.PlayerScripts.BiomechanicStateHandler>()?.EnterState(words[2]);
                     break;
                 case "stat":
                     StatLogger stats = GlobalServiceLocator.Instance.Get<StatLogger>();
@@ -224,6 +264,28 @@ namespace Start
                         break;
                     }
                     flowLayerStack.Activator.TopLayer.CommunicationChannel.Invoke(type, Activator.CreateInstance(type));
+                    break;
+                case "sounds":
+                    // The audio sources that are playing, each with its clip.
+                    foreach (AudioSource source in UnityEngine.Object.FindObjectsOfType<AudioSource>().Where(a => a.isPlaying))
+                    {
+                        Console.WriteLine(source.name + ": " + source.clip.name);
+                    }
+                    break;
+                case "pause":
+                case "resume":
+                    // The host sends the application to the background or brings it back.
+                    PlayerLoop.Broadcast("OnApplicationPause", words[0] == "pause");
+                    break;
+                case "scene":
+                    UnityEngine.SceneManagement.SceneManager.LoadScene(words[1]);
+                    break;
+                case "url":
+                    // The host opening the game by a link: the app leaves the foreground, the platform
+                    // keeps the link's address where StartURLService reads it, and the app resumes.
+                    PlayerLoop.Broadcast("OnApplicationPause", true);
+                    PlayerPrefs.SetString("openedByURL", words[1]);
+                    PlayerLoop.Broadcast("OnApplicationPause", false);
                     break;
                 case "quit":
                     quit = true;

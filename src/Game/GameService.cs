@@ -8,14 +8,18 @@ namespace Game
 {
     /// <summary>
     /// The run, scoped to the flow's game state: it counts the time played while the run goes on and is
-    /// not paused, and ends with the player's death. The player wears the equipped outfit (CharacterService); the
-    /// camera is the one the game's screen holds. Its end moves the flow on from the game state (NextEvent on the state's channel); a run
+    /// not paused, and ends with the player's death or once its goal is celebrated. The player wears the equipped outfit
+    /// (CharacterService); the camera is the one the game's screen holds. Its end moves the flow on from the game state (NextEvent on the state's channel); a run
     /// that a button quits goes back to the menu (BackEvent), one it restarts starts again (StartGameEvent).
     /// </summary>
     public class GameService : BasicScopedService, ICommunicant
     {
         private static readonly Vector3 StartPosition = new Vector3(0f, -3.4f, 0f);
+        // The goal screen's camera pan and dimming (MainCamera, GoalReachedScreen) take 1.15 s; then it is read.
+        private const float GOAL_SCREEN_TIME = 2f;
+
         private readonly GlobalEvents globalEvents;
+        private float goalReachedAt;
         private IEventDispatcher communicationChannel;
         private Player player;
         private MainCamera mainCamera;
@@ -70,13 +74,14 @@ namespace Game
             TimePlayed = 0f;
             IsGameEnded = false;
             IsObjectiveReached = false;
-            // The run's player wears the equipped outfit (and trail), on the screen's start platform.
-            player = GlobalServiceLocator.Instance.Get<CharacterService>().SpawnCharacter(StartPosition);
+            player = null;
             mainCamera = null;
             if (Player != null)
             {
                 Player.Initialize(GlobalServiceLocator.Instance.Get<GameSettingsService>().ShouldRespawnInsteadOfDying);
             }
+            // The run's player wears the equipped outfit (and trail), on the screen's start platform.
+            player = GlobalServiceLocator.Instance.Get<CharacterService>().SpawnCharacter(StartPosition);
             globalEvents.Subscribe<GameEndedEvent>(OnGameEndedEvent);
             globalEvents.Invoke(new GameStartedEvent());
         }
@@ -93,12 +98,20 @@ namespace Game
         /// </summary>
         public void GameOver()
         {
+            EndRun(true);
+        }
+
+        /// <summary>
+        /// Ends the run, with the player's death or not, and moves on to the result; only the first call counts.
+        /// </summary>
+        private void EndRun(bool playerDied)
+        {
             if (IsGameEnded)
             {
                 return;
             }
             IsGameEnded = true;
-            globalEvents.Invoke(new GameEndedEvent(TimePlayed, true, false, false));
+            globalEvents.Invoke(new GameEndedEvent(TimePlayed, playerDied, false, false));
             if (communicationChannel != null)
             {
                 communicationChannel.Invoke(new NextEvent());
@@ -111,7 +124,8 @@ namespace Game
         }
 
         /// <summary>
-        /// Marks the objective reached and raises GoalReachedEvent, once a run.
+        /// Marks the objective reached and raises GoalReachedEvent, once a run; the player stops and the goal
+        /// screen shows, and once it has (GOAL_SCREEN_TIME of game time) the run ends without a death.
         /// </summary>
         public void CelebrateObjectiveReached()
         {
@@ -120,6 +134,7 @@ namespace Game
                 return;
             }
             IsObjectiveReached = true;
+            goalReachedAt = TimePlayed;
             globalEvents.Invoke(new GoalReachedEvent());
         }
 
@@ -144,6 +159,10 @@ namespace Game
             if (IsRunning && !IsGameEnded && !IsPaused)
             {
                 TimePlayed += Time.deltaTime;
+                if (IsObjectiveReached && TimePlayed >= goalReachedAt + GOAL_SCREEN_TIME)
+                {
+                    EndRun(false);
+                }
             }
         }
     }
