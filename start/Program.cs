@@ -225,8 +225,6 @@ namespace Start
                         break;
                     }
                     animator.Play(words[2]);
-                    // Its animation tells the object's state handler that it entered the state.
-                    animator.GetComponent<Sticky.Utils.PlayerScripts.BiomechanicStateHandler>()?.EnterState(words[2]);
                     break;
                 case "stat":
                     StatLogger stats = GlobalServiceLocator.Instance.Get<StatLogger>();

@@ -8,12 +8,13 @@ namespace Game
 {
     /// <summary>
     /// The run, scoped to the flow's game state: it counts the time played while the run goes on and is
-    /// not paused, and ends with the player's death or once its goal is celebrated. The player and the camera are the ones the game's
-    /// screen holds. Its end moves the flow on from the game state (NextEvent on the state's channel); a run
+    /// not paused, and ends with the player's death or once its goal is celebrated. The player wears the equipped outfit
+    /// (CharacterService); the camera is the one the game's screen holds. Its end moves the flow on from the game state (NextEvent on the state's channel); a run
     /// that a button quits goes back to the menu (BackEvent), one it restarts starts again (StartGameEvent).
     /// </summary>
     public class GameService : BasicScopedService, ICommunicant
     {
+        private static readonly Vector3 StartPosition = new Vector3(0f, -3.4f, 0f);
         // The goal screen's camera pan and dimming (MainCamera, GoalReachedScreen) take 1.15 s; then it is read.
         private const float GOAL_SCREEN_TIME = 2f;
 
@@ -79,6 +80,8 @@ namespace Game
             {
                 Player.Initialize(GlobalServiceLocator.Instance.Get<GameSettingsService>().ShouldRespawnInsteadOfDying);
             }
+            // The run's player wears the equipped outfit (and trail), on the screen's start platform.
+            player = GlobalServiceLocator.Instance.Get<CharacterService>().SpawnCharacter(StartPosition);
             globalEvents.Subscribe<GameEndedEvent>(OnGameEndedEvent);
             globalEvents.Invoke(new GameStartedEvent());
         }
@@ -86,6 +89,7 @@ namespace Game
         public override void Stop()
         {
             globalEvents.Unsubscribe<GameEndedEvent>(OnGameEndedEvent);
+            GlobalServiceLocator.Instance.Get<CharacterService>().Stop();
             base.Stop();
         }
 

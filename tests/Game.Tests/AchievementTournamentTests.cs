@@ -25,7 +25,7 @@ namespace Game.Tests
         {
             Login("anna", "secret1");
 
-            string output = StartTests.RunStart("wait 0.1\nclick playButton\ntouch Player Water\nclick menuButton\nwait 0.3\ntexts\nplay achievementBanner SlideOut\nclick achievementsButton\nwait 0.3\nclick claimButton\nwait 0.5\nstate\nclick nextButton\nitem coin\nquit\n").Replace("\r", "");
+            string output = StartTests.RunStart("wait 0.1\nclick playButton\ntouch player01(Clone) Water\nclick menuButton\nwait 0.3\ntexts\nplay achievementBanner SlideOut\nclick achievementsButton\nwait 0.3\nclick claimButton\nwait 0.5\nstate\nclick nextButton\nitem coin\nquit\n").Replace("\r", "");
 
             Assert.Contains("achievementBannerTitle: First run\nachievementBannerProgress: 1/1\n", output);
             Assert.Contains("Startup: Achievements\nClaimReward: ClaimReward\n", output);

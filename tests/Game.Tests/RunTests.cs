@@ -57,8 +57,9 @@ namespace Game.Tests
             // The jump lands on the start chunk's upper platform, whose coin the player walks through; not
             // jumping again, the player walks off its edge and falls into the water below the camera.
             string run = StartTests.RunStart("wait 0.1\nclick skipButton\nclick playButton\nitem coin\ntap 540 900\nwait 0.5\nstat SessionScoreType Times_Jumped\nwait 4\nstate\nquit\n").Replace("\r", "");
-            GlobalServiceLocator.Instance.Dispose();
+            // The run's objects go first: their OnDestroy still asks the old locator.
             PlayerLoop.Reset();
+            GlobalServiceLocator.Instance.Dispose();
             string again = StartTests.RunStart("wait 0.1\nitem coin\nquit\n");
 
             Assert.Contains("Times_Jumped of type SessionScoreType: 1\n", run);
