@@ -257,7 +257,7 @@ namespace WeaveServer
                 case "users" when path.Length > 2 && path[2] == "friendships":
                     return user == null ? (401, Error("not logged in")) : Friendships(post, path, query, form, user);
                 case "achievements":
-                    return user == null && (post || path.Length > 1) ? (401, Error("not logged in")) : Achievement(post, path, form, user);
+                    return user == null ? (401, Error("not logged in")) : Achievement(post, path, form, user);
                 case "rewards":
                     return user == null ? (401, Error("not logged in")) : Rewards(path, user);
                 case "users" when path.Length > 2:
@@ -391,7 +391,7 @@ namespace WeaveServer
             {
                 var (goal, item, quantity) = Achievements[path[1]];
                 int before = user.AchievementProgress.TryGetValue(path[1], out int progress) ? progress : 0;
-                int done = int.Parse(form["done"] ?? "0") + (path.Length > 3 && path[3] == "add" ? before : 0);
+                int done = Math.Min(goal, int.Parse(form["done"] ?? "0") + (path.Length > 3 && path[3] == "add" ? before : 0));
                 user.AchievementProgress[path[1]] = done;
                 if (before < goal && done >= goal)
                 {

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Sticky.Utils;
 using Sticky.Utils.Score;
+using Sticky.Utils.Services;
 using Sticky.Utils.Tracking;
 using Sticky.Utils.Weave;
 using UnityEngine;
@@ -115,6 +116,40 @@ namespace Game.Tests
 
             Assert.Equal(new[] { "firstRun" }, completed);
             Assert.Single(Get<IRewardService>().GetCachedUnclaimedRewards().Where(r => r.AchievementID == "firstRun"));
+        }
+
+        [Fact]
+        public void AchievementsReadBeforeALoginLeaveTheSavedProgress()
+        {
+            Get<AchievementService>().GetAchievement("jumper").Add(8, false, true);
+
+            // The next start reads them before any login.
+            GlobalServiceLocator.Instance.Dispose();
+            PlayerLoop.Reset();
+            bool? retrieved = null;
+            Get<AchievementService>().RetrieveAchievements((success, error, progress) => retrieved = success);
+            RunUntil(() => retrieved != null);
+
+            Assert.False(retrieved);
+            Assert.Equal(8, Get<AchievementService>().GetAchievement("jumper").Progress);
+        }
+
+        [Fact]
+        public void ProgressPastTheGoalStopsThereAndItsClaimRowPaysTheReward()
+        {
+            Login("anna", "secret1");
+            Achievement jumper = Get<AchievementService>().GetAchievement("jumper");
+            jumper.Add(8, false, true);
+            RunUntil(() => Get<AchievementService>().Server.GetQueuedIncrementsUpdates("jumper") == 0);
+            jumper.Add(5, false, true);
+            int progress = jumper.Progress;
+            RunUntil(() => Get<AchievementService>().Server.GetQueuedIncrementsUpdates("jumper") == 0);
+
+            string output = StartTests.RunStart("wait 0.1\nclick achievementsButton\nwait 0.3\ntexts\nclick claimButton\nwait 0.5\nclick nextButton\nitem coin\nquit\n").Replace("\r", "");
+
+            Assert.Equal(10, progress);
+            Assert.Contains("title: Jumper\ndescription: Jump 10 times\nprogress: 10/10\nrewardAmount: 50\nclaimLabel: Claim\n", output);
+            Assert.Contains("coin: 50\n", output);
         }
 
         [Fact]

@@ -63,7 +63,8 @@ namespace Sticky.Utils.Weave
 		}
 
 		/// <summary>
-		/// Adds value to the progress, or sets it to value; a completed achievement takes no more.
+		/// Adds value to the progress, or sets it to value; the progress stops at the goal (a lower-is-better
+		/// result is kept as it is) and a completed achievement takes no more.
 		/// </summary>
 		public void Add(int value, bool set, bool syncToServer)
 		{
@@ -71,7 +72,8 @@ namespace Sticky.Utils.Weave
 			{
 				return;
 			}
-			Progress = set ? value : Progress + value;
+			int progress = set ? value : Progress + value;
+			Progress = lowerIsBetter ? progress : Mathf.Min(progress, Goal);
 			AchievementUpdatedEvent(this, value, !set, syncToServer);
 			CompleteIfReached(false);
 		}
