@@ -139,6 +139,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AGlobalBoardMakesNoFriendsAndAFriendsOnlyBoardHoldsTheFriends()
+        {
+            LogInAfresh("bobby", "secret2");
+            SubmitKisses(3);
+            LogInAfresh("anna", "secret1");
+            SubmitKisses(5);
+            GetKissScores(false);
+            string output = StartTests.RunStart("wait 0.2\nclick skipButton\nclick socialButton\nwait 0.3\nclick friendsTab\nwait 0.3\ntexts\nquit\n");
+            Befriend();
+            GetKissScores(true);
+
+            Assert.Contains("Social: Tab 2 - Friends", output);
+            Assert.DoesNotContain("userName: bobby", output);
+            Assert.Equal("anna", Get<FriendsService>().GetCachedFriends().Single().FirstName);
+        }
+
+        [Fact]
         public void ALinkBackIntoTheGameFillsTheLoginsAccountAndTheRegisterButtonOpensTheRegistrationPage()
         {
             string output = StartTests.RunStart("wait 0.2\nclick skipButton\nclick loginButton\nclick registerButton\nclick registrationButton\nclick registerBackButton\nurl weave://open?username=anna&from=mail\ntype password secret1\nclick button\nwait 0.5\ntexts\nquit\n");
@@ -189,6 +206,20 @@ namespace Game.Tests
             bool? retrieved = null;
             Get<FriendsService>().RetrieveAllFriendData((success, error) => retrieved = success);
             RunUntil(() => retrieved != null);
+        }
+
+        private static void SubmitKisses(int kisses)
+        {
+            bool? submitted = null;
+            Get<ScoreService>().SubmitScore(GameScoreService.KISS_LEADERBOARD_ID, kisses, (success, error, score) => submitted = success);
+            RunUntil(() => submitted != null);
+        }
+
+        private static void GetKissScores(bool friendsOnly)
+        {
+            HighscoreData scores = null;
+            Get<ScoreService>().GetScores(GameScoreService.KISS_LEADERBOARD_ID, (success, error, score) => scores = score, friendsOnly: friendsOnly, ignoreCache: true);
+            RunUntil(() => scores != null);
         }
 
         /// <summary>anna asks bobby, who accepts.</summary>

@@ -235,7 +235,7 @@ namespace Sticky.Utils.Weave
 			        string name = user.GetString("username", "");
 			        string picture = user.GetString("picture", "");
 
-			        IUser scoreUser = userService.UpdateOrCreateUser(id, name, picture, "", "", "", -1, (userService.GetCachedCurrentUser() == null) ? UserBoolValue.UNKNOWN : (userService.GetCachedCurrentUser().ID == id) ? UserBoolValue.TRUE : UserBoolValue.FALSE, friendsOnly ? UserBoolValue.FALSE : UserBoolValue.TRUE, UserBoolValue.UNKNOWN);
+			        IUser scoreUser = userService.UpdateOrCreateUser(id, name, picture, "", "", "", -1, (userService.GetCachedCurrentUser() == null) ? UserBoolValue.UNKNOWN : (userService.GetCachedCurrentUser().ID == id) ? UserBoolValue.TRUE : UserBoolValue.FALSE, friendsOnly && userService.GetCachedCurrentUser()?.ID != id ? UserBoolValue.TRUE : UserBoolValue.UNKNOWN, UserBoolValue.UNKNOWN);
 			        UserScore userScore = new UserScore(scoreUser, value, rank);
 			        if (scoreUser.IsYou == UserBoolValue.TRUE)
 			        {
@@ -284,7 +284,7 @@ namespace Sticky.Utils.Weave
 				        string name = user.GetString("username", "");
 				        string picture = user.GetString("picture", "");
 
-				        IUser scoreUser = userService.UpdateOrCreateUser(id, name, picture, "", "", "", -1, (userService.GetCachedCurrentUser() == null) ? UserBoolValue.UNKNOWN : (userService.GetCachedCurrentUser().ID == id) ? UserBoolValue.TRUE : UserBoolValue.FALSE, friendsOnly ? UserBoolValue.FALSE : UserBoolValue.TRUE);
+				        IUser scoreUser = userService.UpdateOrCreateUser(id, name, picture, "", "", "", -1, (userService.GetCachedCurrentUser() == null) ? UserBoolValue.UNKNOWN : (userService.GetCachedCurrentUser().ID == id) ? UserBoolValue.TRUE : UserBoolValue.FALSE, friendsOnly && userService.GetCachedCurrentUser()?.ID != id ? UserBoolValue.TRUE : UserBoolValue.UNKNOWN);
 				        UserScore userScore = new UserScore(scoreUser, value, rank);
 				        if (scoreUser.IsYou == UserBoolValue.TRUE)
 				        {
