@@ -1,15 +1,9 @@
-// Part of the stand-in for the Unity engine: random numbers from one shared generator; InitState
-// seeds it, so a run can be repeated.
+// Part of the stand-in for the Unity engine: random numbers from one shared generator.
 namespace UnityEngine
 {
     public static class Random
     {
         private static System.Random generator = new System.Random();
-
-        public static void InitState(int seed)
-        {
-            generator = new System.Random(seed);
-        }
 
         /// <summary>A float in [0, 1], both ends included.</summary>
         public static float value
