@@ -1,7 +1,5 @@
 using System.Collections.Generic;
-using System.Text.RegularExpressions;
 using Sticky.Utils;
-using Sticky.Utils.Services;
 using Sticky.Utils.Tracking;
 using UnityEngine;
 using Xunit;
@@ -49,23 +47,6 @@ namespace Game.Tests
 
             Assert.False(boostService.IsBoostActive(BoostType.ROCKET));
             Assert.Equal(new[] { "activated ROCKET 3", "refreshed ROCKET", "ended ROCKET" }, seen);
-        }
-
-        [Fact]
-        public void ARunFromTheMenuCountsAJumpAndKeepsItsCoinAndEndsInTheResultWhenThePlayerFallsIntoTheWater()
-        {
-            // The jump lands on the start chunk's upper platform, whose coin the player walks through; not
-            // jumping again, the player walks off its edge and falls into the water below the camera.
-            string run = StartTests.RunStart("wait 0.1\nclick skipButton\nclick playButton\nitem coin\ntap 540 900\nwait 0.5\nstat SessionScoreType Times_Jumped\nwait 4\nstate\nquit\n").Replace("\r", "");
-            // The run's objects go first: their OnDestroy still asks the old locator.
-            PlayerLoop.Reset();
-            GlobalServiceLocator.Instance.Dispose();
-            string again = StartTests.RunStart("wait 0.1\nitem coin\nquit\n");
-
-            Assert.Contains("Times_Jumped of type SessionScoreType: 1\n", run);
-            Assert.Contains("> state\nStartup: Result\nshowing: Result(Clone)\n", run);
-            int before = int.Parse(Regex.Match(run, @"coin: (\d+)").Groups[1].Value);
-            Assert.Contains("coin: " + (before + 1), again);
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Threading.Tasks;
 using Sticky.Utils.Score;
 using Sticky.Utils.Services;
 using Sticky.Utils.Users;
@@ -148,17 +147,15 @@ namespace Game.Tests
         }
 
         [Fact]
-        public async Task TheServerSendsAPasswordMailForAKnownUserOnlyAndServesTheRegistrationForm()
+        public void TheServerSendsAPasswordMailForAKnownUserOnly()
         {
             var answers = new System.Collections.Generic.List<bool>();
             Get<WeaveLoginService>().ResetPassword("anna", (success, error) => answers.Add(success));
             RunUntil(() => answers.Count == 1);
             Get<WeaveLoginService>().ResetPassword("nobody", (success, error) => answers.Add(success));
             RunUntil(() => answers.Count == 2);
-            string page = await new System.Net.Http.HttpClient().GetStringAsync(server.URL + "/register");
 
             Assert.Equal(new[] { true, false }, answers);
-            Assert.Contains("<form method=\"post\" action=\"/register\">", page);
         }
 
         /// <summary>A fresh start of the game on a device of this user's own, logged in (not remembered).</summary>

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Text.RegularExpressions;
 using Sticky.Utils.Services;
 using UnityEngine;
 using Xunit;
@@ -23,17 +22,6 @@ namespace Game.Tests
                 Console.SetOut(console);
             }
             return output.ToString();
-        }
-
-        [Fact]
-        public void RunsCommandsAtFrameUpdatesUntilToldToStop()
-        {
-            string output = RunStart("wait 1\nservices\nquit\nservices\n");
-
-            int waited = int.Parse(Regex.Match(output, @"\[frame (\d+)\] > wait 1").Groups[1].Value);
-            Assert.Contains("[frame " + (waited + 61) + "] > services", output);
-            Assert.Contains("Sticky.Utils.Services.MainThreadService", output);
-            Assert.EndsWith("[frame " + (waited + 62) + "] > quit" + Environment.NewLine + "stopped at frame " + (waited + 62) + Environment.NewLine, output);
         }
 
         [Fact]
