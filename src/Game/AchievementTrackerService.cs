@@ -58,7 +58,8 @@ namespace Game
             this.globalEvents.Subscribe<GameStartedEvent>(OnGameStartedEvent);
             this.globalEvents.Subscribe<BreakPreviousRecordEvent>(OnBreakPreviousRecordEvent);
             this.globalEvents.Subscribe<PlayerDiedEvent>(OnPlayerDiedEvent);
-            // A run's stats count once, when it ends (before its state's stats trackers clear them).
+            // A run's stats count once, when it ends (before the stats trackers clear them as its
+            // result is left).
             this.globalEvents.Subscribe<GameEndedEvent>(evt => ProcessAchievementProgress());
 
             // LoggedInEvent only covers logins after subscription, so a login that already

@@ -6,8 +6,8 @@ using Sticky.Utils;
 namespace Game
 {
     /// <summary>
-    /// Owns the gameplay stat trackers for the life of this scope and clears the session stats as it
-    /// starts; they stay after it stops, for the result screen that reads the run's numbers.
+    /// Owns the gameplay stat trackers for the life of this scope and clears the session stats at
+    /// both ends.
     /// </summary>
     public class StatsTrackerService : BasicScopedService
     {
@@ -90,8 +90,9 @@ namespace Game
         }
 
         /// <summary>
-        /// Detaches every tracker, so no late event lands after the run. Save runs last, so the
-        /// session values and the kept totals are written together.
+        /// Detaches every tracker before clearing the session stats, so no late event lands after
+        /// the reset. Save runs last, so the cleared session values and the kept totals are written
+        /// together.
         /// </summary>
         public override void Stop()
         {
@@ -120,6 +121,8 @@ namespace Game
             trackerManager.UnregisterTracker(trampolineUsedGameTracker);
             trackerManager.UnregisterTracker(cloudsBrokenGameTracker);
             trackerManager.UnregisterTracker(helmetCollectedGameTracker);
+
+            Reset();
 
             statLogger.Save();
         }

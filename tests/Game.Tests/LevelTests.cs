@@ -122,6 +122,28 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheResultShowsTheRunsStatsWhichAreClearedOnceItIsLeft()
+        {
+            StartRun();
+            Get<GlobalEvents>().Invoke(new LadyKissedEvent(LadyType.LADY_1));
+            Tap();
+            for (int i = 0; i < 600 && game.CurrentState.Name == "Game"; i++)
+            {
+                PlayerLoop.RunFrame();
+            }
+            GameObject.Find("canvas").GetComponent<Animator>().Play("IdleInScreen");
+            RunSeconds(3f);
+
+            Assert.Equal("1", GameObject.Find("scoreAmount").GetComponent<Text>().text);
+            Assert.Equal("+1", GameObject.Find("coinsAdded").GetComponent<Text>().text);
+            Assert.Equal("+1", GameObject.Find("kissesCollected").GetComponent<Text>().text);
+            HostPointer.Click(GameObject.Find("menuButton"));
+            Assert.Equal("MainMenu", game.CurrentState.Name);
+            Assert.Equal(0f, Stat("Height_Reachted"));
+            Assert.Equal(0f, Get<StatLogger>().GetTotalForStatsOfType("SessionKissesReceived"));
+        }
+
+        [Fact]
         public void AReachedGoalEndsTheRunWithoutADeathOnceItsScreenHasShown()
         {
             StartRun();

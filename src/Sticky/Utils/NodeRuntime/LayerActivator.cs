@@ -160,7 +160,7 @@ namespace Sticky.Utils.NodeRuntime
 				child.Deactivate();
 			}
 			active = false;
-			Leave(StateMachine.Rules);
+			Leave(StateMachine.Rules, new List<string>());
 			communicationChannel.Dispose();
 			parent.child = null;
 			if (disableInteractionBelow)
@@ -241,16 +241,16 @@ namespace Sticky.Utils.NodeRuntime
 		{
 			Rule[] rulesLeft = StateMachine.Rules;
 			StateMachine.MoveTo(state, remember);
-			Leave(rulesLeft);
+			Leave(rulesLeft, state.keep);
 			Debug.Log("[Flow] " + StateMachine.Data.name + ": " + state.Name);
 			Enter(state);
 		}
 
 		/// <summary>
-		/// Leaves the state: its rules are deactivated, what it shows is hidden and destroyed, its services stop, and
-		/// the injector forgets them all.
+		/// Leaves the state: its rules are deactivated, what it shows is hidden and destroyed, its services stop but
+		/// those the next state keeps (their full class names), and the injector forgets them all.
 		/// </summary>
-		private void Leave(Rule[] rules)
+		private void Leave(Rule[] rules, List<string> keep)
 		{
 			foreach (Rule rule in rules)
 			{
@@ -262,11 +262,11 @@ namespace Sticky.Utils.NodeRuntime
 				Object.Destroy(shownObject);
 			}
 			shown.Clear();
-			foreach (IScopedService service in services)
+			foreach (IScopedService service in services.FindAll(s => !keep.Contains(s.GetType().FullName)))
 			{
 				service.Stop();
+				services.Remove(service);
 			}
-			services.Clear();
 			injector.Dispose();
 		}
 
