@@ -573,6 +573,12 @@ namespace WeaveServer
             return (DateTime.UtcNow - DateTime.UnixEpoch).TotalSeconds;
         }
 
+        /// <summary>A tournament's date as a server gives it: UTC, to the millisecond.</summary>
+        private static string Date(DateTime date)
+        {
+            return date.ToString("yyyy'-'MM'-'dd'T'HH':'mm':'ss'.'fff'Z'", System.Globalization.CultureInfo.InvariantCulture);
+        }
+
         private List<(User user, int value, DateTime time)> Submissions(string table)
         {
             if (!leaderboards.ContainsKey(table))
@@ -648,9 +654,9 @@ namespace WeaveServer
             var ranges = TournamentRewards.Select(r => new { type = "rank", start = r.start, end = r.end, item = r.item, quantity = r.quantity });
             return new
             {
-                id = t.id, meta = new { tournamentConfigID = t.config, objective = t.objective, slot = t.slot }, starting_at = t.start.ToString("o"), ending_at = t.end.ToString("o"),
+                id = t.id, meta = new { tournamentConfigID = t.config, objective = t.objective, slot = t.slot }, starting_at = Date(t.start), ending_at = Date(t.end),
                 capacity = -1, tournament_repeat_size = 0, tournament_repeat_type = "None", leaderboard_duration_size = 0, leaderboard_duration_type = "None", attempts = -1, ranges = ranges, vault = vault,
-                leaderboards = new[] { new { id = board, sort_order = "desc", cumulative = Cumulative(t.objective), opened_at = t.start.ToString("o"), closed_at = t.end.ToString("o"), reward_generated = rewarded.Contains(board), participants = Board(board).Count, vault = new { quantity = 0, paid = paid.ContainsKey(board) && paid[board].Contains(user) } } },
+                leaderboards = new[] { new { id = board, sort_order = "desc", cumulative = Cumulative(t.objective), opened_at = Date(t.start), closed_at = Date(t.end), reward_generated = rewarded.Contains(board), participants = Board(board).Count, vault = new { quantity = 0, paid = paid.ContainsKey(board) && paid[board].Contains(user) } } },
             };
         }
 

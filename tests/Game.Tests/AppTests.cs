@@ -108,6 +108,30 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ATournamentsRemindersAreScheduledOnceAfterALaterStartsScore()
+        {
+            // An end at a fraction of a second that a timestamp of seconds does not hold to the tick.
+            server.Tournaments[1] = ("coins", "coins", "MostCoinsDuringTourney", 1, string.Empty, 0, DateTime.UtcNow.AddHours(-1), DateTime.UtcNow.Date.AddDays(2).AddTicks(4422249));
+            Register("anna", "secret1");
+            Login();
+            Get<LocalNotificationService>().RequestNativePermission();
+            Get<NotificationScheduler>();
+            RetrieveTournaments();
+            SubmitCoins();
+            Assert.Equal(2, Reminders("coins-board"));
+
+            // The next start schedules them from the saved tournaments, then hears the server's.
+            Sticky.Utils.Services.GlobalServiceLocator.Instance.Dispose();
+            PlayerLoop.Reset();
+            Get<NotificationScheduler>();
+            Login();
+            RetrieveTournaments();
+            SubmitCoins();
+
+            Assert.Equal(2, Reminders("coins-board"));
+        }
+
+        [Fact]
         public void TheShopsAdButtonAnswersWithTheNoAdPopupAndGivesNoCoins()
         {
             string output = StartTests.RunStart("wait 0.1\nclick storeButton\nclick watchAdButton\nstate\nitem coin\nquit\n").Replace("\r", "");
@@ -165,6 +189,13 @@ namespace Game.Tests
             Get<ScoreService>().SubmitScore(leaderboard.LeaderboardID, 10, (success, error, score) => submitted = success);
             RunUntil(() => submitted != null);
             return leaderboard;
+        }
+
+        private static void SubmitCoins()
+        {
+            bool? submitted = null;
+            Get<ScoreService>().SubmitScore("coins-board", 3, (success, error, score) => submitted = success);
+            RunUntil(() => submitted != null);
         }
 
         private static int Reminders(string leaderboardID)

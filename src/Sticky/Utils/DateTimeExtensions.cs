@@ -18,9 +18,13 @@ namespace Sticky.Utils
 			get { return DateTime.UtcNow; }
 		}
 
+		/// <summary>
+		/// To the nearest millisecond, so a date of whole milliseconds (as the server gives) comes back as it was
+		/// saved: a double of seconds does not hold every tick.
+		/// </summary>
 		public static DateTime UnixTimeStampToDateTime(this double timeStamp)
 		{
-			return Epoch.AddSeconds(timeStamp);
+			return Epoch.AddMilliseconds(System.Math.Round(timeStamp * 1000d));
 		}
 
 		public static double DateTimeToUnixTimeStamp(this DateTime dateTime)
