@@ -7,8 +7,8 @@ using UnityEngine;
 namespace Game
 {
     /// <summary>
-    /// The run, scoped to the flow's game state: it counts the time played while the run goes on and is
-    /// not paused, and ends with the player's death or once its goal is celebrated. The player wears the equipped outfit
+    /// The run, scoped to the flow's game state: it counts the time played while the run goes on, is
+    /// not paused and its goal is not reached, and ends with the player's death or once its goal is celebrated. The player wears the equipped outfit
     /// (CharacterService); the camera is the one the game's screen holds. Its end moves the flow on from the game state (NextEvent on the state's channel); a run
     /// that a button quits goes back to the menu (BackEvent), one it restarts starts again (StartGameEvent).
     /// </summary>
@@ -19,7 +19,7 @@ namespace Game
         private const float GOAL_SCREEN_TIME = 2f;
 
         private readonly GlobalEvents globalEvents;
-        private float goalReachedAt;
+        private float goalScreenTime;
         private IEventDispatcher communicationChannel;
         private Player player;
         private MainCamera mainCamera;
@@ -134,7 +134,7 @@ namespace Game
                 return;
             }
             IsObjectiveReached = true;
-            goalReachedAt = TimePlayed;
+            goalScreenTime = 0f;
             globalEvents.Invoke(new GoalReachedEvent());
         }
 
@@ -158,8 +158,12 @@ namespace Game
         {
             if (IsRunning && !IsGameEnded && !IsPaused)
             {
-                TimePlayed += Time.deltaTime;
-                if (IsObjectiveReached && TimePlayed >= goalReachedAt + GOAL_SCREEN_TIME)
+                // The time played stops at the goal (a time-based objective's score); its screen then shows.
+                if (!IsObjectiveReached)
+                {
+                    TimePlayed += Time.deltaTime;
+                }
+                else if ((goalScreenTime += Time.deltaTime) >= GOAL_SCREEN_TIME)
                 {
                     EndRun(false);
                 }

@@ -1,7 +1,8 @@
 // Part of the stand-in for the game's backend server (Weave): a small HTTP server on 127.0.0.1 that
 // answers the endpoints the game's Weave client calls, in the JSON shapes the client parses, keeping
 // users, sessions, rules, scores, tournaments, achievements and their rewards, the vault, coupons,
-// friendships and the feed in memory. The client's paths are
+// friendships and the feed in memory (its tournaments, their rank rewards and its coupons come from
+// StandInData.json beside it). The client's paths are
 // "/apps/APP_ID/ENDPOINT" (any app ID is served alike) and "/ping"; "/register" stands in for the
 // registration web page (a plain form), "/avatars/NAME.png" for the avatar pictures. A request that
 // needs a user without a valid X-Session header gets 401.
@@ -101,12 +102,9 @@ namespace WeaveServer
         /// </summary>
         public readonly List<(string key, string value, int type)> Rules = ReadRules();
 
-        /// <summary>Coupon codes and the items each gives once to a user.</summary>
-        public readonly Dictionary<string, (string item, int quantity)> CouponRewards = new Dictionary<string, (string, int)>
-        {
-            { "WELCOME", ("coin", 100) },
-            { "SHIELD", ("boost2", 1) },
-        };
+        /// <summary>Coupon codes and the items each gives once to a user (StandInData.json's "coupons").</summary>
+        public readonly Dictionary<string, (string item, int quantity)> CouponRewards = ReadData("coupons").EnumerateObject()
+            .ToDictionary(c => c.Name, c => (c.Value.GetProperty("item").GetString(), c.Value.GetProperty("quantity").GetInt32()));
 
         /// <summary>
         /// The achievements: their IDs, goals and the item each rewards once reached; by default the game's own
@@ -115,22 +113,19 @@ namespace WeaveServer
         public readonly Dictionary<string, (int goal, string item, int quantity)> Achievements = GameAchievements();
 
         /// <summary>
-        /// The tournaments: ID, tournament config ID, objective, slot, and the entry fee of its one
-        /// leaderboard ("ID-board", open from start to end); by default two running for a day: the daily one, and
-        /// one without a fee whose "...DuringTourney" objective adds up the runs (its board is cumulative).
+        /// The tournaments (StandInData.json's "tournaments"): ID, the meta the client reads (tournament config ID,
+        /// objective, slot, level, and goal, seconds or enemy type where the objective takes them), the sort order and
+        /// the entry fee of its one leaderboard ("ID-board", open from start to end, given in seconds from the server's
+        /// start; "asc" ranks the lowest score, a time, first); a "...DuringTourney" objective adds up the runs (its
+        /// board is cumulative).
         /// </summary>
-        public readonly List<(string id, string config, string objective, int slot, string feeItem, int fee, DateTime start, DateTime end)> Tournaments = new List<(string, string, string, int, string, int, DateTime, DateTime)>
-        {
-            ("daily", "daily", "MostHeightSingleGame", 0, "coin", 10, DateTime.UtcNow.AddHours(-1), DateTime.UtcNow.AddDays(1)),
-            ("coins", "coins", "MostCoinsDuringTourney", 1, string.Empty, 0, DateTime.UtcNow.AddHours(-1), DateTime.UtcNow.AddDays(1)),
-        };
+        public readonly List<(string id, JsonElement meta, string sortOrder, string feeItem, int fee, DateTime start, DateTime end)> Tournaments = ReadData("tournaments").EnumerateArray()
+            .Select(t => (t.GetProperty("id").GetString(), t.GetProperty("meta"), t.GetProperty("sortOrder").GetString(), t.GetProperty("feeItem").GetString(), t.GetProperty("fee").GetInt32(),
+                DateTime.UtcNow.AddSeconds(t.GetProperty("start").GetDouble()), DateTime.UtcNow.AddSeconds(t.GetProperty("end").GetDouble()))).ToList();
 
-        /// <summary>The rank ranges of every tournament's rewards, given to its players once it has ended.</summary>
-        public readonly List<(int start, int end, string item, int quantity)> TournamentRewards = new List<(int, int, string, int)>
-        {
-            (1, 1, "coin", 100),
-            (2, 10, "coin", 25),
-        };
+        /// <summary>The rank ranges of every tournament's rewards, given to its players once it has ended (StandInData.json's "tournamentRewards").</summary>
+        public readonly List<(int start, int end, string item, int quantity)> TournamentRewards = ReadData("tournamentRewards").EnumerateArray()
+            .Select(r => (r.GetProperty("start").GetInt32(), r.GetProperty("end").GetInt32(), r.GetProperty("item").GetString(), r.GetProperty("quantity").GetInt32())).ToList();
 
         // The tournament leaderboards whose rewards were given.
         private readonly HashSet<string> rewarded = new HashSet<string>();
@@ -151,6 +146,15 @@ namespace WeaveServer
             using (JsonDocument rules = JsonDocument.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "WeaveRules.json"))))
             {
                 return rules.RootElement.GetProperty("data").EnumerateArray().Select(r => (r.GetProperty("key").GetString(), r.GetProperty("value").GetString(), r.GetProperty("type").GetInt32())).ToList();
+            }
+        }
+
+        /// <summary>This part of the server's data (StandInData.json, beside the server).</summary>
+        private static JsonElement ReadData(string name)
+        {
+            using (JsonDocument data = JsonDocument.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "StandInData.json"))))
+            {
+                return data.RootElement.GetProperty(name).Clone();
             }
         }
 
@@ -463,7 +467,7 @@ namespace WeaveServer
                 return (401, Error("not logged in"));
             }
             Submissions(table).Add((user, int.Parse(value), DateTime.UtcNow));
-            return (200, new { data = Ranked(Board(table)).First(row => row.user == user).json });
+            return (200, new { data = Ranked(Board(table), table).First(row => row.user == user).json });
         }
 
         private (int, object) Scores(string table, NameValueCollection query, User user, DateTime from, DateTime to)
@@ -474,7 +478,7 @@ namespace WeaveServer
                 // Friends only: the user and those whose friendship the user has.
                 board = board.Where(pair => pair.Key == user || friendships.Any(f => f.Status == "accepted" && (f.Sender == user && f.Recipient == pair.Key || f.Recipient == user && f.Sender == pair.Key))).ToDictionary(pair => pair.Key, pair => pair.Value);
             }
-            var ranked = Ranked(board).ToList();
+            var ranked = Ranked(board, table).ToList();
             IEnumerable<(User user, object json)> rows;
             if (query["range"] != null)
             {
@@ -585,14 +589,19 @@ namespace WeaveServer
         /// <summary>Each user's score from the submissions between from and to: their sum on an increment or cumulative board, else the best.</summary>
         private Dictionary<User, int> Board(string table, DateTime? from = null, DateTime? to = null)
         {
-            bool sum = IncrementBoards.Contains(table) || Tournaments.Any(t => t.id + "-board" == table && Cumulative(t.objective));
+            bool sum = IncrementBoards.Contains(table) || Tournaments.Any(t => t.id + "-board" == table && Cumulative(t.meta));
             return Submissions(table).Where(s => s.time >= (from ?? DateTime.MinValue) && s.time <= (to ?? DateTime.MaxValue)).GroupBy(s => s.user)
-                .ToDictionary(g => g.Key, g => sum ? g.Sum(s => s.value) : g.Max(s => s.value));
+                .ToDictionary(g => g.Key, g => sum ? g.Sum(s => s.value) : Ascending(table) ? g.Min(s => s.value) : g.Max(s => s.value));
         }
 
-        private static bool Cumulative(string objective)
+        private bool Ascending(string table)
         {
-            return objective.EndsWith("DuringTourney");
+            return Tournaments.Any(t => t.id + "-board" == table && t.sortOrder == "asc");
+        }
+
+        private static bool Cumulative(JsonElement meta)
+        {
+            return meta.GetProperty("objective").GetString().EndsWith("DuringTourney");
         }
 
         /// <summary>A time the client sends as seconds since 1970, or the default when it sends none.</summary>
@@ -607,7 +616,7 @@ namespace WeaveServer
             foreach (var t in Tournaments.Where(t => t.end < DateTime.UtcNow && rewarded.Add(t.id + "-board")))
             {
                 int rank = 0;
-                foreach (var (user, json) in Ranked(Board(t.id + "-board")))
+                foreach (var (user, json) in Ranked(Board(t.id + "-board"), t.id + "-board"))
                 {
                     rank++;
                     foreach (var range in TournamentRewards.Where(r => r.start <= rank && rank <= r.end))
@@ -636,21 +645,21 @@ namespace WeaveServer
             return achievements;
         }
 
-        private static IEnumerable<(User user, object json)> Ranked(Dictionary<User, int> board)
+        private IEnumerable<(User user, object json)> Ranked(Dictionary<User, int> board, string table)
         {
-            return board.OrderByDescending(pair => pair.Value).ThenBy(pair => pair.Key.Id).Select((pair, i) => (pair.Key, (object)new { rank = i + 1, score = pair.Value, user = Json(pair.Key) }));
+            return board.OrderBy(pair => Ascending(table) ? pair.Value : -pair.Value).ThenBy(pair => pair.Key.Id).Select((pair, i) => (pair.Key, (object)new { rank = i + 1, score = pair.Value, user = Json(pair.Key) }));
         }
 
-        private object Json((string id, string config, string objective, int slot, string feeItem, int fee, DateTime start, DateTime end) t, User user)
+        private object Json((string id, JsonElement meta, string sortOrder, string feeItem, int fee, DateTime start, DateTime end) t, User user)
         {
             string board = t.id + "-board";
             var vault = new { item = t.feeItem, entry_fee = t.fee, entry_deposit = 0, ranges = new object[0] };
             var ranges = TournamentRewards.Select(r => new { type = "rank", start = r.start, end = r.end, item = r.item, quantity = r.quantity });
             return new
             {
-                id = t.id, meta = new { tournamentConfigID = t.config, objective = t.objective, slot = t.slot }, starting_at = t.start.ToString("o"), ending_at = t.end.ToString("o"),
+                id = t.id, meta = t.meta, starting_at = t.start.ToString("o"), ending_at = t.end.ToString("o"),
                 capacity = -1, tournament_repeat_size = 0, tournament_repeat_type = "None", leaderboard_duration_size = 0, leaderboard_duration_type = "None", attempts = -1, ranges = ranges, vault = vault,
-                leaderboards = new[] { new { id = board, sort_order = "desc", cumulative = Cumulative(t.objective), opened_at = t.start.ToString("o"), closed_at = t.end.ToString("o"), reward_generated = rewarded.Contains(board), participants = Board(board).Count, vault = new { quantity = 0, paid = paid.ContainsKey(board) && paid[board].Contains(user) } } },
+                leaderboards = new[] { new { id = board, sort_order = t.sortOrder, cumulative = Cumulative(t.meta), opened_at = t.start.ToString("o"), closed_at = t.end.ToString("o"), reward_generated = rewarded.Contains(board), participants = Board(board).Count, vault = new { quantity = 0, paid = paid.ContainsKey(board) && paid[board].Contains(user) } } },
             };
         }
 

@@ -2,10 +2,15 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Sticky.Utils;
+using Sticky.Utils.Flow;
+using Sticky.Utils.NodeCore;
+using Sticky.Utils.NodeRuntime;
 using Sticky.Utils.Score;
 using Sticky.Utils.Tracking;
 using Sticky.Utils.Weave;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
 
 namespace Game.Tests
@@ -63,6 +68,61 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ReachingAJoinedTournamentsGoalShowsTheGoalScreenAndEndsTheRunWithoutADeathWithItsTimeOnTheBoard()
+        {
+            Login("anna", "secret1");
+            Get<InventoryService>().AttemptAddItemQuantity("coin", 10, new ItemGainData("TEST"));
+            LayerActivator game = JoinFromTheTournamentsScreen("fastestCoins");
+            var ended = new List<GameEndedEvent>();
+            Get<GlobalEvents>().Subscribe<GameEndedEvent>(ended.Add);
+            float reachedAt = -1f;
+            Get<GlobalEvents>().Subscribe<GoalReachedEvent>(e => reachedAt = Get<GameService>().TimePlayed);
+            int before = submissions;
+
+            // The tournament's goal: three coins, a second into the run.
+            RunSeconds(1f);
+            for (int i = 0; i < 3; i++)
+            {
+                Physics2D.Contact(Player.PlayerInstance.GetComponent<Collider2D>(), Get<CoinPoolService>().GetCoin().GetComponent<Collider2D>(), "Enter");
+            }
+            RunSeconds(1.2f);
+            Assert.Equal("Tournament complete!", GameObject.Find("goalReached").GetComponent<Text>().text);
+            RunSeconds(1f);
+
+            Assert.Equal("Result", game.CurrentState.Name);
+            Assert.False(Assert.Single(ended).PlayerDied);
+            RunUntil(() => submissions > before);
+            Assert.Equal(Mathf.RoundToInt(reachedAt * 1000f), GetScores("fastestCoins-board").UserScore.Score);
+        }
+
+        [Fact]
+        public void AJoinedTournamentsTimeLimitEndsTheRunAtTheLimitWithItsKillsOnTheBoard()
+        {
+            Login("anna", "secret1");
+            Get<InventoryService>().AttemptAddItemQuantity("coin", 10, new ItemGainData("TEST"));
+            LayerActivator game = JoinFromTheTournamentsScreen("mostKills");
+            var ended = new List<GameEndedEvent>();
+            Get<GlobalEvents>().Subscribe<GameEndedEvent>(ended.Add);
+            int before = submissions;
+            // A bird placed apart from the player, stomped.
+            Player player = Player.PlayerInstance;
+            GameObject bird = UnityEngine.Object.Instantiate(Get<EnemyLibrary>().GetPrefab(EnemyType.BIRD), player.transform.position + Vector3.up * 3f, Quaternion.identity);
+            PlayerLoop.RunFrame();
+            Physics2D.Contact(player.GetComponent<Collider2D>(), bird.transform.Find("Foot").GetComponent<Collider2D>(), "Enter");
+
+            // The tournament's limit: 20 seconds.
+            RunSeconds(19f);
+            Assert.Equal("Game", game.CurrentState.Name);
+            RunSeconds(4f);
+
+            Assert.Equal("Result", game.CurrentState.Name);
+            Assert.False(Assert.Single(ended).PlayerDied);
+            Assert.InRange(Get<GameService>().TimePlayed, 20f, 20f + 2 * PlayerLoop.FrameTime);
+            RunUntil(() => submissions > before);
+            Assert.Equal(1, GetScores("mostKills-board").UserScore.Score);
+        }
+
+        [Fact]
         public void BothPlayersRunsAddUpAndRankOnTheCoinTournamentsBoard()
         {
             Login("anna", "secret1");
@@ -82,7 +142,7 @@ namespace Game.Tests
         [Fact]
         public void ARunSubmitsToATournamentWithAFeeOnlyOnceItIsJoined()
         {
-            server.Tournaments[1] = ("coins", "coins", "MostCoinsDuringTourney", 1, "coin", 1, DateTime.UtcNow.AddHours(-1), DateTime.UtcNow.AddDays(1));
+            server.Tournaments[1] = server.Tournaments[1] with { feeItem = "coin", fee = 1 };
             Login("anna", "secret1");
             Get<InventoryService>().AttemptAddItemQuantity("coin", 1, new ItemGainData("TEST"));
             Tournament coins = RetrieveTournaments().First(t => t.ID == "coins");
@@ -120,7 +180,7 @@ namespace Game.Tests
         [Fact]
         public void AnEndedTournamentShowsTheCompletedPopupOnTheMenuAndItsRankRewardIsClaimed()
         {
-            server.Tournaments[1] = ("coins", "coins", "MostCoinsDuringTourney", 1, string.Empty, 0, DateTime.UtcNow.AddHours(-1), DateTime.UtcNow.AddSeconds(1.5));
+            server.Tournaments[1] = server.Tournaments[1] with { end = DateTime.UtcNow.AddSeconds(1.5) };
             Login("anna", "secret1");
             RetrieveTournaments();
             PlayRun(3);
@@ -132,6 +192,27 @@ namespace Game.Tests
             Assert.Contains("Startup: MainMenu\nTournamentCompleted: TournamentCompleted\n", output);
             Assert.Contains("tournamentTitle: Coin tournament\nrankText: 1\nplayerName: anna\nscore: 3\nquantity: 100\n", output);
             Assert.Contains("coin: 100\n", output);
+        }
+
+        /// <summary>Starts the flow as the program does and joins this tournament from its entry on the tournaments screen; the flow's layer, in the run.</summary>
+        private static LayerActivator JoinFromTheTournamentsScreen(string tournamentID)
+        {
+            LayerActivator game = new GameObject("FlowLayerStack").AddComponent<FlowLayerStack>().Activator
+                .PushStateMachine(Resources.Load<StateMachineData>("Flow/Startup"), true, true, true);
+            RunUntil(() => game.CurrentState.Name == "MainMenu");
+            RetrieveTournaments();
+            HostPointer.Click(GameObject.Find("tournamentsButton"));
+            RunUntil(() => UnityEngine.Object.FindObjectsOfType<TournamentOverviewEntryV4>().Any(e => e.Tournament.ID == tournamentID));
+            HostPointer.Click(UnityEngine.Object.FindObjectsOfType<TournamentOverviewEntryV4>().First(e => e.Tournament.ID == tournamentID).GetComponentInChildren<StickyButton>().gameObject);
+            PlayerLoop.RunFrame();
+            HostPointer.Click(GameObject.Find("joinButton"));
+            RunUntil(() => game.CurrentState.Name == "Game");
+            return game;
+        }
+
+        private static void RunSeconds(float seconds)
+        {
+            PlayerLoop.RunFrames(Mathf.CeilToInt(seconds / PlayerLoop.FrameTime));
         }
 
         /// <summary>A run that picks up this many coins, its end submitting them as the Game state does.</summary>

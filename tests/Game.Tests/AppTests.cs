@@ -77,7 +77,7 @@ namespace Game.Tests
         {
             // The tournaments of the last day come to the client, so it hears that the ended one's rewards are given.
             server.Rules.Add(("TournamentReceiveAmountOfDaysFrom", "1", 1));
-            server.Tournaments[1] = ("coins", "coins", "MostCoinsDuringTourney", 1, string.Empty, 0, DateTime.UtcNow.AddHours(-1), DateTime.UtcNow.AddSeconds(1.5));
+            server.Tournaments[1] = server.Tournaments[1] with { end = DateTime.UtcNow.AddSeconds(1.5) };
             Register("anna", "secret1");
             Login();
             bool? rules = null;

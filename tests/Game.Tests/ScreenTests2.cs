@@ -9,7 +9,7 @@ namespace Game.Tests
         {
             string output = StartTests.RunStart("wait 1\nclick skipButton\nclick tournamentsButton\nwait 0.1\ntexts\nclick backButton\nstate\nquit\n").Replace("\r", "");
 
-            Assert.Contains("activeToggle: Active (2)\n", output);
+            Assert.Contains("activeToggle: Active (11)\n", output);
             Assert.Contains("title: Daily tournament\nobjective: Climb the highest in one run\n", output);
             Assert.Contains("> state\nStartup: MainMenu\n", output);
         }
