@@ -111,7 +111,7 @@ namespace Game.Tests
         public void ATournamentsRemindersAreScheduledOnceAfterALaterStartsScore()
         {
             // An end at a fraction of a second that a timestamp of seconds does not hold to the tick.
-            server.Tournaments[1] = ("coins", "coins", "MostCoinsDuringTourney", 1, string.Empty, 0, DateTime.UtcNow.AddHours(-1), DateTime.UtcNow.Date.AddDays(2).AddTicks(4422249));
+            server.Tournaments[1] = server.Tournaments[1] with { end = DateTime.UtcNow.Date.AddDays(2).AddTicks(4422249) };
             Register("anna", "secret1");
             Login();
             Get<LocalNotificationService>().RequestNativePermission();
