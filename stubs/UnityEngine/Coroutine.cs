@@ -53,6 +53,11 @@ namespace UnityEngine
                     Stop();
                     return;
                 }
+                // Stopped during its own step (its object deactivated), it ends there, as in Unity.
+                if (Done)
+                {
+                    return;
+                }
                 if (!moved)
                 {
                     stack.Pop();

@@ -123,5 +123,24 @@ namespace Game.Tests
             Assert.Same(Player.PlayerInstance, Get<GameService>().Player);
             Assert.Equal(1f, Get<StatLogger>().GetStat("player02", "ItemsWorn"));
         }
+
+        [Fact]
+        public void TheDressingRoomsBackAfterPreviewingAnUnownedOutfitReturnsToTheMenuInTheWornOutfit()
+        {
+            PlayerPrefs.SetInt(SkipIntroRule.SKIP_INTRO_KEY, 1);
+            LayerActivator startup = new GameObject("FlowLayerStack").AddComponent<FlowLayerStack>().Activator
+                .PushStateMachine(Resources.Load<StateMachineData>("Flow/Startup"), true, true, true);
+            PlayerLoop.RunFrames(10);
+            HostPointer.Click(GameObject.Find("customizationButton"));
+            PlayerLoop.RunFrame();
+            CustomizationViewItemEntryV4 outfit = Object.FindObjectsOfType<CustomizationViewItemEntryV4>().First(e => e.ItemType == "player02");
+            HostPointer.Click(outfit.transform.Find("button").gameObject);
+            PlayerLoop.RunFrame();
+            HostPointer.Click(GameObject.Find("backButton"));
+            PlayerLoop.RunFrames(90);
+
+            Assert.Equal("MainMenu", startup.CurrentState.Name);
+            Assert.Equal("player01", Get<EquipmentService>().GetEquippedEquipment(CategoryType.CHARACTER)[0].ItemType);
+        }
     }
 }
