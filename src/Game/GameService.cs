@@ -89,6 +89,11 @@ namespace Game
         public override void Stop()
         {
             globalEvents.Unsubscribe<GameEndedEvent>(OnGameEndedEvent);
+            // The run's boosts end with it: its player, destroyed at the frame's end, would end them after a replay's player is spawned.
+            foreach (Boost boost in GlobalServiceLocator.Instance.Get<BoostConfigService>().Boosts)
+            {
+                GlobalServiceLocator.Instance.Get<BoostService>().DeactivateBoost(boost.BoostConfig.BoostType);
+            }
             GlobalServiceLocator.Instance.Get<CharacterService>().Stop();
             base.Stop();
         }

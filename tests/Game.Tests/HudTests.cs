@@ -78,6 +78,19 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AReplayDuringARocketStartsAtHeightZeroAndStaysThereWithoutATap()
+        {
+            PlayerPrefs.SetInt(SkipIntroRule.SKIP_INTRO_KEY, 1);
+            Get<InventoryService>().AttemptAddItemQuantity("boost1", 1, new Sticky.Utils.Weave.ItemGainData("TEST"));
+
+            string output = StartTests.RunStart("wait 0.1\nclick playButton\nwait 0.2\nclick BoostItem(Clone)\nwait 0.5\nclick pauseButton\nclick replayButton\nwait 1.5\n"
+                + "stat SessionScoreType Height_Reachted\nquit\n").Replace("\r", "");
+
+            Assert.Contains("Height_Reachted of type SessionScoreType: 0\n", output);
+            Assert.Equal(-3.4f, Player.PlayerInstance.transform.position.y, 0.1f);
+        }
+
+        [Fact]
         public void TheCoinBarsStoreButtonOpensTheStorePopupOverTheRun()
         {
             StartRun();
