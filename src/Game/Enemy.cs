@@ -52,6 +52,8 @@ namespace Game {
 		protected bool hasStopped;
 
 		private float turnTimeLeft;
+		private BoostService boostService;
+		private BoostEffect coinBubbleEffect;
 
 		public EnemyType EnemyType {
 			get { return enemyType; }
@@ -64,6 +66,12 @@ namespace Game {
 		protected virtual void Start() {
 			rigidBody = GetComponent<Rigidbody2D>();
 			ApplyDirection();
+			boostService = GlobalServiceLocator.Instance.Get<BoostService>();
+			boostService.BoostActivatedEvent += HandleNewBoost;
+			boostService.BoostDeactivatedEvent += HandleBoostEnd;
+			if (boostService.IsBoostActive(BoostType.COIN_BUBBLE)) {
+				HandleNewBoost(BoostType.COIN_BUBBLE, 0f);
+			}
 		}
 
 		protected virtual void Update() {
@@ -96,6 +104,28 @@ namespace Game {
 		}
 
 		protected virtual void OnDestroy() {
+			if (boostService != null) {
+				boostService.BoostActivatedEvent -= HandleNewBoost;
+				boostService.BoostDeactivatedEvent -= HandleBoostEnd;
+			}
+		}
+
+		/// <summary>
+		/// While the coin bubble is on, its effect is bound to this enemy, so its death sprays boost coins.
+		/// </summary>
+		private void HandleNewBoost(BoostType type, float duration) {
+			if (type == BoostType.COIN_BUBBLE) {
+				GameObject effectPrefab = GlobalServiceLocator.Instance.Get<BoostConfigService>().GetBoostWithBoostType(type).BoostConfig.PlayerFeedbackPrefab;
+				coinBubbleEffect = Instantiate(effectPrefab, transform, false).GetComponent<BoostEffect>();
+				coinBubbleEffect.Initialize(this, duration);
+			}
+		}
+
+		private void HandleBoostEnd(BoostType type) {
+			if (type == BoostType.COIN_BUBBLE && coinBubbleEffect != null) {
+				coinBubbleEffect.EndBoost();
+				coinBubbleEffect = null;
+			}
 		}
 
 		/// <summary>

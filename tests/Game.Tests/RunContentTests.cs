@@ -94,6 +94,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnEnemyKilledUnderTheCoinBubbleSpraysBoostCoinsThatArePickedUpIntoTheInventory()
+        {
+            Player player = StartRun();
+            // Far to the side, so that only the coin the test tells of reaches the player.
+            GameObject bird = Enemy(EnemyType.BIRD, player.transform.position + Vector3.right * 20f);
+            Get<BoostService>().AttemptActivateBoost(BoostType.COIN_BUBBLE);
+            int coins = Get<InventoryService>().GetItemQuantity("coin");
+
+            Physics2D.Contact(player.GetComponent<Collider2D>(), bird.transform.Find("Foot").GetComponent<Collider2D>(), "Enter");
+            PlayerLoop.RunFrame();
+            BoostCoin[] sprayed = Object.FindObjectsOfType<BoostCoin>();
+            Assert.Equal(15, sprayed.Length);
+            RunSeconds(0.3f);
+            Touch(player, sprayed[0]);
+            RunSeconds(1.5f);
+
+            Assert.Equal(coins + 1, Get<InventoryService>().GetItemQuantity("coin"));
+        }
+
+        [Fact]
         public void AShieldAbsorbsOneSideHitAndEndsThere()
         {
             Player player = StartRun();
