@@ -28,6 +28,7 @@ namespace Start
         private static int busyUntilFrame;
         private static FlowLayerStack flowLayerStack;
         private static string sceneLoaded;
+        private static MainThreadService mainThread;
 
         public static int Main(string[] args)
         {
@@ -43,31 +44,6 @@ namespace Start
             quit = false;
             busyUntilFrame = 0;
             Console.SetOut(output);
-            var mainThread = GlobalServiceLocator.Instance.Get<MainThreadService>();
-            // The first scene asks for the service that brings the game up to date with Weave on a login or
-            // when it finds the server (rules, rewards, achievements, the feed); nothing else asks for it.
-            GlobalServiceLocator.Instance.Get<UpdateStateOnLoginOrGoOnlineService>();
-            // It also asks for the services that follow the game from its start: the achievements a run or a
-            // login moves, and the offline best score that moves to the default tournament once it is known.
-            GlobalServiceLocator.Instance.Get<AchievementTrackerService>();
-            GlobalServiceLocator.Instance.Get<MigrateLocalDefaultScoreToTourney>();
-            // It also asks for the service that puts the items of a claimed reward popup into the inventory.
-            GlobalServiceLocator.Instance.Get<RewardHandlerService>();
-            // It also asks for the services that bring the kisses (and the levels they give) and the achievements'
-            // gear rewards back from Weave.
-            GlobalServiceLocator.Instance.Get<RestoreGameKissesService>();
-            GlobalServiceLocator.Instance.Get<RestoreAchievementRewardsService>();
-            // It asks for the services that play the interface sounds, keep the reminders in step and count
-            // the time played.
-            GlobalServiceLocator.Instance.Get<Sticky.Utils.Audio.UIAudioService>();
-            GlobalServiceLocator.Instance.Get<NotificationScheduler>();
-            GlobalServiceLocator.Instance.Get<TotalTimePlayedTrackerService>();
-            // The game pings the Weave server as it comes up, so a server found brings its rules (through that service).
-            GlobalServiceLocator.Instance.Get<Sticky.Utils.Server.IPingServer>().Ping();
-            // It also asks for the trackers that post the player's moments (friends, achievements, a
-            // first game, a level up) to the feed.
-            GlobalServiceLocator.Instance.Get<WeaveUI.WeaveSocialPostTrackerService>();
-            GlobalServiceLocator.Instance.Get<GameSocialPostTrackerService>();
             // A scene the game loads is a prefab the host builds (Scenes/NAME); the main one is the first scene.
             UnityEngine.SceneManagement.SceneManager.SceneBuilder = BuildScene;
             BuildScene("Main");
@@ -125,7 +101,7 @@ namespace Start
         }
 
         /// <summary>
-        /// Builds the scene of this name: the first scene ("Main") holds the flow's layer stack, which starts the first
+        /// Builds the scene of this name: the first scene ("Main") asks for the services it would and holds the flow's layer stack, which starts the first
         /// state machine; another is the prefab Scenes/NAME, whose own layer stack (if it has one) the commands use.
         /// </summary>
         private static void BuildScene(string sceneName)
@@ -133,6 +109,33 @@ namespace Start
             sceneLoaded = sceneName;
             if (sceneName == "Main")
             {
+                // The commands go to the main thread through the scene's MainThreadService (built afresh when a user's
+                // data is switched and the app restarts).
+                mainThread = GlobalServiceLocator.Instance.Get<MainThreadService>();
+                // The first scene asks for the service that brings the game up to date with Weave on a login or
+                // when it finds the server (rules, rewards, achievements, the feed); nothing else asks for it.
+                GlobalServiceLocator.Instance.Get<UpdateStateOnLoginOrGoOnlineService>();
+                // It also asks for the services that follow the game from its start: the achievements a run or a
+                // login moves, and the offline best score that moves to the default tournament once it is known.
+                GlobalServiceLocator.Instance.Get<AchievementTrackerService>();
+                GlobalServiceLocator.Instance.Get<MigrateLocalDefaultScoreToTourney>();
+                // It also asks for the service that puts the items of a claimed reward popup into the inventory.
+                GlobalServiceLocator.Instance.Get<RewardHandlerService>();
+                // It also asks for the services that bring the kisses (and the levels they give) and the achievements'
+                // gear rewards back from Weave.
+                GlobalServiceLocator.Instance.Get<RestoreGameKissesService>();
+                GlobalServiceLocator.Instance.Get<RestoreAchievementRewardsService>();
+                // It asks for the services that play the interface sounds, keep the reminders in step and count
+                // the time played.
+                GlobalServiceLocator.Instance.Get<Sticky.Utils.Audio.UIAudioService>();
+                GlobalServiceLocator.Instance.Get<NotificationScheduler>();
+                GlobalServiceLocator.Instance.Get<TotalTimePlayedTrackerService>();
+                // The game pings the Weave server as it comes up, so a server found brings its rules (through that service).
+                GlobalServiceLocator.Instance.Get<Sticky.Utils.Server.IPingServer>().Ping();
+                // It also asks for the trackers that post the player's moments (friends, achievements, a
+                // first game, a level up) to the feed.
+                GlobalServiceLocator.Instance.Get<WeaveUI.WeaveSocialPostTrackerService>();
+                GlobalServiceLocator.Instance.Get<GameSocialPostTrackerService>();
                 flowLayerStack = new GameObject("FlowLayerStack").AddComponent<FlowLayerStack>();
                 flowLayerStack.Activator.PushStateMachine(Resources.Load<StateMachineData>("Flow/Startup"), true, true, true);
                 return;

@@ -38,12 +38,12 @@ namespace Game.Tests
             manager.SwitchDataID("guest" + Run, false, out isNew);
             manager.GetDataPacket("coins").Set("amount", 5);
 
-            // A new user keeps the guest's data when asked to; another new user starts empty.
+            // A new user keeps the guest's data when asked to; another new user starts empty, read afresh (not new data to keep).
             manager.SwitchDataID("ann" + Run, true, out isNew);
             Assert.True(isNew);
             Assert.Equal(5, manager.GetDataPacket("coins").GetInt("amount"));
             manager.SwitchDataID("bob" + Run, false, out isNew);
-            Assert.True(isNew);
+            Assert.False(isNew);
             Assert.False(manager.GetDataPacket("coins").ContainsKey("amount"));
             manager.GetDataPacket("coins").Set("amount", 9);
             manager.Save((System.Collections.Generic.List<DataPacket>)null);

@@ -69,13 +69,14 @@ namespace Sticky.Utils.Data
 		}
 
 		/// <summary>
-		/// Makes newDataID the current data. isNewData tells whether nothing was saved under it yet; then,
-		/// with keepCurrentData, the packets in use become its data. Otherwise packets are read afresh
-		/// from the new ID's files.
+		/// Makes newDataID the current data. With keepCurrentData and nothing saved under it yet, the
+		/// packets in use become its data (isNewData). Otherwise packets are read afresh from the new
+		/// ID's files (none for a new user, who starts empty), and the services holding the old ones
+		/// are to be built again: isNewData is false, so WeaveUserDataSwitcher restarts the app.
 		/// </summary>
 		public void SwitchDataID(string newDataID, bool keepCurrentData, out bool isNewData)
 		{
-			isNewData = !Directory.Exists(GetFolder(newDataID));
+			isNewData = keepCurrentData && !Directory.Exists(GetFolder(newDataID));
 			dataID = newDataID;
 			PlayerPrefs.SetString(DATA_ID_KEY, dataID);
 			if (isNewData && keepCurrentData)
