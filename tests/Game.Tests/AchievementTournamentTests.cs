@@ -173,11 +173,12 @@ namespace Game.Tests
         private void Login(string username, string password)
         {
             Register(username, password);
-            Get<ScoreService>().ScoreSubmittedEvent -= OnScoreSubmitted;
-            Get<ScoreService>().ScoreSubmittedEvent += OnScoreSubmitted;
             bool? loggedIn = null;
             Get<WeaveLoginService>().PerformWeaveLoginRequest(username, password, false, (success, silent, error, auth) => loggedIn = success);
-            RunUntil(() => loggedIn == true);
+            // Another user's login after the first restarts the app with his own data, logged in from its start.
+            RunUntil(() => loggedIn == true || Get<WeaveLoginService>().IsLoggedIn);
+            Get<ScoreService>().ScoreSubmittedEvent -= OnScoreSubmitted;
+            Get<ScoreService>().ScoreSubmittedEvent += OnScoreSubmitted;
         }
 
         private void OnScoreSubmitted(string leaderboardID, int score, UserScore returnScore)
