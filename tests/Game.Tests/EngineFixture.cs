@@ -23,6 +23,12 @@ namespace Game.Tests
 
         protected EngineTest()
         {
+            StartOnANewDevice();
+        }
+
+        /// <summary>A fresh start of the game on a device of its own: no services, no objects, no saved data.</summary>
+        protected static void StartOnANewDevice()
+        {
             GlobalServiceLocator.Instance.Dispose();
             PlayerLoop.Reset();
             PlayerPrefs.DeleteAll();

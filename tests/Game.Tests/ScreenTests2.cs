@@ -44,10 +44,11 @@ namespace Game.Tests
             Assert.Equal(new[] { "1 bert 12", "2 carl 8", "3 anna 5" }, rows);
         }
 
-        /// <summary>This user, registered and logged in, sends these kisses to the kiss leaderboard.</summary>
+        /// <summary>This user, registered and logged in on a device of his own, sends these kisses to the kiss leaderboard.</summary>
         private void SubmitKisses(string username, int kisses)
         {
             Register(username, "secret1");
+            StartOnANewDevice();
             bool? loggedIn = null;
             Get<WeaveLoginService>().PerformWeaveLoginRequest(username, "secret1", false, (success, silent, error, auth) => loggedIn = success);
             RunUntil(() => loggedIn == true);

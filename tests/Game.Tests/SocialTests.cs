@@ -178,13 +178,7 @@ namespace Game.Tests
         /// <summary>A fresh start of the game on a device of this user's own, logged in (not remembered).</summary>
         private void LogInAfresh(string username, string password)
         {
-            GlobalServiceLocator.Instance.Dispose();
-            PlayerLoop.Reset();
-            PlayerPrefs.DeleteAll();
-            if (Directory.Exists(Path.Combine(Application.persistentDataPath, "LocalData")))
-            {
-                Directory.Delete(Path.Combine(Application.persistentDataPath, "LocalData"), true);
-            }
+            StartOnANewDevice();
             bool? loggedIn = null;
             Get<WeaveLoginService>().PerformWeaveLoginRequest(username, password, false, (success, silent, error, auth) => loggedIn = success);
             RunUntil(() => loggedIn != null);
