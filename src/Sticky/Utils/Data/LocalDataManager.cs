@@ -79,7 +79,7 @@ namespace Sticky.Utils.Data
 			isNewData = keepCurrentData && !Directory.Exists(GetFolder(newDataID));
 			dataID = newDataID;
 			PlayerPrefs.SetString(DATA_ID_KEY, dataID);
-			if (isNewData && keepCurrentData)
+			if (isNewData)
 			{
 				Save((List<DataPacket>)null);
 			}
