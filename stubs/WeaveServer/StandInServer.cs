@@ -383,7 +383,7 @@ namespace WeaveServer
 
         /// <summary>
         /// "achievements" lists them with the user's progress; "achievements/ID/done" sets the progress and
-        /// ".../done/add" adds to it; reaching the goal gives the user the achievement's reward.
+        /// ".../done/add" adds to it, up to the goal; reaching the goal gives the user the achievement's reward.
         /// </summary>
         private (int, object) Achievement(bool post, string[] path, NameValueCollection form, User user)
         {
@@ -407,8 +407,8 @@ namespace WeaveServer
             {
                 data = Achievements.Select(a =>
                 {
-                    Reward reward = user?.Rewards.FirstOrDefault(r => r.AchievementId == a.Key);
-                    return new { id = a.Key, app_id = string.Empty, progress = user != null && user.AchievementProgress.TryGetValue(a.Key, out int p) ? p : 0, goal = a.Value.goal, reward = new { id = reward?.Id ?? -1, app_id = string.Empty, claimed = reward?.Claimed ?? false, item = a.Value.item, quantity = a.Value.quantity } };
+                    Reward reward = user.Rewards.FirstOrDefault(r => r.AchievementId == a.Key);
+                    return new { id = a.Key, app_id = string.Empty, progress = user.AchievementProgress.TryGetValue(a.Key, out int p) ? p : 0, goal = a.Value.goal, reward = new { id = reward?.Id ?? -1, app_id = string.Empty, claimed = reward?.Claimed ?? false, item = a.Value.item, quantity = a.Value.quantity } };
                 })
             });
         }
