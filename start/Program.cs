@@ -116,9 +116,11 @@ namespace Start
                 // when it finds the server (rules, rewards, achievements, the feed); nothing else asks for it.
                 GlobalServiceLocator.Instance.Get<UpdateStateOnLoginOrGoOnlineService>();
                 // It also asks for the services that follow the game from its start: the achievements a run or a
-                // login moves, and the offline best score that moves to the default tournament once it is known.
+                // login moves, the offline best score that moves to the default tournament once it is known, and
+                // the run's score, whose objective then moves to that tournament's board.
                 GlobalServiceLocator.Instance.Get<AchievementTrackerService>();
                 GlobalServiceLocator.Instance.Get<MigrateLocalDefaultScoreToTourney>();
+                GlobalServiceLocator.Instance.Get<GameScoreService>();
                 // It also asks for the service that puts the items of a claimed reward popup into the inventory.
                 GlobalServiceLocator.Instance.Get<RewardHandlerService>();
                 // It also asks for the services that bring the kisses (and the levels they give) and the achievements'
