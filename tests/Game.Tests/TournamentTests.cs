@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
+using Sticky.Utils.Score;
 using Sticky.Utils.Services;
 using Sticky.Utils.Weave;
 using UnityEngine;
@@ -50,6 +51,35 @@ namespace Game.Tests
             Assert.Equal(30, Get<TournamentHelper>().GetRemainingKissesRequiredToUnlockTourneySlot(tournament));
             Assert.False(Get<TournamentHelper>().CheckIsSlotUnlocked(tournament));
             Assert.False(Get<TournamentSlotUnlockService>().HasTournamentSlotsToUnlock);
+        }
+
+        [Fact]
+        public void ALoggedInPlayersFreeRunPastOnboardingListsTheDefaultTournamentsBoardOnItsResult()
+        {
+            Login();
+            Get<OnboardingService>().SetStep(OnboardingStep.Finish);
+
+            string output = StartTests.RunStart("wait 1\nclick skipButton\nclick playButton\nwait 0.1\ntap 540 900\nwait 5\nplay canvas IdleInScreen\nwait 2\ntexts\nquit\n").Replace("\r", "");
+
+            Assert.DoesNotContain("Exception", output);
+            Assert.Contains("objectiveText: Free play tournament\n", output);
+            Assert.Contains("rankText: 1\nplayerName: anna\nscore: 1\n", output);
+        }
+
+        [Fact]
+        public void AnOfflineBestMovesOntoTheDefaultTournamentsBoardOnceTheTournamentsAreRetrieved()
+        {
+            Login();
+            // The best of a run before the server's tournaments were known.
+            Get<ScoreService>().SubmitScore(GameScoreService.DEFAULT_LEADERBOARD_ID, 5, (success, error, score) => { });
+
+            StartTests.RunStart("wait 1\nquit\n");
+
+            using (var client = new HttpClient())
+            {
+                Assert.Contains("\"score\":5,\"user\":{\"id\":1,\"username\":\"anna\"", client.GetStringAsync(server.URL + "/apps/game/leaderboards/DefaultTournament-board/scores").Result);
+            }
+            Assert.Equal(-1, Get<ScoreService>().GetLocalScore(GameScoreService.DEFAULT_LEADERBOARD_ID));
         }
 
         private Dictionary<int, List<KeyValuePair<Tournament, TimedLeaderboardConfigData>>> RetrieveTournaments()
