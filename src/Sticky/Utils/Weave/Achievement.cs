@@ -64,11 +64,12 @@ namespace Sticky.Utils.Weave
 
 		/// <summary>
 		/// Adds value to the progress, or sets it to value; the progress stops at the goal (a lower-is-better
-		/// result is kept as it is) and a completed achievement takes no more.
+		/// result is kept as it is) and a completed achievement takes no more. Adding nothing changes nothing
+		/// (an increment of 0 would reach the server as a progress of 0).
 		/// </summary>
 		public void Add(int value, bool set, bool syncToServer)
 		{
-			if (HasBeenCompleted)
+			if (HasBeenCompleted || (!set && value == 0))
 			{
 				return;
 			}
