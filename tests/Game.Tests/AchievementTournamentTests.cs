@@ -168,14 +168,58 @@ namespace Game.Tests
             Get<AchievementTrackerService>();
 
             bool sent = false;
-            Get<AchievementService>().AchievementCompletionProcessedOnServerEvent += achievement => sent = true;
+            Get<AchievementService>().AchievementCompletionProcessedOnServerEvent += achievement => sent |= achievement.AchievementID == "firstRun";
             Get<GlobalEvents>().Invoke(new GameStartedEvent());
             Get<GlobalEvents>().Invoke(new GameStartedEvent());
             RunUntil(() => sent);
             RetrieveRewards();
 
-            Assert.Equal(new[] { "firstRun" }, completed);
+            Assert.Equal(new[] { "ConnectWithWeave", "firstRun" }, completed);
             Assert.Single(Get<IRewardService>().GetCachedUnclaimedRewards().Where(r => r.AchievementID == "firstRun"));
+        }
+
+        [Fact]
+        public void ARunsKillAndKissesAddToTheirAchievementsWhileItsHeightAndLadiesReplaceTheirs()
+        {
+            Login("anna", "secret1");
+            Get<AchievementTrackerService>();
+            AchievementService achievements = Get<AchievementService>();
+            // An earlier run's: a kill, two kisses of one lady, platform 9.
+            achievements.GetAchievement("crusher").Add(1, false, true);
+            achievements.GetAchievement("kisser").Add(2, false, true);
+            achievements.GetAchievement("charmer").Add(1, true, true);
+            achievements.GetAchievement("climber").Add(9, true, true);
+            LayerActivator game = new GameObject("FlowLayerStack").AddComponent<FlowLayerStack>().Activator
+                .PushStateMachine(Resources.Load<StateMachineData>("Flow/Startup"), true, true, true);
+            RunUntil(() => game.CurrentState.Name == "MainMenu");
+            HostPointer.Click(GameObject.Find("playButton"));
+            RunSeconds(1f);
+            Player player = Player.PlayerInstance;
+
+            // A bird stomped, a jump, a lady's two kisses and another bird's side hit.
+            Physics2D.Contact(player.GetComponent<Collider2D>(), Bird(player).transform.Find("Foot").GetComponent<Collider2D>(), "Enter");
+            Input.PressMouseButton(0, new Vector3(540f, 900f, 0f), 1);
+            RunSeconds(2.5f);
+            LadySpawner spawner = new GameObject("LadySpawner").AddComponent<LadySpawner>();
+            spawner.transform.position = player.transform.position + Vector3.right;
+            spawner.SetKissesGiven(2);
+            spawner.Spawn(0);
+            PlayerLoop.RunFrame();
+            Physics2D.Contact(player.GetComponent<Collider2D>(), spawner.GetComponentInChildren<Lady>().GetComponent<Collider2D>(), "Enter");
+            RunSeconds(3f);
+            int height = Mathf.RoundToInt(Get<StatLogger>().GetStat("Height_Reachted", "SessionScoreType"));
+            Physics2D.Contact(player.GetComponent<Collider2D>(), Bird(player).GetComponent<Collider2D>(), "Enter");
+            RunUntil(() => game.CurrentState.Name == "Result");
+            string[] moved = { "crusher", "Crush100Dragons", "kisser", "charmer", "climber" };
+            RunUntil(() => moved.All(id => achievements.Server.GetQueuedIncrementsUpdates(id) == 0));
+            AchievementServerData[] onServer = null;
+            achievements.RetrieveAchievements((success, error, progress) => onServer = progress);
+            RunUntil(() => onServer != null);
+
+            var expected = new[] { 2, 1, 4, 1, height };
+            Assert.InRange(height, 1, 8);
+            Assert.Equal(expected, moved.Select(id => achievements.GetAchievement(id).Progress));
+            Assert.Equal(expected, moved.Select(id => onServer.First(a => a.AchievementID == id).Progress));
         }
 
         [Fact]
@@ -243,6 +287,14 @@ namespace Game.Tests
             HostPointer.Click(GameObject.Find("joinButton"));
             RunUntil(() => game.CurrentState.Name == "Game");
             return game;
+        }
+
+        /// <summary>A bird placed apart from the player, so only the touches the test tells of meet it.</summary>
+        private static GameObject Bird(Player player)
+        {
+            GameObject bird = UnityEngine.Object.Instantiate(Get<EnemyLibrary>().GetPrefab(EnemyType.BIRD), player.transform.position + Vector3.up * 3f, Quaternion.identity);
+            PlayerLoop.RunFrame();
+            return bird;
         }
 
         private static void RunSeconds(float seconds)
