@@ -107,9 +107,7 @@ namespace Game.Tests
             int before = submissions;
             // A bird placed apart from the player, stomped.
             Player player = Player.PlayerInstance;
-            GameObject bird = UnityEngine.Object.Instantiate(Get<EnemyLibrary>().GetPrefab(EnemyType.BIRD), player.transform.position + Vector3.up * 3f, Quaternion.identity);
-            PlayerLoop.RunFrame();
-            Physics2D.Contact(player.GetComponent<Collider2D>(), bird.transform.Find("Foot").GetComponent<Collider2D>(), "Enter");
+            Physics2D.Contact(player.GetComponent<Collider2D>(), Bird(player).transform.Find("Foot").GetComponent<Collider2D>(), "Enter");
 
             // The tournament's limit: 20 seconds.
             RunSeconds(19f);
