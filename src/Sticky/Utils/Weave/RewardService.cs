@@ -433,15 +433,16 @@ namespace Sticky.Utils.Weave {
         }
 
         /// <summary>
-        /// Acts only on achievements whose progress has reached the goal. An entry whose items are
-        /// all claimed counts as missing here, so a completed achievement then gets a fresh entry
-        /// beside it. Matching items only have their reward ID and claimed flag updated.
+        /// Acts only on achievements whose progress has reached the goal. An entry with unclaimed
+        /// items is preferred, otherwise an existing fully claimed entry is reused rather than
+        /// added again. Matching items only have their reward ID and claimed flag updated.
         /// </summary>
         private void ProcessAchievementProgress(AchievementServerData[] progress) {
             foreach (AchievementServerData achievement in progress) {
                 if (achievement.Progress >= achievement.Goal) {
                     //check if a local reward already exists for this achievement
-                    RewardClaimData rewardData = GetCachedUnclaimedAchievementRewards(achievement.AchievementID);
+                    RewardClaimData rewardData = GetCachedUnclaimedAchievementRewards(achievement.AchievementID) ??
+                                                 GetCachedAchievementRewards(achievement.AchievementID);
                     if (rewardData == null) {
                         //if not then create and add it
                         rewardData = new RewardClaimData(achievement.Rewards, achievement.AchievementID, string.Empty,
