@@ -318,6 +318,7 @@ namespace Game
         private void SetUpAmountText(WeaveItem item)
         {
             amountTextOutline.UpdateText(achievement.Reward.Items[0].Quantity.ToString("N0"));
+            amountTextInline.UpdateText(achievement.Reward.Items[0].Quantity.ToString("N0"));
             amountTextOutline.gameObject.SetActive(true);
 
             // Only the "kiss" item type recolours the text. Other types keep the prefab colours.
