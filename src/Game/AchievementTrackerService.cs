@@ -25,8 +25,12 @@ namespace Game
         InventoryService inventoryService;
         
         ItemLibrary itemLibrary;
+        TournamentService tournamentService;
 
         Dictionary<string, int> submittedScores;        
+
+        // Leaderboards already counted through their tournament's entry fee.
+        HashSet<string> paidLeaderboardIDs = new HashSet<string>();
 
         public AchievementTrackerService(AchievementService achievementService, GlobalEvents globalEvents, WeaveLoginService loginService, StatLogger statLogger, EquipmentService equipmentService, TournamentService tournamentService, GachaponLootService scrapeGameService, ScoreService scoreService, InventoryService inventoryService, ItemLibrary itemLibrary)
         {
@@ -36,6 +40,7 @@ namespace Game
             this.scoreService = scoreService;
             this.inventoryService = inventoryService;
             this.itemLibrary = itemLibrary;
+            this.tournamentService = tournamentService;
 
             // Snapshot of local scores, used by OnScoreSubmittedEvent to spot the first submission
             // to a leaderboard.
@@ -119,6 +124,10 @@ namespace Game
 
         void OnTournamentEntryFeePaidEvent(string tournamentID)
         {
+            Tournament tournament = tournamentService.GetTournament(tournamentID);
+            if (tournament != null && tournament.ActiveOrAvailableLeaderboard != null) {
+                paidLeaderboardIDs.Add(tournament.ActiveOrAvailableLeaderboard.LeaderboardID);
+            }
             UpdateAchievementProgress("Join25Tournaments", 1);
         }
 
@@ -239,7 +248,9 @@ namespace Game
             // long as the local scores now include it.
             if (!submittedScores.ContainsKey(leaderboardID)) {
                 submittedScores = scoreService.GetAllLocalScores();
-                UpdateAchievementProgress("Join25Tournaments", 1);
+                if (!paidLeaderboardIDs.Contains(leaderboardID)) {
+                    UpdateAchievementProgress("Join25Tournaments", 1);
+                }
             }
         }
 
