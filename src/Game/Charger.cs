@@ -58,10 +58,12 @@ namespace Game {
 				return;
 			}
 
-			// During windup velocity is left alone; the windup coroutine also sets the multiplier
+			// During windup horizontal velocity is held at 0; the windup coroutine also sets the multiplier
 			// to 0.
 			if (currentState != AI_STATES.WINDUP) {
 				rigidBody.velocity = new Vector2(speed * direction * speedModifier * globalSpeedMultiplier, rigidBody.velocity.y);
+			} else {
+				rigidBody.velocity = new Vector2(0f, rigidBody.velocity.y);
 			}
 
 			bool turnedAtWall = false;
