@@ -43,6 +43,11 @@ namespace Game
             UpdateCoinAmount();
         }
 
+        protected void Update()
+        {
+            UpdateCoinAmount();
+        }
+
         private void UpdateCoinAmount()
         {
             int coinAmount = inventoryService.GetItemQuantity("coin");
