@@ -27,6 +27,8 @@ namespace Game
 
 		private int loginAttemptCounter = 0;
 
+		private Coroutine loginWaitRoutine;
+
 		protected IEnumerator Start()
 		{
 			vaultService = GlobalServiceLocator.Instance.Get<ClusterVaultService>();
@@ -57,7 +59,10 @@ namespace Game
 			// Each click restarts the attempt count from zero.
 			loginAttemptCounter = 0;
 
-			StartCoroutine(WaitForLoginAndClaim());
+			if (loginWaitRoutine != null) {
+				StopCoroutine(loginWaitRoutine);
+			}
+			loginWaitRoutine = StartCoroutine(WaitForLoginAndClaim());
 		}
 
 		private IEnumerator WaitForLoginAndClaim()
