@@ -27,7 +27,6 @@ namespace Game {
 
 			int currentClosestToTopSession = Mathf.RoundToInt(statLogger.GetStat(TrackIdConstants.HEIGHT_REACHED, TrackTypeConstants.SESSION_SCORE_TYPE));
 			if(height > currentClosestToTopSession) { // Same for SESSION_SCORE_TYPE; use for things like 'Reach highest level in X seconds, upgraded sessions'
-				statLogger.Log(TrackIdConstants.HEIGHT_REACHED, TrackTypeConstants.TOTAL_SCORE_TYPE, 1, false); // Can't get 'lifetime closest to top in a session.'
 				
 				// Record the play time at which this height was reached.
 				statLogger.Log(height.ToString(), TrackTypeConstants.SESSION_HEIGHT_REACHED_TYPE, Mathf.RoundToInt(gameService.TimePlayed), true);
