@@ -324,7 +324,7 @@ namespace Game
                     {
                         GetOwnScore(scopedVariables);
                     }
-                    else if (!scopedVariables.IsRetrievingPlayerScore)
+                    else if (!scopedVariables.IsRetrievingPlayerScore || retrieveOwnScoreOnlyAfterTopScoreSuccess)
                     {
                         if (!scopedVariables.TopScoreRetrievalFailed && !scopedVariables.PlayerScoreRetrievalFailed)
                         {
