@@ -260,9 +260,8 @@ namespace Game
 
             HideContent();
             loadingRoot.SetActive(true);
-            // Old rows are destroyed from leaderboardRoot, while ShowScores parents new rows under
-            // scoreRoot.
-            foreach (GameObject child in leaderboardRoot.GetChildren())
+            // Old rows are destroyed from scoreRoot, where ShowScores parents new rows.
+            foreach (GameObject child in scoreRoot.gameObject.GetChildren())
                 Destroy(child);
 
             ScoreService.GetScoreHandler getScoreHandler = (success, error, score) =>
