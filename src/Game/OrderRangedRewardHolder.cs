@@ -41,9 +41,9 @@ namespace Game
                     int numberOfRanksOrPlayersInReward = 1;
                     if (vaultReward.GetStartRankOrScore(participants) != vaultReward.GetEndRankOrScore(participants))
                     {
-                        // Range size is end minus start, not plus one: ranks 2 to 5 count as 3, so
-                        // 250 becomes 83 each.
-                        numberOfRanksOrPlayersInReward = vaultReward.GetEndRankOrScore(participants) - vaultReward.GetStartRankOrScore(participants);
+                        // Range size is end minus start plus one: ranks 2 to 5 count as 4, so
+                        // 250 is split four ways.
+                        numberOfRanksOrPlayersInReward = vaultReward.GetEndRankOrScore(participants) - vaultReward.GetStartRankOrScore(participants) + 1;
 
                     }
 
@@ -120,8 +120,8 @@ namespace Game
                 int end = maxrank;
                 foreach (RangedReward reward in rewards)
                 {
-                    // Ranges covering start, or beginning inside the current tier, shorten the
-                    // tier to their end.
+                    // Ranges covering start shorten the tier to their end; ranges beginning
+                    // inside the current tier cut it just before their start.
                     if (reward.GetStartRankOrScore(participants) <= start && reward.GetEndRankOrScore(participants) >= start)
                     {
                         if (reward.GetEndRankOrScore(participants) < end)
@@ -129,8 +129,7 @@ namespace Game
                     }
                     else if (reward.GetStartRankOrScore(participants) >= start && reward.GetStartRankOrScore(participants) <= end)
                     {
-                        if (reward.GetEndRankOrScore(participants) < end)
-                            end = reward.GetEndRankOrScore(participants);
+                        end = reward.GetStartRankOrScore(participants) - 1;
 
                     }
 
