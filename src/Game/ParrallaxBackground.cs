@@ -54,7 +54,7 @@ namespace Game
         {
             // Count 1 means this is the last child, so the shared parent is removed with it. An
             // element never initialized is not a child.
-            if(_parallaxTransform.childCount == 1)
+            if(_parallaxTransform != null && base.transform.parent == _parallaxTransform && _parallaxTransform.childCount == 1)
             {
                 Destroy(_parallaxTransform.gameObject);
                 _parallaxTransform = null;
