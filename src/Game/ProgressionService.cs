@@ -149,6 +149,7 @@ namespace Game
         {
             statLogger.ResetAllStatsOfType("TotalKissesReceived");
             level = 0;
+            levelUpsAvailableChecked = false;
             lastSavedProgressAmount = 0;
         }
 
