@@ -247,7 +247,10 @@ namespace Game
             // kiss rank loads once they log in.
             if(scoreService.LoginService.IsLoggedIn && onboardingService.GetCurrentStep() == OnboardingStep.Finish)
             {
-                leaderboardListView.Initialize(currentObjectiveService.CurrentObjective.AssociatedTournament.ActiveOrAvailableLeaderboard, currentObjectiveService.CurrentObjective.ObjectiveConfig.TimeIsScore, 3, 1, 0, false, false, true, false, false);
+                if(currentObjectiveService.CurrentObjective.AssociatedTournament != null)
+                {
+                    leaderboardListView.Initialize(currentObjectiveService.CurrentObjective.AssociatedTournament.ActiveOrAvailableLeaderboard, currentObjectiveService.CurrentObjective.ObjectiveConfig.TimeIsScore, 3, 1, 0, false, false, true, false, false);
+                }
             }
             else if(!scoreService.LoginService.IsLoggedIn)
             {
@@ -362,9 +365,9 @@ namespace Game
                     avatarIconService.LoadAvatar(greatestKisserAvatar, score.UserScore.User.AvatarURL);
                     greatestKisserScoreText.SetData(score.Score);
                     // Arrows compare against the rank stored before this screen opened. A smaller
-                    // rank number counts as climbing.
-                    greatestKisserDownArrow.SetActive(lastKnownKissRank > score.Rank);
-                    greatestKisserUpArrow.SetActive(lastKnownKissRank < score.Rank);
+                    // rank number, or a first rank, counts as climbing.
+                    greatestKisserDownArrow.SetActive(lastKnownKissRank != -1 && lastKnownKissRank < score.Rank);
+                    greatestKisserUpArrow.SetActive(lastKnownKissRank == -1 || lastKnownKissRank > score.Rank);
                 }
                 else
                 {
@@ -467,9 +470,9 @@ namespace Game
             // The listener comes off after the first click, so repeated taps do not start a second
             // login.
             loginButton.onClick.RemoveListener(OnLoginButtonClickedEvent);
-            // The login goes through the leaderboard list only after onboarding has finished.
-            // Before that, a click just removes the listener.
-            if(onboardingService.GetCurrentStep() == OnboardingStep.Finish)
+            // The login goes through the tournament's leaderboard list only after onboarding has
+            // finished. Before that, or without a tournament, a click just removes the listener.
+            if(onboardingService.GetCurrentStep() == OnboardingStep.Finish && currentObjectiveService.CurrentObjective.AssociatedTournament != null)
             {
                 leaderboardListView.Initialize(currentObjectiveService.CurrentObjective.AssociatedTournament.ActiveOrAvailableLeaderboard, currentObjectiveService.CurrentObjective.ObjectiveConfig.TimeIsScore, 3, 1, 0, false, false, true, false, false);
                 leaderboardListView.PerformLogin(null);
