@@ -53,6 +53,8 @@ namespace Game
 			globalEvents.Subscribe<OpenBoostBarEvent>(OnOpenBoostBarEvent);
 
 			boostService = GlobalServiceLocator.Instance.Get<BoostService>();
+			boostService.BoostActivatedEvent += OnBoostActivatedEvent;
+			boostService.BoostRefreshedEvent += OnBoostActivatedEvent;
 			// Rows are built once in Awake, so boosts gained later in the level are not listed.
 			foreach(BoostItemData boostItemData in boostService.GetAvailableBoostsForLevelFromInventory()) {
 				GameObject boostItemView = Instantiate(boostItemPrefab, listRoot);
