@@ -225,7 +225,7 @@ namespace Game
             scoreService.GetScores(Leaderboard.LeaderboardID, (success, error, score) => {
                 // The callback can arrive after this row is destroyed; Unity's overloaded bool
                 // check on the destroyed object stops the UI work here.
-                if (!gameObject)
+                if (!this)
                 {
                     return;
                 }
