@@ -193,8 +193,8 @@ namespace Game
 				}
 				if (success)
 				{
-					// Multi-run objectives stay on this screen after joining and only hide the
-					// join button.
+					// Multi-run objectives stay on this screen after joining, hide the join
+					// button and allow leaving again.
 					if (objective.IsSingleRunObjective)
 					{
 						communicationChannel.Invoke(new StartGameEvent());
@@ -202,6 +202,7 @@ namespace Game
 					else
 					{
 						joinButtonElement.gameObject.SetActive(false);
+						backButton.interactable = true;
 					}
 				}
 				else
