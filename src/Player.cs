@@ -423,7 +423,6 @@ public class Player : MonoBehaviour
         if (gameService.IsRunning && isPlaying) {
             if (collision.gameObject.CompareTag("Water")) {
                 Die(EnemyType.WATER);
-                PlayerHitEvent(this, EnemyType.WATER, true);
             }
 
             if (collision.gameObject.CompareTag("EnemyCar")) {
