@@ -126,9 +126,10 @@ public class AdMobBannerAdProvider : IBannerProvider
 		}
 		GoogleMobileAds.Api.AdRequest request = CreateRequest();
 		bannerAd.LoadAd(request, delegate (bool success, string error) {
-			// The ContainsKey check keeps a banner that HideBanner has already removed and
-			// destroyed from being removed and destroyed twice.
-			if (!success && loadedBanners.ContainsKey(bannerID))
+			// The ContainsKey check keeps a banner that HideBanner has already removed and destroyed
+			// from being removed and destroyed twice; the same-adapter check keeps a newer banner for
+			// the same slot.
+			if (!success && loadedBanners.ContainsKey(bannerID) && loadedBanners[bannerID] == bannerAd)
 			{
 				loadedBanners.Remove(bannerID);
 				bannerAd.Destroy();
