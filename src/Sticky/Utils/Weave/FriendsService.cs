@@ -185,7 +185,7 @@ namespace Sticky.Utils.Weave
 				{
 					// Counts are only adjusted for users whose count is already cached. An unknown
 					// count stays unknown rather than starting from zero.
-					if (this.numFriendsPerUser.ContainsKey(this.weaveUserService.GetCachedUser(userID)))
+					if (this.weaveUserService.GetCachedUser(userID) != null && this.numFriendsPerUser.ContainsKey(this.weaveUserService.GetCachedUser(userID)))
 					{
 						this.numFriendsPerUser[this.weaveUserService.GetCachedUser(userID)]++;
 					}
@@ -241,7 +241,7 @@ namespace Sticky.Utils.Weave
 			FriendRequestHandler requestCallback = delegate(bool success, IUser user, RequestError error) {
 				if (success)
 				{
-					if (this.numFriendsPerUser.ContainsKey(this.weaveUserService.GetCachedUser(userID)))
+					if (this.weaveUserService.GetCachedUser(userID) != null && this.numFriendsPerUser.ContainsKey(this.weaveUserService.GetCachedUser(userID)))
 					{
 						this.numFriendsPerUser[this.weaveUserService.GetCachedUser(userID)]--;
 					}
@@ -263,9 +263,9 @@ namespace Sticky.Utils.Weave
 				if (success)
 				{
 					// The counts drop only if the cached user was a friend before blocking,
-					// because blocking also ends the friendship. GetCachedUser is dereferenced
-					// without a check, so a user who is not cached would throw here.
-					if (this.weaveUserService.GetCachedUser(userID).IsFriend == UserBoolValue.TRUE)
+					// because blocking also ends the friendship. A user who is not cached is
+					// skipped here.
+					if (this.weaveUserService.GetCachedUser(userID) != null && this.weaveUserService.GetCachedUser(userID).IsFriend == UserBoolValue.TRUE)
 					{
 						if (this.numFriendsPerUser.ContainsKey(this.weaveUserService.GetCachedUser(userID)))
 						{
@@ -532,10 +532,12 @@ namespace Sticky.Utils.Weave
 			}
 
 			// Every cached user is marked not blocked before parsing, so only users that appear in
-			// a BLOCKED request in this response end up blocked. The reset runs even when the
-			// filter leaves out BLOCKED, which clears block flags that this response cannot
-			// restore.
-			this.ResetAllUserBlockedStatus();
+			// a BLOCKED request in this response end up blocked. The reset runs only when the
+			// filter is empty or includes BLOCKED, so the response can restore the flags.
+			if (statusFilter.Count == 0 || statusFilter.Contains(FriendRequestStatus.BLOCKED))
+			{
+				this.ResetAllUserBlockedStatus();
+			}
 
 			List<FriendRequest> friendRequests = new List<FriendRequest>();
 			foreach (DataContainer friendRequestDataContainer in friendRequestDataContainers)
