@@ -129,6 +129,7 @@ namespace Sticky.Utils.Weave
 			this.entryFeeQuantity = timedLeaderboardConfigData.EntryFeeQuantity;
 			this.entryFeePaid = timedLeaderboardConfigData.EntryFeePaid;
 			this.participants = timedLeaderboardConfigData.participants;
+			this.sortedAggregatedRewardsIncludingVaultRewardsParticipants = int.MinValue;
 			this.unsortedRangedRewards = timedLeaderboardConfigData.UnsortedRangedRewards;
 			this.vault = timedLeaderboardConfigData.Vault;
 		}
