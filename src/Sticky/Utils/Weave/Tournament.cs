@@ -421,6 +421,7 @@ namespace Sticky.Utils.Weave
             }
 
             this.leaderboards = newLeaderboards.ToArray();
+            _availableLeaderboard = null;
 
             // Sort available leaderboards by start date (this is not required, but it's more organized)
             Sorting.QuickSort(this.leaderboards, (a, b) => (a.StartDateUTC.CompareTo(b.StartDateUTC)));
