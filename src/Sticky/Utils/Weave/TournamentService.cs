@@ -45,6 +45,7 @@ namespace Sticky.Utils.Weave
         private string[] filterTags;
         private int configVersion;
         private bool isRetrievingTournaments;
+        private string retrievingTournamentID;
         private List<TournamentsRetrievedHandler> retrieveTournamentsCallbacks = new List<TournamentsRetrievedHandler>();
 
         public Tournament[] Tournaments { get { return this.tournaments; } }
@@ -433,6 +434,7 @@ namespace Sticky.Utils.Weave
 
             this.weaveRequestService.PerformRequest(requestURL, false, delegate (WeaveRequestResult result)
             {
+                this.retrievingTournamentID = tournamentID;
                 this.ProcessRetrieveTournamentsRequestResult(result, fromDate, toDate, callback);
             });
         }
@@ -463,6 +465,8 @@ namespace Sticky.Utils.Weave
 
         private void ProcessRetrieveTournamentsRequestResult(WeaveRequestResult result, DateTime? fromDate, DateTime? toDate, TournamentsRetrievedHandler callback)
         {
+            string singleTournamentID = this.retrievingTournamentID;
+            this.retrievingTournamentID = null;
             if (result.Error != null)
             {
                 callback(false, result.Error);
@@ -488,10 +492,11 @@ namespace Sticky.Utils.Weave
                 
                 // Any known tournament that is not in the fresh list (by Contains, which compares
                 // references) has its pending score submissions cancelled. Tournaments kept
-                // through the merge above are the same objects, so they are not cancelled.
+                // through the merge above are the same objects, so they are not cancelled. A
+                // single-tournament reply only affects the requested tournament.
                 foreach(Tournament tournament in this.tournaments)
                 {
-                    if (!newTournaments.Contains(tournament))
+                    if (!newTournaments.Contains(tournament) && (singleTournamentID == null || tournament.ID == singleTournamentID))
                     {
                         foreach(TimedLeaderboardConfigData leaderboard in tournament.Leaderboards)
                         {
@@ -506,7 +511,11 @@ namespace Sticky.Utils.Weave
                 {
                     DateTime min = fromDate == null ? DateTime.MinValue : fromDate.Value;
                     DateTime max = toDate == null ? DateTime.MaxValue : toDate.Value;
-                    newTournaments = this.AddExistingTournamentsOutsideDateRange(newTournaments, this.tournaments, min, max);
+                    newTournaments = this.AddExistingTournamentsOutsideDateRange(newTournaments, this.tournaments.Where(t => singleTournamentID == null || t.ID == singleTournamentID), min, max);
+                }
+                if (singleTournamentID != null)
+                {
+                    newTournaments.AddRange(this.tournaments.Where(t => t.ID != singleTournamentID && !newTournaments.Contains(t)).ToList());
                 }
                 // Listeners are taken off the old array before it is swapped and put on the new
                 // one, so a tournament kept across the swap ends up subscribed exactly once.
@@ -554,13 +563,29 @@ namespace Sticky.Utils.Weave
                 int repeatSize = dataContainer.GetInt("tournament_repeat_size", -1);
                 string repeatTypeString = dataContainer.GetString("tournament_repeat_type", string.Empty);
                 // Enum.Parse throws on an empty or unknown value, so a tournament missing its
-                // repeat type fails the whole parse.
-                SpanType repeatType = (SpanType)Enum.Parse(typeof(SpanType), repeatTypeString);
+                // repeat type is skipped.
+                SpanType repeatType;
+                try
+                {
+                    repeatType = (SpanType)Enum.Parse(typeof(SpanType), repeatTypeString);
+                }
+                catch (ArgumentException)
+                {
+                    continue;
+                }
 
                 int leaderboardDurationSize = dataContainer.GetInt("leaderboard_duration_size", -1);
                 string leaderboardDurationTypeString = dataContainer.GetString("leaderboard_duration_type", string.Empty);
 
-                LeaderboardIterationType leaderboardDurationType = (LeaderboardIterationType)Enum.Parse(typeof(LeaderboardIterationType), leaderboardDurationTypeString);
+                LeaderboardIterationType leaderboardDurationType;
+                try
+                {
+                    leaderboardDurationType = (LeaderboardIterationType)Enum.Parse(typeof(LeaderboardIterationType), leaderboardDurationTypeString);
+                }
+                catch (ArgumentException)
+                {
+                    continue;
+                }
 
                 int attempts = dataContainer.GetInt("attempts", -1);
 
