@@ -95,7 +95,7 @@ namespace Sticky.Utils.Weave
 
 			progressText.text = "<b>Progress:</b> " + achievement.Progress + "/" +achievement.Goal;
 
-			bool rewardIsClaimed = (rewardService.GetCachedUnclaimedAchievementRewards(achievement.AchievementID) != null);
+			bool rewardIsClaimed = achievement.HasBeenCompleted && (rewardService.GetCachedUnclaimedAchievementRewards(achievement.AchievementID) == null);
 			if (!rewardIsClaimed)
 			{
 				// Only the first reward item is shown; Items must hold at least one entry.
