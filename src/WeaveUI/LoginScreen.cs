@@ -144,6 +144,8 @@ namespace WeaveUI
 
         private bool rememberCredentials = true;
 
+        private bool loginInProgress = false;
+
         Sticky.Utils.Weave.WeaveLoginService weaveLoginService;
 
         WeaveRequestFeedbackHelper weaveRequestFeedbackHelper;
@@ -210,6 +212,7 @@ namespace WeaveUI
             if (!String.IsNullOrEmpty(account))
             {
                 this.accountIDInputField.text = account;
+                loginIdentifier = account;
             }
         }
 
@@ -278,6 +281,7 @@ namespace WeaveUI
         private void AttemptLogin()
         {
             loginButton.interactable = false;
+            loginInProgress = true;
 
             weaveRequestFeedbackHelper.ShowLoader();
 
@@ -295,7 +299,7 @@ namespace WeaveUI
         /// </summary>
         private void UpdateLoginButtonInteractivity()
         {
-            if (lastLoginId == loginIdentifier && password == lastPassword)
+            if (loginInProgress || (lastLoginId == loginIdentifier && password == lastPassword))
             {
                 loginButton.interactable = false;
                 return;
@@ -340,6 +344,7 @@ namespace WeaveUI
 
         private void OnLoginCompleted(bool success, bool wasSilentLogin, Sticky.Utils.ErrorHandling.RequestError error, Sticky.Utils.Users.IAuthenticationData authenticationData)
         {
+            loginInProgress = false;
             weaveRequestFeedbackHelper.HideLoader();
 
             if (success)
