@@ -59,6 +59,11 @@ namespace WeaveUI {
         private bool disableCommentsOverride;
         private bool disableComments { get { return disableCommentsOverride || configData != null && configData.CommentsDisabled; } }
 
+        /// <summary>
+        /// True while UpdateText sets the toggles from the post data, so the toggle handlers ignore those changes.
+        /// </summary>
+        private bool applyingPostState;
+
 
 		protected void Awake() {
             //Prevent flash by init canvasGroup to 0.
@@ -158,10 +163,15 @@ namespace WeaveUI {
 			SetFromMetaData();
 			likesAmountText.UpdateText(postData.LikeAmount.ToString());
 			commentAmountText.UpdateText(postData.CommentAmount.ToString());
-			// Setting isOn here can fire the bound toggle listeners; the like handler reads
-			// LikedByYou rather than isOn, so a refresh does not flip the like.
-			likeToggle.isOn = postData.LikedByYou;
-			commentToggle.isOn = postData.CommentedByYou;
+			// Setting isOn here can fire the bound toggle listeners; the handlers ignore changes
+			// made while applyingPostState is set, so a refresh does not send or open anything.
+			applyingPostState = true;
+			try {
+				likeToggle.isOn = postData.LikedByYou;
+				commentToggle.isOn = postData.CommentedByYou;
+			} finally {
+				applyingPostState = false;
+			}
             postTimeText.SetData(localizationLibrary.GetLocalizedPostTimeText(postData.UpdatedAt));
 		}
 
@@ -245,6 +255,7 @@ namespace WeaveUI {
 
 		//LIKES
 		private void OnLikeToggleChanged(bool isOn) {
+			if (applyingPostState) return;
 			//like = reaction by logged in user
 			if (postData.LikedByYou) {
 				//already liked so now needs to unlike
@@ -286,6 +297,7 @@ namespace WeaveUI {
 
 		//COMMENTS
 		private void OnFeedItemClicked(bool isOn) {
+			if (applyingPostState) return;
 			// Opens the single post view only when it is not already showing this post, so a
 			// repeated tap does not open it again.
 			if (SingleFeedItemViewUI.CurrentPost != postData) {
