@@ -27,6 +27,7 @@ namespace WeaveUI {
         private bool isRetrievingAchievements = false;
         private bool rewardsSuccessfullyRetrieved = false;
         private bool isRetrievingRewards = false;
+        private bool isShown = false;
         private AchievementService achievementService;
         private IRewardService rewardService;
 
@@ -42,6 +43,7 @@ namespace WeaveUI {
         /// next enable while a successful one is not repeated.
         /// </summary>
         public void Enable() {
+            isShown = true;
             if (achievementsSuccessfullyRetrieved && rewardsSuccessfullyRetrieved)
                 GenerateEntries(achievementService.GetCrossAppAchievements());
 
@@ -53,6 +55,7 @@ namespace WeaveUI {
         }
 
         public void Disable() {
+            isShown = false;
             loadingElement.SetActive(false);
             errorElement.SetActive(false);
             noAchievementsElement.SetActive(false);
@@ -76,7 +79,7 @@ namespace WeaveUI {
             isRetrievingRewards = false;
             // Disabled components ignore the result, but the in-flight flag is still cleared so
             // the next enable can retry.
-            if (!enabled) {
+            if (!enabled || !isShown) {
                 return;
             }
             if (success) {
@@ -113,7 +116,7 @@ namespace WeaveUI {
 
         private void OnRetrieveAchievementsCallback(bool success, RequestError error, AchievementServerData[] progress = null) {
             isRetrievingAchievements = false;
-            if (!enabled) {
+            if (!enabled || !isShown) {
                 return;
             }
             if (success) {
