@@ -61,7 +61,7 @@ namespace WeaveUI
 
             // Any mouse or touch release anywhere triggers this while past the threshold, and the
             // list snaps back to the top first.
-            if (Input.GetMouseButtonUp(0) && refreshOnRelease)
+            if (Input.GetMouseButtonUp(0) && refreshOnRelease && !isRefreshing)
             {
                 listRoot.localPosition = new Vector3(listRoot.localPosition.x, 0, listRoot.localPosition.z);
                 StartRefresh(true);
