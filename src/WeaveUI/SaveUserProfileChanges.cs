@@ -26,6 +26,7 @@ namespace WeaveUI {
         private WeaveSocialPostService weaveSocialPostService;
         private WeaveRequestFeedbackHelper feedbackHelper;
         private IUser user;
+        private bool isUpdatePending;
 
         private string username;
         /// <summary>
@@ -66,10 +67,12 @@ namespace WeaveUI {
 
         /// <summary>
         /// SetUsername and SetAvatarURL do not touch the button, so its enabled state is recomputed
-        /// every frame.
+        /// every frame while no update request is pending.
         /// </summary>
         protected void Update() {
-            SetSaveButtonEnabled();
+            if(!isUpdatePending) {
+                SetSaveButtonEnabled();
+            }
         }
 
         public void SetUsername(string username) {
@@ -89,6 +92,7 @@ namespace WeaveUI {
 
         private void AttemptUpdateProfile() {
             feedbackHelper.ShowLoader();
+            isUpdatePending = true;
             saveChangesButton.interactable = false;
 
             weaveUserService.UpdateWeaveUserProfile(username, url, OnUpdateWeaveUserProfileCompleted);
@@ -96,6 +100,7 @@ namespace WeaveUI {
 
         private void OnUpdateWeaveUserProfileCompleted(bool success, RequestError error, IUser user) {
             feedbackHelper.HideLoader();
+            isUpdatePending = false;
 
             if(success) {
                 saveChangesButton.interactable = true;
