@@ -189,7 +189,7 @@ namespace WeaveUI {
             if (success) {
                 // The returned post replaces the current one only when it has the same ID.
                 if(postData != null && postData.ID == CurrentPost.ID) {
-                    CurrentPost = postData;
+                    SinglePostPostHistory[SinglePostPostHistory.Count -1] = postData;
                     postListItemView.Aggregate(postData);
                 }
 
@@ -241,8 +241,9 @@ namespace WeaveUI {
         private void OnReactionsReceived(bool success, RequestError error, PostData postData) {
             // Replaces the top of the history with the fetched post, so later reads see its
             // reactions.
-            SinglePostPostHistory.RemoveAt(SinglePostPostHistory.Count -1);
-            CurrentPost = postData;
+            if(postData != null) {
+                SinglePostPostHistory[SinglePostPostHistory.Count -1] = postData;
+            }
             commentsFeedSpriteAnimator.RefreshComplete();
 
             if(success) {
