@@ -43,9 +43,9 @@ namespace WeaveUI
 			UnlocalizedStringItem achievementTitle = new UnlocalizedStringItem(postLibrary.GetPostTitle("ACHIEVEMENT_COMPLETED").value.Value, StringItem.Effect.NoEffect);
 			achievementTitle.SetParameter("title", StringItem.RemoveDebugLocalizationMarker(configDataAchievements.GetConfig(achievement.AchievementID).Title.Value));
 
-			// The description text comes from the "TOURNAMENT_ENDED" entry while the title and
-			// post type use "ACHIEVEMENT_COMPLETED".
-			UnlocalizedStringItem achievementDescription = new UnlocalizedStringItem(postLibrary.GetPostDescription("TOURNAMENT_ENDED").value.Value, StringItem.Effect.NoEffect);
+			// The description text comes from the "ACHIEVEMENT_COMPLETED" entry, as do the title and
+			// post type.
+			UnlocalizedStringItem achievementDescription = new UnlocalizedStringItem(postLibrary.GetPostDescription("ACHIEVEMENT_COMPLETED").value.Value, StringItem.Effect.NoEffect);
 			RewardConfiguration rewardData = rewardLibrary.GetRewardConfigurationForItem (achievement.Reward.Items[0].ItemType);
 			// A quantity of 1 or less shows the item name alone; a quantity of 3 shows as "name
 			// x3".
