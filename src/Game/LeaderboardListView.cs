@@ -270,7 +270,7 @@ namespace Game
             scoreService.GetScores(leaderboard.LeaderboardID,
                 delegate(bool success, Error error, HighscoreData score)
                 {
-                    if (!gameObject)
+                    if (!this)
                     {
                         return;
                     }
@@ -355,7 +355,7 @@ namespace Game
             scoreService.LoginService.Login(delegate(bool success, bool wasSilentLogin, RequestError error,
                 IAuthenticationData authenticationData)
             {
-                if (!gameObject)
+                if (!this)
                 {
                     return;
                 }
@@ -409,7 +409,7 @@ namespace Game
             scoreService.GetScores(leaderboard.LeaderboardID,
                 delegate(bool success, Error error, HighscoreData score)
                 {
-                    if (!gameObject)
+                    if (!this)
                     {
                         return;
                     }

@@ -250,7 +250,7 @@ namespace Game
         {
             // Unity's overloaded bool is false once this object is destroyed, so a late callback
             // or event does nothing.
-            if (!gameObject)
+            if (!this)
                 return;
 
             // The first fetch of each list always skips the cache; after one success the cache may

@@ -111,7 +111,7 @@ namespace Game {
 				}
 				rewardPopupService.ShowRewardDialog(() => {
 					// If this object does not exists, it means a layer was probably deactivated. We will not proceed as this is bad.
-					if(!gameObject){
+					if(!this){
 						return;
 					}
 					communicationChannel.Invoke(new NextEvent ());

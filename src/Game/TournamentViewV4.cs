@@ -187,7 +187,7 @@ namespace Game
 			{
 				// Unity's overloaded bool check is false for a destroyed object, so a late
 				// callback after the screen closed does nothing.
-				if (!gameObject)
+				if (!this)
 				{
 					return; //Destroyed before the load time
 				}
