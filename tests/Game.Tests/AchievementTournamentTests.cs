@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Sticky.Utils;
+using Sticky.Utils.Data;
 using Sticky.Utils.Flow;
 using Sticky.Utils.NodeCore;
 using Sticky.Utils.NodeRuntime;
@@ -158,6 +159,23 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void JoiningATournamentWithAFeeAndPlayingItCountsOneJoin()
+        {
+            server.Tournaments[1] = server.Tournaments[1] with { feeItem = "coin", fee = 1 };
+            Login("anna", "secret1");
+            Get<AchievementTrackerService>();
+            Get<InventoryService>().AttemptAddItemQuantity("coin", 1, new ItemGainData("TEST"));
+            Tournament coins = RetrieveTournaments().First(t => t.ID == "coins");
+            bool? joined = null;
+            Get<JoinTournamentService>().TryJoinTournament(coins, coins.AvailableLeaderboard, success => joined = success);
+            RunUntil(() => joined == true);
+
+            PlayRun(2);
+
+            Assert.Equal(1, Get<AchievementService>().GetAchievement("Join25Tournaments").Progress);
+        }
+
+        [Fact]
         public void AnAchievementIsCompletedAndRewardedOnce()
         {
             Login("anna", "secret1");
@@ -252,6 +270,26 @@ namespace Game.Tests
             Assert.Equal(10, progress);
             Assert.Contains("title: Jumper\ndescription: Jump 10 times\nprogress: 10/10\nrewardAmount: 50\nclaimLabel: Claim\n", output);
             Assert.Contains("coin: 50\n", output);
+        }
+
+        [Fact]
+        public void AClaimedAchievementRewardIsKeptOnceWhenTheProgressIsRetrievedAgain()
+        {
+            Login("anna", "secret1");
+            Get<AchievementService>().GetAchievement("jumper").Add(10, false, true);
+            RunUntil(() => Get<AchievementService>().Server.GetQueuedIncrementsUpdates("jumper") == 0);
+            StartTests.RunStart("wait 0.1\nclick achievementsButton\nwait 0.3\nclick claimButton\nwait 0.5\nclick nextButton\nquit\n");
+            DataPacket saved = Get<LocalDataManager>().GetDataPacket("rewardData", true);
+            int entries = saved.GetDataContainerArray("data").Length;
+
+            for (int i = 0; i < 2; i++)
+            {
+                AchievementServerData[] progress = null;
+                Get<AchievementService>().RetrieveAchievements((success, error, data) => progress = data);
+                RunUntil(() => progress != null);
+            }
+
+            Assert.Equal(entries, saved.GetDataContainerArray("data").Length);
         }
 
         [Fact]

@@ -3,6 +3,7 @@ using Sticky.Utils;
 using Sticky.Utils.Flow;
 using Sticky.Utils.NodeCore;
 using Sticky.Utils.NodeRuntime;
+using Sticky.Utils.Weave;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
@@ -101,6 +102,17 @@ namespace Game.Tests
             Assert.NotNull(GameObject.Find("Shop(Clone)"));
             Click("backButton");
             Assert.Same(game, game.TopLayer);
+        }
+
+        [Fact]
+        public void TheCoinBarShowsTheCoinsGainedDuringTheRun()
+        {
+            StartRun();
+
+            Get<InventoryService>().AttemptAddItemQuantity("coin", 7, new ItemGainData("TEST"));
+            PlayerLoop.RunFrames(2);
+
+            Assert.Equal("7", GameObject.Find("coinAmount").GetComponent<Text>().text);
         }
 
         [Fact]

@@ -42,12 +42,7 @@ namespace Game.Tests
         public void AFriendSeesAGamesPostWithTheFriendsFilterAndLikesAndCommentsOnIt()
         {
             Befriend();
-            LogInAfresh("anna", "secret1");
-            bool posted = false;
-            server.Log = request => posted |= request.StartsWith("POST /apps/game/feed ");
-            Get<GameSocialPostTrackerService>();
-            Get<ScoreService>().SubmitScore(GameScoreService.KISS_LEADERBOARD_ID, 3, (success, error, score) => { });
-            RunUntil(() => posted);
+            PostAnnasFirstGame();
             LogInAfresh("bobby", "secret2");
             string bobby = StartTests.RunStart("wait 0.2\nclick skipButton\nclick socialButton\nwait 0.3\nclick friendsFilter\nwait 0.3\ntexts\nclick likeToggle\nwait 0.3\nclick commentToggle\nwait 0.3\ntype commentInput well played\nwait 0.1\nclick sendCommentButton\nwait 0.3\ntexts\nquit\n").Replace("\r", "");
             PostData post = null;
@@ -59,6 +54,16 @@ namespace Game.Tests
             Assert.Contains("commentUser: bobby\ncommentBody: well played", bobby);
             Assert.Equal("STARTED_PLAYING_GAME", post.Action);
             Assert.Equal(new[] { 1, 1 }, new[] { post.LikeAmount, post.CommentAmount });
+        }
+
+        [Fact]
+        public void BackFromAPostJustCommentedOnLeavesAFeedWhosePostOpensAgain()
+        {
+            PostAnnasFirstGame();
+
+            string output = StartTests.RunStart("wait 0.2\nclick skipButton\nclick socialButton\nwait 0.3\nclick commentToggle\nwait 0.3\ntype commentInput well played\nwait 0.1\nclick sendCommentButton\nwait 0.3\nclick postBackButton\nwait 0.3\nclick commentToggle\nwait 0.3\nstate\nquit\n");
+
+            Assert.Contains("Social: Post", output.Substring(output.LastIndexOf("> state")));
         }
 
         [Fact]
@@ -164,6 +169,14 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ALinkOpenedBeforeTheLoginScreenFillsTheAccountThatLogsIn()
+        {
+            StartTests.RunStart("wait 0.2\nclick skipButton\nurl weave://open?username=anna&from=mail\nclick loginButton\ntype password secret1\nclick button\nwait 0.5\nquit\n");
+
+            Assert.True(Get<WeaveLoginService>().IsLoggedIn);
+        }
+
+        [Fact]
         public void TheServerSendsAPasswordMailForAKnownUserOnly()
         {
             var answers = new System.Collections.Generic.List<bool>();
@@ -183,6 +196,17 @@ namespace Game.Tests
             Get<WeaveLoginService>().PerformWeaveLoginRequest(username, password, false, (success, silent, error, auth) => loggedIn = success);
             RunUntil(() => loggedIn != null);
             Assert.True(loggedIn);
+        }
+
+        /// <summary>Anna's first kiss score, whose post the game sends to the feed.</summary>
+        private void PostAnnasFirstGame()
+        {
+            LogInAfresh("anna", "secret1");
+            bool posted = false;
+            server.Log = request => posted |= request.StartsWith("POST /apps/game/feed ");
+            Get<GameSocialPostTrackerService>();
+            Get<ScoreService>().SubmitScore(GameScoreService.KISS_LEADERBOARD_ID, 3, (success, error, score) => { });
+            RunUntil(() => posted);
         }
 
         private void AddFriend(string username)

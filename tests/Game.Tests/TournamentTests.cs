@@ -82,6 +82,20 @@ namespace Game.Tests
             Assert.Equal(-1, Get<ScoreService>().GetLocalScore(GameScoreService.DEFAULT_LEADERBOARD_ID));
         }
 
+        [Fact]
+        public void RetrievingOneTournamentAgainKeepsTheOthers()
+        {
+            RetrieveTournaments();
+            int retrieved = Get<TournamentService>().Tournaments.Length;
+            bool? again = null;
+
+            Get<TournamentService>().RetrieveTournamentDataByDate("daily", DateTime.UtcNow.AddDays(-1), DateTime.UtcNow.AddDays(1), (success, error) => again = success);
+            RunUntil(() => again == true);
+
+            Assert.True(retrieved > 1);
+            Assert.Equal(retrieved, Get<TournamentService>().Tournaments.Length);
+        }
+
         private Dictionary<int, List<KeyValuePair<Tournament, TimedLeaderboardConfigData>>> RetrieveTournaments()
         {
             bool? retrieved = null;
