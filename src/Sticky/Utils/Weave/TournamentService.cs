@@ -534,7 +534,7 @@ namespace Sticky.Utils.Weave
             List<Tournament> tournaments = new List<Tournament>();
             foreach (DataContainer dataContainer in returnData)
             {
-                DataContainer metaData = dataContainer.GetDataContainer("meta", (DataContainer)null, true);
+                DataContainer metaData = dataContainer.GetDataContainer("meta", null, true);
                 string tournamentID = dataContainer.GetString("id", string.Empty);
 
                 string tag = metaData.GetString("tag", null);
@@ -590,7 +590,7 @@ namespace Sticky.Utils.Weave
                 int attempts = dataContainer.GetInt("attempts", -1);
 
                 List<RangedReward> tmp_rangeRewards = new List<RangedReward>();
-                DataContainer[] rangesList = dataContainer.GetDataContainerArray("ranges", (DataContainer[])null, false);
+                DataContainer[] rangesList = dataContainer.GetDataContainerArray("ranges", null, false);
                 if (rangesList != null && rangesList.Length > 0)
                 {
                     foreach (DataContainer range in rangesList)
@@ -612,13 +612,13 @@ namespace Sticky.Utils.Weave
                 int entryFee = 0;
                 int entryDep = 0;
                 List<RangedReward> vaultRangedRewards = new List<RangedReward>();
-                DataContainer vaultDataContainer = dataContainer.GetDataContainer("vault", (DataContainer)null, false);
+                DataContainer vaultDataContainer = dataContainer.GetDataContainer("vault", null, false);
                 if (vaultDataContainer != null && vaultDataContainer.Count > 0)
                 {
                     vaultItem = vaultDataContainer.GetString("item", string.Empty);
                     entryFee = vaultDataContainer.GetInt("entry_fee", -1);
                     entryDep = vaultDataContainer.GetInt("entry_deposit", -1);
-                    DataContainer[] vaultRangesList = vaultDataContainer.GetDataContainerArray("ranges", (DataContainer[])null, false);
+                    DataContainer[] vaultRangesList = vaultDataContainer.GetDataContainerArray("ranges", null, false);
                     if (vaultRangesList != null && vaultRangesList.Length > 0)
                     {
                         foreach (DataContainer range in vaultRangesList)
@@ -637,7 +637,7 @@ namespace Sticky.Utils.Weave
                 }
                 
                 List<TimedLeaderboardConfigData> tmp_leaderboards = new List<TimedLeaderboardConfigData>();
-                DataContainer[] leaderboardList = dataContainer.GetDataContainerArray("leaderboards", (DataContainer[])null, true);
+                DataContainer[] leaderboardList = dataContainer.GetDataContainerArray("leaderboards", null, true);
                 foreach(DataContainer leaderboardContainer in leaderboardList)
                 {
                     string leaderboardID = leaderboardContainer.GetString("id", string.Empty);
@@ -663,7 +663,7 @@ namespace Sticky.Utils.Weave
                     Vault vault = null;
                     if (vaultDataContainer != null && vaultDataContainer.Count > 0)
                     {
-                        DataContainer leaderboardVaultDataContainer = leaderboardContainer.GetDataContainer("vault", (DataContainer)null, true);
+                        DataContainer leaderboardVaultDataContainer = leaderboardContainer.GetDataContainer("vault", null, true);
                         int vaultQuantityLeaderboard = leaderboardVaultDataContainer.GetInt("quantity", 0);
                         entryPaid = leaderboardVaultDataContainer.GetBool("paid", false);
                         vault = new Vault(new VaultItem(vaultItem, vaultQuantityLeaderboard), vaultRangedRewards.ToArray());
@@ -746,7 +746,7 @@ namespace Sticky.Utils.Weave
             {
                 Tournament loadedTournament = new Tournament(tournamentData);
 
-                string tag = loadedTournament.MetaData.GetString("tag", (string)null);
+                string tag = loadedTournament.MetaData.GetString("tag", null);
                 // An empty filter list accepts every saved tournament, unlike the server parse
                 // path.
                 if (tag != null && this.filterTags.Length > 0 && !this.filterTags.Contains(tag))
