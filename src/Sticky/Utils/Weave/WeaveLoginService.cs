@@ -131,7 +131,7 @@ namespace Sticky.Utils.Weave{
 		
 		private void ProcessResetPasswordResponse(WeaveRequestResult result, ResetPasswordHandler callback)
 		{
-			if(result.HttpResponseCode == 200)
+			if(result.HttpResponseCode == HTTPResponseCodes.OK)
 			{
 				callback(true, null);
 			}
@@ -361,7 +361,7 @@ namespace Sticky.Utils.Weave{
 
 			//create values for return callback
 			var user = new User(userId, userName, string.Empty, "u", picture, string.Empty, -1, 
-			                    UserBoolValue.TRUE, UserBoolValue.FALSE, UserBoolValue.UNKNOWN, (Texture2D)null, true);
+			                    UserBoolValue.TRUE, UserBoolValue.FALSE, UserBoolValue.UNKNOWN, null, true);
 			var authData = new AuthenticationData(user, sessionId, expires);
 			callback(true, IsAttemptingAutoLogin, null, authData);
 		}

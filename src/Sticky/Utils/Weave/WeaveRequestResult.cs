@@ -82,7 +82,7 @@ namespace Sticky.Utils.Weave
 						if ( value.Contains( "200" ) )
 						{
 							// This was a successful request
-							return 200;
+							return HTTPResponseCodes.OK;
 						}
 						else if ( value.Contains( "204" ) )
 						{
@@ -107,7 +107,7 @@ namespace Sticky.Utils.Weave
 						else if ( value.Contains( "422" ) )
 						{
 							// This was a failed request because of a validation error
-							return 422;
+							return HTTPResponseCodes.UNPROCESSABLE_ENTITY;
 						}
 						else if ( value.Contains( "403" ) )
 						{
