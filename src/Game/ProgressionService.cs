@@ -322,8 +322,8 @@ namespace Game
         {
             for (int i = 0; i < progressLevels.Length; i++)
             {
-                ProgressLevel nlem = progressLevels[i];
-                WeaveItem[] totalRewards = nlem.RewardItems;
+                ProgressLevel progressLevel = progressLevels[i];
+                WeaveItem[] totalRewards = progressLevel.RewardItems;
 
                 foreach (var item in totalRewards)
                 {
@@ -343,15 +343,15 @@ namespace Game
         {
              for (int i = 0; i < progressLevels.Length; i++)
             {
-                ProgressLevel nlem =progressLevels[i];
-                WeaveItem[] totalRewards = nlem.RewardItems;
+                ProgressLevel progressLevel =progressLevels[i];
+                WeaveItem[] totalRewards = progressLevel.RewardItems;
 
                 foreach (var item in totalRewards)
                 {
                     if(item.ItemType == itemType)
                     {
                         // This is a cumulative total. Returns -1 when no level grants the item.
-                        return nlem.TotalKissesRequired;
+                        return progressLevel.TotalKissesRequired;
                     }
                 }
             }
