@@ -7,7 +7,7 @@ using Xunit;
 
 namespace Game.Tests
 {
-    public class ScreenTests2 : WeaveServerTest
+    public class ServerScreenTests : WeaveServerTest
     {
         [Fact]
         public void TheTournamentsButtonListsTheServersTournamentAndBackReturnsToTheMenu()
