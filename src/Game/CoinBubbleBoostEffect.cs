@@ -73,7 +73,7 @@ namespace Game
 				UnityEngine.GameObject coinInstance = UnityEngine.Object.Instantiate(
 					this.coinPrefab,
 					transform.position + new UnityEngine.Vector3(0, 1.0f, 0),
-					UnityEngine.Quaternion.identity) as UnityEngine.GameObject;
+					UnityEngine.Quaternion.identity);
 
 				UnityEngine.Vector3 randomImpulseDir = new UnityEngine.Vector3(
 					UnityEngine.Random.Range(-.5f, .5f),
