@@ -45,7 +45,6 @@ namespace Sticky.Utils.Weave
         private string[] filterTags;
         private int configVersion;
         private bool isRetrievingTournaments;
-        private string retrievingTournamentID;
         private List<TournamentsRetrievedHandler> retrieveTournamentsCallbacks = new List<TournamentsRetrievedHandler>();
 
         public Tournament[] Tournaments { get { return this.tournaments; } }
@@ -434,8 +433,7 @@ namespace Sticky.Utils.Weave
 
             this.weaveRequestService.PerformRequest(requestURL, false, delegate (WeaveRequestResult result)
             {
-                this.retrievingTournamentID = tournamentID;
-                this.ProcessRetrieveTournamentsRequestResult(result, fromDate, toDate, callback);
+                this.ProcessRetrieveTournamentsRequestResult(result, fromDate, toDate, callback, tournamentID);
             });
         }
 
@@ -463,10 +461,8 @@ namespace Sticky.Utils.Weave
             });
         }
 
-        private void ProcessRetrieveTournamentsRequestResult(WeaveRequestResult result, DateTime? fromDate, DateTime? toDate, TournamentsRetrievedHandler callback)
+        private void ProcessRetrieveTournamentsRequestResult(WeaveRequestResult result, DateTime? fromDate, DateTime? toDate, TournamentsRetrievedHandler callback, string singleTournamentID = null)
         {
-            string singleTournamentID = this.retrievingTournamentID;
-            this.retrievingTournamentID = null;
             if (result.Error != null)
             {
                 callback(false, result.Error);
