@@ -27,7 +27,6 @@ namespace WeaveUI {
         private bool isRetrievingAchievements = false;
         private bool rewardsSuccessfullyRetrieved = false;
         private bool isRetrievingRewards = false;
-        private bool isShown = false;
         private AchievementService achievementService;
         private IRewardService rewardService;
 
@@ -43,7 +42,7 @@ namespace WeaveUI {
         /// next enable while a successful one is not repeated.
         /// </summary>
         public void Enable() {
-            isShown = true;
+            enabled = true;
             if (achievementsSuccessfullyRetrieved && rewardsSuccessfullyRetrieved)
                 GenerateEntries(achievementService.GetCrossAppAchievements());
 
@@ -55,7 +54,7 @@ namespace WeaveUI {
         }
 
         public void Disable() {
-            isShown = false;
+            enabled = false;
             loadingElement.SetActive(false);
             errorElement.SetActive(false);
             noAchievementsElement.SetActive(false);
@@ -79,7 +78,7 @@ namespace WeaveUI {
             isRetrievingRewards = false;
             // Disabled components ignore the result, but the in-flight flag is still cleared so
             // the next enable can retry.
-            if (!enabled || !isShown) {
+            if (!enabled) {
                 return;
             }
             if (success) {
@@ -116,7 +115,7 @@ namespace WeaveUI {
 
         private void OnRetrieveAchievementsCallback(bool success, RequestError error, AchievementServerData[] progress = null) {
             isRetrievingAchievements = false;
-            if (!enabled || !isShown) {
+            if (!enabled) {
                 return;
             }
             if (success) {
