@@ -271,6 +271,10 @@ namespace Game{
         IEnumerator SetOutfit(ItemConfig itemConfig, bool isInit)
         {
             isDressingUp = true;
+            bool owned = inventoryService.GetItemQuantity(itemConfig.ItemType) > 0;
+            // Only owned outfits become the fallback restored on back; previews of unowned ones
+            // leave it unchanged.
+            lastEquippedOwnedOutfit = !owned ? lastEquippedOwnedOutfit : itemConfig;
             if (!isInit)
             {
                 if (SkeletonAnimationHelper.SetAnimation(skeletonAnimation, "DressUpIn"))
@@ -281,10 +285,6 @@ namespace Game{
                 poofFX.Play();
                 yield return new WaitForSeconds(0.15f);
             }
-            bool owned = inventoryService.GetItemQuantity(itemConfig.ItemType) > 0;
-            // Only owned outfits become the fallback restored on back; previews of unowned ones
-            // leave it unchanged.
-            lastEquippedOwnedOutfit = !owned ? lastEquippedOwnedOutfit : itemConfig;
 
             var targetAnimation = itemConfig.ItemCustomizationScreenObject.GetComponentInChildren<SkeletonAnimation>();
             var targetMeshRenderer = itemConfig.ItemCustomizationScreenObject.GetComponentInChildren<MeshRenderer>();

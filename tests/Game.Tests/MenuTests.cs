@@ -125,6 +125,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void TheDressingRoomsBackWhileAnOwnedOutfitIsStillBeingPutOnKeepsIt()
+        {
+            PlayerPrefs.SetInt(SkipIntroRule.SKIP_INTRO_KEY, 1);
+            Get<InventoryService>().AttemptAddItemQuantity("player02", 1, new ItemGainData("LEVEL_UP", false));
+            LayerActivator startup = new GameObject("FlowLayerStack").AddComponent<FlowLayerStack>().Activator
+                .PushStateMachine(Resources.Load<StateMachineData>("Flow/Startup"), true, true, true);
+            PlayerLoop.RunFrames(10);
+            HostPointer.Click(GameObject.Find("customizationButton"));
+            PlayerLoop.RunFrame();
+            CustomizationViewItemEntryV4 outfit = Object.FindObjectsOfType<CustomizationViewItemEntryV4>().First(e => e.ItemType == "player02");
+            HostPointer.Click(outfit.transform.Find("button").gameObject);
+            PlayerLoop.RunFrame();
+            HostPointer.Click(GameObject.Find("backButton"));
+            PlayerLoop.RunFrames(90);
+
+            Assert.Equal("MainMenu", startup.CurrentState.Name);
+            Assert.Equal("player02", Get<EquipmentService>().GetEquippedEquipment(CategoryType.CHARACTER)[0].ItemType);
+        }
+
+        [Fact]
         public void TheDressingRoomsBackAfterPreviewingAnUnownedOutfitReturnsToTheMenuInTheWornOutfit()
         {
             PlayerPrefs.SetInt(SkipIntroRule.SKIP_INTRO_KEY, 1);
