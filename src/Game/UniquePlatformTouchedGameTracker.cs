@@ -10,9 +10,6 @@ namespace Game
     {
         public UniquePlatformTouchedGameTracker(GlobalEvents globalEvents, StatLogger statLogger) : base (globalEvents, statLogger)
         {
-            // Runs the handler once during construction, so one touch is logged for each tracker
-            // built; the handler never reads its event argument, so null is accepted.
-            ProcessEvent(null);
         }
 
         protected override void ProcessEvent(UniquePlatformTouchedEvent trackedEvent)

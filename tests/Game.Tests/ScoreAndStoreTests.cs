@@ -19,7 +19,7 @@ namespace Game.Tests
             StatLogger statLogger = Get<StatLogger>();
             statLogger.ResetAllStatsOfType("TotalScoreType");
             statLogger.ResetAllStatsOfType("SessionScoreType");
-            // The tracker logs one touch as it is built, then one for each event while it listens.
+            // The tracker logs one touch for each event while it listens, none as it is built.
             var tracker = new UniquePlatformTouchedGameTracker(Get<GlobalEvents>(), statLogger);
             tracker.StartListening();
             Get<GlobalEvents>().Invoke(new UniquePlatformTouchedEvent());
@@ -29,12 +29,12 @@ namespace Game.Tests
             statLogger.Log("Height_Reachted", "SessionScoreType", 9f, true);
             statLogger.Log("Height_Reachted", "SessionScoreType", 7f, true);
 
-            Assert.Equal(6f, statLogger.GetTotalForStatsOfType("TotalScoreType"));
+            Assert.Equal(5f, statLogger.GetTotalForStatsOfType("TotalScoreType"));
             Assert.Equal(2, statLogger.GetStatsOfType("TotalScoreType").Count);
-            Assert.Equal(9f, statLogger.GetTotalForStatsOfType("SessionScoreType"));
+            Assert.Equal(8f, statLogger.GetTotalForStatsOfType("SessionScoreType"));
             statLogger.ResetAllStatsOfType("SessionScoreType");
             Assert.Equal(0f, statLogger.GetStat("UniquePlatform_Touched", "SessionScoreType"));
-            Assert.Equal(2f, statLogger.GetStat("UniquePlatform_Touched", "TotalScoreType"));
+            Assert.Equal(1f, statLogger.GetStat("UniquePlatform_Touched", "TotalScoreType"));
         }
 
         [Fact]
