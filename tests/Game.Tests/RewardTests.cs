@@ -47,6 +47,9 @@ namespace Game.Tests
             Assert.Contains("claimStatus: This gift was already claimed.\n", output);
             Assert.Equal(100, Get<InventoryService>().GetItemQuantity("coin"));
             Assert.Same(Get<GameRewardService>(), Get<RewardService>());
+            // The claimed popup is not the last popup after a restart.
+            Sticky.Utils.Services.GlobalServiceLocator.Instance.Dispose();
+            Assert.Null(Get<RewardPopupService>().LastPopupReward);
         }
 
         [Fact]

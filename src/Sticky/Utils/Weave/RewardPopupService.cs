@@ -106,9 +106,11 @@ namespace Sticky.Utils.Weave {
 
 			rewardData.Set("pendingRewards", rewardContainers.ToArray());
 
-			// A null lastPopupReward leaves any earlier stored value in the packet unchanged.
+			// Once the last popup is claimed its stored value is removed, so it does not reload.
 			if (lastPopupReward != null) {
 				rewardData.Set("lastPopupReward", lastPopupReward.Save());
+			} else {
+				rewardData.RemoveKey("lastPopupReward");
 			}
 
 			localDataManager.Save(rewardData);
