@@ -96,6 +96,22 @@ namespace Game.Tests
             Assert.Equal(retrieved, Get<TournamentService>().Tournaments.Length);
         }
 
+        [Fact]
+        public void AnEndedTournamentTellsWhetherThePlayerTookPartInIt()
+        {
+            // The daily tournament has an entry fee that is not paid; the coins tournament is free.
+            server.Tournaments[0] = server.Tournaments[0] with { end = DateTime.UtcNow.AddSeconds(1.5) };
+            server.Tournaments[1] = server.Tournaments[1] with { end = DateTime.UtcNow.AddSeconds(1.5) };
+            var ended = new Dictionary<string, bool>();
+            Get<TournamentService>().TournamentEndedEvent += (tournament, participated) => ended[tournament.ID] = participated;
+
+            RetrieveTournaments();
+            RunUntil(() => ended.Count == 2);
+
+            Assert.False(ended["daily"]);
+            Assert.True(ended["coins"]);
+        }
+
         private Dictionary<int, List<KeyValuePair<Tournament, TimedLeaderboardConfigData>>> RetrieveTournaments()
         {
             bool? retrieved = null;

@@ -15,7 +15,7 @@ namespace Sticky.Utils.Weave
         // This event is fired when the tournament is ready for events, e.g. when the client time is between the tournament start date and end date.
         public event Action<Tournament> TournamentReadyEvent;
 
-        // This event fires when the tournament becomes available.
+        // This event fires when the player starts taking part in the available tournament, i.e. its available leaderboard is free or its entry fee is paid.
         public event Action<Tournament> TournamentStartedEvent;
 
         // This event tells whether the player participated while the tournament was running.
@@ -458,14 +458,14 @@ namespace Sticky.Utils.Weave
             {
                 lastUpdateTournamentWasReady = false;
                 // The flag is copied before it is reset so the handler receives whether Started
-                // fired during this run. It does not say whether an entry fee was paid.
+                // fired during this run, i.e. whether the player took part.
                 bool wasParticipatedInResetValue = lastUpdateTournamentWasStarted;
                 lastUpdateTournamentWasStarted = false;
                 if (TournamentEndedEvent != null) TournamentEndedEvent(this, wasParticipatedInResetValue);
             }
 
             // Detect Tournament Start
-            if (!lastUpdateTournamentWasStarted && IsAvailable)
+            if (!lastUpdateTournamentWasStarted && IsBeingParticipatedIn)
             {
                 lastUpdateTournamentWasStarted = true;
                 if (TournamentStartedEvent != null) TournamentStartedEvent(this);
