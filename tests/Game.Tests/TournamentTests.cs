@@ -112,6 +112,18 @@ namespace Game.Tests
             Assert.True(ended["coins"]);
         }
 
+        [Fact]
+        public void TheRewardsOfARankMatchedTwiceByOneItemAreTheSameEachTimeTheyAreAskedFor()
+        {
+            server.TournamentRewards.Add((1, 3, "coin", 10));
+            TimedLeaderboardConfigData leaderboard = RetrieveTournaments()[0][0].Value;
+
+            leaderboard.GetRewardItemsForRankAndScoreIncludingVaultRewards(1, 0);
+            List<WeaveItem> rewards = leaderboard.GetRewardItemsForRankAndScoreIncludingVaultRewards(1, 0);
+
+            Assert.Equal(new[] { new WeaveItem("coin", 110) }, rewards);
+        }
+
         private Dictionary<int, List<KeyValuePair<Tournament, TimedLeaderboardConfigData>>> RetrieveTournaments()
         {
             bool? retrieved = null;

@@ -202,9 +202,8 @@ namespace Sticky.Utils.Weave
 		}
 
 		/// <summary>
-		/// Items of the same ItemType are merged into the first one of that type found. The first
-		/// item of each type is the reward's own Item, so merging changes it if WeaveItem is a
-		/// reference type.
+		/// Items of the same ItemType are merged into the first one of that type found, a copy of
+		/// the reward's own Item, so the rewards themselves stay unchanged.
 		/// </summary>
 		public List<WeaveItem> GetRewardItemsForRankAndScoreIncludingVaultRewards(int rank, int score)
 		{
@@ -226,7 +225,7 @@ namespace Sticky.Utils.Weave
 
 				if (!found)
 				{
-					rewards.Add(reward.Item);
+					rewards.Add(new WeaveItem(reward.Item.ItemType, reward.Item.Quantity));
 				}
 			}
 
