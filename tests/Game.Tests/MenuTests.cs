@@ -100,11 +100,9 @@ namespace Game.Tests
             Assert.Equal("KissBook", startup.CurrentState.Name);
         }
 
-        [Fact]
-        public void TheOutfitChosenInTheCustomizationIsTheOneTheNextRunsPlayerWears()
+        /// <summary>Starts the flow as the program does, opens the dressing room from the menu and clicks player02's entry; the flow's layer.</summary>
+        private static LayerActivator OpenTheDressingRoomAndChoosePlayer02()
         {
-            PlayerPrefs.SetInt(SkipIntroRule.SKIP_INTRO_KEY, 1);
-            Get<InventoryService>().AttemptAddItemQuantity("player02", 1, new ItemGainData("LEVEL_UP", false));
             LayerActivator startup = new GameObject("FlowLayerStack").AddComponent<FlowLayerStack>().Activator
                 .PushStateMachine(Resources.Load<StateMachineData>("Flow/Startup"), true, true, true);
             PlayerLoop.RunFrames(10);
@@ -112,6 +110,15 @@ namespace Game.Tests
             PlayerLoop.RunFrame();
             CustomizationViewItemEntryV4 outfit = Object.FindObjectsOfType<CustomizationViewItemEntryV4>().First(e => e.ItemType == "player02");
             HostPointer.Click(outfit.transform.Find("button").gameObject);
+            return startup;
+        }
+
+        [Fact]
+        public void TheOutfitChosenInTheCustomizationIsTheOneTheNextRunsPlayerWears()
+        {
+            PlayerPrefs.SetInt(SkipIntroRule.SKIP_INTRO_KEY, 1);
+            Get<InventoryService>().AttemptAddItemQuantity("player02", 1, new ItemGainData("LEVEL_UP", false));
+            LayerActivator startup = OpenTheDressingRoomAndChoosePlayer02();
             PlayerLoop.RunFrames(60);
             HostPointer.Click(GameObject.Find("backButton"));
             PlayerLoop.RunFrame();
@@ -129,13 +136,7 @@ namespace Game.Tests
         {
             PlayerPrefs.SetInt(SkipIntroRule.SKIP_INTRO_KEY, 1);
             Get<InventoryService>().AttemptAddItemQuantity("player02", 1, new ItemGainData("LEVEL_UP", false));
-            LayerActivator startup = new GameObject("FlowLayerStack").AddComponent<FlowLayerStack>().Activator
-                .PushStateMachine(Resources.Load<StateMachineData>("Flow/Startup"), true, true, true);
-            PlayerLoop.RunFrames(10);
-            HostPointer.Click(GameObject.Find("customizationButton"));
-            PlayerLoop.RunFrame();
-            CustomizationViewItemEntryV4 outfit = Object.FindObjectsOfType<CustomizationViewItemEntryV4>().First(e => e.ItemType == "player02");
-            HostPointer.Click(outfit.transform.Find("button").gameObject);
+            LayerActivator startup = OpenTheDressingRoomAndChoosePlayer02();
             PlayerLoop.RunFrame();
             HostPointer.Click(GameObject.Find("backButton"));
             PlayerLoop.RunFrames(90);
@@ -148,13 +149,7 @@ namespace Game.Tests
         public void TheDressingRoomsBackAfterPreviewingAnUnownedOutfitReturnsToTheMenuInTheWornOutfit()
         {
             PlayerPrefs.SetInt(SkipIntroRule.SKIP_INTRO_KEY, 1);
-            LayerActivator startup = new GameObject("FlowLayerStack").AddComponent<FlowLayerStack>().Activator
-                .PushStateMachine(Resources.Load<StateMachineData>("Flow/Startup"), true, true, true);
-            PlayerLoop.RunFrames(10);
-            HostPointer.Click(GameObject.Find("customizationButton"));
-            PlayerLoop.RunFrame();
-            CustomizationViewItemEntryV4 outfit = Object.FindObjectsOfType<CustomizationViewItemEntryV4>().First(e => e.ItemType == "player02");
-            HostPointer.Click(outfit.transform.Find("button").gameObject);
+            LayerActivator startup = OpenTheDressingRoomAndChoosePlayer02();
             PlayerLoop.RunFrame();
             HostPointer.Click(GameObject.Find("backButton"));
             PlayerLoop.RunFrames(90);
